@@ -1,0 +1,67 @@
+using UnityEngine;
+
+/// <summary>
+/// Full-screen background that scrolls with the camera at a reduced rate for parallax.
+/// </summary>
+public class CLevelBackgr : CQuadSprite
+{
+	public Vector2 levelStartPosite;
+
+	private float backgrScale;
+
+	private float moveKoef;
+
+	public CLevelBackgr()
+	{
+		// Temporary sprite loaded only to measure the bricks height, which is added to the screen
+		// height when sizing the background.
+		CQuadSprite tm = new CQuadSprite();
+		tm.createFromFiles("gui common @/front_decor/bricks.bin", "gui common @/front_decor/bricks.jpg", Spriter.E_TRANSFORM.MIRROR);
+		tm.setFrame(0);
+		float tmHeight = tm.getHeight();
+		tm.release();
+		backgrScale = 1.26f;
+		levelStartPosite = new Vector2(0f, 0f);
+		RszTexture texture = ResourcesMgr.getResource(LevelMgr.getTheme().backgrTextureName).texture;
+		createOneSource(texture, new Rect(0f, 0f, (float) texture.orignWidth, (float) texture.orignHeight));
+		setFrame(0);
+		ignoreCamera = true;
+		transformType = CDrawedMesh.E_TRANSFORM_TYPE.TFM_TRS;
+		bool setBackgrYet = false;
+		// Scale grows from 1.26 until the image covers the screen width and the screen height plus
+		// the bricks strip.
+		if (getWidth() * backgrScale < (float) RenderMgr.getWidth())
+		{
+			backgrScale = Mathf.Max(backgrScale, ((float) RenderMgr.getWidth()) / getWidth());
+		}
+		if (getHeight() * backgrScale < RenderMgr.getHeight() + tmHeight)
+		{
+			backgrScale = Mathf.Max(backgrScale, (RenderMgr.getHeight() + tmHeight) / getHeight());
+			setBackgrYet = true;
+		}
+		setScale(backgrScale, backgrScale);
+		if (setBackgrYet)
+		{
+			// moveKoef spreads the image slack over a camera travel assumed to span three screens,
+			// so the image edge is not passed.
+			moveKoef = ((getHeight() * backgrScale) - ((float) RenderMgr.getHeight())) / ((((float) RenderMgr.getHeight()) * 3f) - ((float) RenderMgr.getHeight()));
+		}
+		else
+		{
+			moveKoef = ((getWidth() * backgrScale) - ((((float) RenderMgr.getWidth()) * 1.05f))) / ((((((float) RenderMgr.getWidth()) * 3f) * 1.05f)) - ((float) RenderMgr.getWidth()));
+		}
+	}
+
+	public void startGame()
+	{
+		process();
+	}
+
+	public override void process()
+	{
+		base.process();
+		// ignoreCamera is set, so the offset is computed here from the camera position relative to
+		// the level start.
+		setPosite((levelStartPosite.x + ((float) RenderMgr.getHalfWidth()) - Camera2D.getPositeX()) * moveKoef, (levelStartPosite.y + ((float) RenderMgr.getHalfHeight()) - Camera2D.getPositeY()) * moveKoef);
+	}
+}
