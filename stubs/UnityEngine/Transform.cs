@@ -1,0 +1,35 @@
+// Stands in for the engine: a transform. The game never parents objects, so every transform is a
+// root one: the local values are the world values.
+namespace UnityEngine
+{
+	public class Transform : Component
+	{
+		public Vector3		position   { get; set; } = Vector3.zero;
+		public Quaternion	rotation   { get; set; } = Quaternion.identity;
+		public Vector3		localScale { get; set; } = Vector3.one;
+
+		public Vector3 localPosition
+		{
+			get { return position; }
+			set { position = value; }
+		}
+
+		public Quaternion localRotation
+		{
+			get { return rotation; }
+			set { rotation = value; }
+		}
+
+		public Vector3 eulerAngles
+		{
+			get { return rotation.eulerAngles; }
+			set { rotation = Quaternion.Euler(value); }
+		}
+
+		// a game object keeps its transform while it lives
+		internal override void destroyObject()
+		{
+			Debug.LogError("Can't destroy Transform component of '" + name + "'. If you want to destroy the game object, please call 'Destroy' on the game object instead.");
+		}
+	}
+}
