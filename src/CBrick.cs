@@ -52,7 +52,7 @@ public class CBrick : CQuadSprite, ILevelObject
 			enableLocate();
 			splintersIds = new ArrayList();
 			downed = false;
-			if (brickType == ObjectTypes.E_BRICK_TYPE.HOR_WHITE || brickType == ObjectTypes.E_BRICK_TYPE.VERT_WHITE)
+			if (brickType == ObjectTypes.E_BRICK_TYPE.WHITE || brickType == ObjectTypes.E_BRICK_TYPE.VERT_WHITE)
 			{
 				isWhite = true;
 			}
@@ -60,7 +60,7 @@ public class CBrick : CQuadSprite, ILevelObject
 			{
 				isWhite = false;
 			}
-			if (brickType == ObjectTypes.E_BRICK_TYPE.HOR_WHITE)
+			if (brickType == ObjectTypes.E_BRICK_TYPE.WHITE)
 			{
 			    createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear");
 				setFrame((int)ObjectTypes.E_ATLAS_SPRITE.BRICK_WHITE);

@@ -42,7 +42,7 @@ public class CDoor : CJoint, ILevelObject
 		
 		doorType = _doorType;
 		
-		if (doorType == ObjectTypes.E_DOOR_TYPE.HORIZONTAL)
+		if (doorType == ObjectTypes.E_DOOR_TYPE.NORMAL)
 		{
 			fix.createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear");
 			createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear");
@@ -271,7 +271,7 @@ public class CDoor : CJoint, ILevelObject
 		
 		if (state == E_STATE.OPEN)
 		{
-			if (doorType == ObjectTypes.E_DOOR_TYPE.HORIZONTAL || doorType == ObjectTypes.E_DOOR_TYPE.VERTECAL_1)
+			if (doorType == ObjectTypes.E_DOOR_TYPE.NORMAL || doorType == ObjectTypes.E_DOOR_TYPE.VERTECAL_1)
 			{
 				if (fix.getRotateUp())
 				{
@@ -351,7 +351,7 @@ public class CDoor : CJoint, ILevelObject
 		}
 		else if (state == E_STATE.CLOSE)
 		{
-			if (doorType == ObjectTypes.E_DOOR_TYPE.HORIZONTAL || doorType == ObjectTypes.E_DOOR_TYPE.VERTECAL_1)
+			if (doorType == ObjectTypes.E_DOOR_TYPE.NORMAL || doorType == ObjectTypes.E_DOOR_TYPE.VERTECAL_1)
 			{
 				if (fix.getRotateUp())
 				{
@@ -460,7 +460,7 @@ public class CDoor : CJoint, ILevelObject
 			getTimer().setPositeX(fix.getPositeX() - fix.getHeight() / 2.0f);
 			getTimer().setPositeY(fix.getPositeY() - fix.getHeight() / 2.0f);
 		}
-		else if (doorType == ObjectTypes.E_DOOR_TYPE.HORIZONTAL)
+		else if (doorType == ObjectTypes.E_DOOR_TYPE.NORMAL)
 		{
 			getTimer().setPositeX(fix.getPositeX() + fix.getWidth() / 2.0f);
 			getTimer().setPositeY(fix.getPositeY() - fix.getWidth() / 2.0f);
@@ -489,7 +489,7 @@ public class CDoor : CJoint, ILevelObject
 			motor.force = 999999.0f;
 			motor.freeSpin = false;
 			
-			if (doorType == ObjectTypes.E_DOOR_TYPE.HORIZONTAL || doorType == ObjectTypes.E_DOOR_TYPE.VERTECAL_1)
+			if (doorType == ObjectTypes.E_DOOR_TYPE.NORMAL || doorType == ObjectTypes.E_DOOR_TYPE.VERTECAL_1)
 			{
 				motor.targetVelocity = -75.0f;
 			}
@@ -516,7 +516,7 @@ public class CDoor : CJoint, ILevelObject
 			motor.force = 999999.0f;
 			motor.freeSpin = false;
 			
-			if (doorType == ObjectTypes.E_DOOR_TYPE.HORIZONTAL || doorType == ObjectTypes.E_DOOR_TYPE.VERTECAL_1)
+			if (doorType == ObjectTypes.E_DOOR_TYPE.NORMAL || doorType == ObjectTypes.E_DOOR_TYPE.VERTECAL_1)
 			{
 				motor.targetVelocity = 75.0f;
 			}

@@ -33,7 +33,7 @@ public class CRat : CQuadSprite, ILevelObject
 
         ratSpr = new CTmpPart();
 
-        if (ratType == ObjectTypes.E_RAT_TYPE.RAT_0)
+        if (ratType == ObjectTypes.E_RAT_TYPE.LEFT)
         {
             createFromFiles("@x/objects.bin", "@x/objects.png");
         }
@@ -46,7 +46,7 @@ public class CRat : CQuadSprite, ILevelObject
         setFrame(37);
         setPosite(posite.x, posite.y);
 
-        if (ratType == ObjectTypes.E_RAT_TYPE.RAT_0)
+        if (ratType == ObjectTypes.E_RAT_TYPE.LEFT)
         {
             ratSpr.createFromFiles("@x/objects.bin", "@x/objects.png");
         }
@@ -55,7 +55,7 @@ public class CRat : CQuadSprite, ILevelObject
             ratSpr.createFromFiles("@x/objects.bin", "@x/objects.png", Spriter.E_TRANSFORM.MIRROR);
         }
         ratSpr.setFrame(29);
-        if (ratType == ObjectTypes.E_RAT_TYPE.RAT_0)
+        if (ratType == ObjectTypes.E_RAT_TYPE.LEFT)
         {
             // Reach edge of the grab sprite: the right side for the first type, the left side (a
             // negative offset) for the mirrored type.
@@ -326,7 +326,7 @@ public class CRat : CQuadSprite, ILevelObject
                 // During the grab the pig is held at the rat's reach edge and at the height
                 // recorded when it was caught.
                 CPig pig = LevelMgr.getPig();
-                if (ratType == ObjectTypes.E_RAT_TYPE.RAT_0)
+                if (ratType == ObjectTypes.E_RAT_TYPE.LEFT)
                 {
                     pig.getObject().setPosite(ratSpr.getPositeX() + ratSpr.getMaxX(),
                                               pigY);
@@ -368,7 +368,7 @@ public class CRat : CQuadSprite, ILevelObject
             pig.getMaxY()) < (ratSpr.getPositeY() +
             ratSpr.getMaxY()))
         {
-            if (ratType == ObjectTypes.E_RAT_TYPE.RAT_0)
+            if (ratType == ObjectTypes.E_RAT_TYPE.LEFT)
             {
                 if ((pig.getObject().getPositeX() + pig.getMaxX()) > ratSpr.getPositeX() &&
                     (pig.getObject().getPositeX() + pig.getMinX()) < (ratSpr.getPositeX() + activeWidth))

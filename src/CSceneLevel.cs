@@ -79,6 +79,7 @@ public class CSceneLevel : CObject, IScene, IActionReceiver, IStoreActionReceive
 	}
 
 	DateTime startTime;
+	bool nextLevelUnlock;
 
 	/// <summary>
 	/// Set by startGame so the panels skip one process call right after a level is loaded.
@@ -266,7 +267,7 @@ public class CSceneLevel : CObject, IScene, IActionReceiver, IStoreActionReceive
 		winPanel.hightScore = LevelsData.setLastLevelScore(score, LevelMgr.getLevelStarsCount(), LevelMgr.getLevelTime(), LevelMgr.getLevelsPigTouches());
 		Analityc.finishLevel(Analityc.E_LEVEL_END.WIN);
 
-		bool nextLevelUnlock = false;
+		nextLevelUnlock = false;
 
 		if (LevelsData.getLastZone() == LevelsData.getNextZone())
 		{
@@ -332,7 +333,7 @@ public class CSceneLevel : CObject, IScene, IActionReceiver, IStoreActionReceive
 
 	public void onStoreAction(Store.E_ACTION action)
 	{
-		if (action == Store.E_ACTION.BUY_PRIME)
+		if (action == Store.E_ACTION.SIGHT_CHANGE)
 		{
 			buttonsPanel.updateSight();
 		}
@@ -446,9 +447,12 @@ public class CSceneLevel : CObject, IScene, IActionReceiver, IStoreActionReceive
 		{
 			if (state == E_STATE.WIN && winPanel.isStabil())
 			{
-				// The win already moved "last" forward, so replay points it back at the finished
+				// When the win moved "last" forward, replay points it back at the finished
 				// level.
-				LevelsData.setLast(LevelsData.getPrevZone(), LevelsData.getPrevLevel());
+				if (nextLevelUnlock)
+				{
+					LevelsData.setLast(LevelsData.getPrevZone(), LevelsData.getPrevLevel());
+				}
 				buttonsPanel.deactivate();
 				buttonsPanel.whiteFlash();
 				pausePanel.deactivate();

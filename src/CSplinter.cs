@@ -34,41 +34,41 @@ public class CSplinter : CQuadSprite, ILevelObject
 
         // Type ranges choose the sprite transform; each range starts its frame count again at 7,
         // then the later ranges use 29 and 50.
-        if (splinterType < ObjectTypes.E_SPLINTER_TYPE.SPLINTER_WOOD_END)
+        if (splinterType < ObjectTypes.E_SPLINTER_TYPE.VERT_NUM1)
         {
             createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear");
             setFrame(7 + (int)splinterType);
         }
-        else if (splinterType < ObjectTypes.E_SPLINTER_TYPE.SPLINTER_WOOD_END_Y)
+        else if (splinterType < ObjectTypes.E_SPLINTER_TYPE.VERT_NUM1)
         {
             createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear", Spriter.E_TRANSFORM.MIRROR);
-            setFrame(7 + (int)(splinterType - ObjectTypes.E_SPLINTER_TYPE.SPLINTER_WOOD_END));
+            setFrame(7 + (int)(splinterType - ObjectTypes.E_SPLINTER_TYPE.VERT_NUM1));
         }
-        else if (splinterType < ObjectTypes.E_SPLINTER_TYPE.SPLINTER_WOOD_END_ROT90)
+        else if (splinterType < ObjectTypes.E_SPLINTER_TYPE.ICE_NUM1)
         {
             createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear", Spriter.E_TRANSFORM.ROT90);
-            setFrame(7 + (int)(splinterType - ObjectTypes.E_SPLINTER_TYPE.SPLINTER_WOOD_END_Y));
+            setFrame(7 + (int)(splinterType - ObjectTypes.E_SPLINTER_TYPE.VERT_NUM1));
         }
-        else if (splinterType < ObjectTypes.E_SPLINTER_TYPE.SPLINTER_WOOD_END_MROT90)
+        else if (splinterType < ObjectTypes.E_SPLINTER_TYPE.ICE_NUM1)
         {
             createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear", Spriter.E_TRANSFORM.MIRROR_ROT90);
-            setFrame(7 + (int)(splinterType - ObjectTypes.E_SPLINTER_TYPE.SPLINTER_WOOD_END_ROT90));
+            setFrame(7 + (int)(splinterType - ObjectTypes.E_SPLINTER_TYPE.ICE_NUM1));
         }
-        else if (splinterType < ObjectTypes.E_SPLINTER_TYPE.SPLINTER_GLASS_1)
+        else if (splinterType < ObjectTypes.E_SPLINTER_TYPE.TRAP_NUM1)
         {
             createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear");
-            setFrame(29 + (int)(splinterType - ObjectTypes.E_SPLINTER_TYPE.SPLINTER_WOOD_END_MROT90));
+            setFrame(29 + (int)(splinterType - ObjectTypes.E_SPLINTER_TYPE.ICE_NUM1));
         }
         else
         {
             createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear");
-            setFrame(50 + (int)(splinterType - ObjectTypes.E_SPLINTER_TYPE.SPLINTER_GLASS_1));
+            setFrame(50 + (int)(splinterType - ObjectTypes.E_SPLINTER_TYPE.TRAP_NUM1));
         }
 
         addBoxCollider(0.5f, 0.5f);
-        // Types before SPLINTER_WOOD_END_MROT90 get the brick material; all later types get the
+        // Types before ICE_NUM1 get the brick material; all later types get the
         // ice material.
-        if (splinterType < ObjectTypes.E_SPLINTER_TYPE.SPLINTER_WOOD_END_MROT90)
+        if (splinterType < ObjectTypes.E_SPLINTER_TYPE.ICE_NUM1)
         {
             getCollider().material = ResourcesMgr.getResource("brick_mat.material").physicMaterial;
         }
@@ -244,7 +244,7 @@ public class CSplinter : CQuadSprite, ILevelObject
             {
                 // Types in the first ranges are removed from the level for good; all other types
                 // are only hidden and can be activated again.
-                if (splinterType < ObjectTypes.E_SPLINTER_TYPE.SPLINTER_WOOD_END_MROT90 &&
+                if (splinterType < ObjectTypes.E_SPLINTER_TYPE.ICE_NUM1 &&
                     splinterType >= 0)
                 {
                     state = E_STATE.DESTROYED;

@@ -1,4 +1,4 @@
-using Store;
+using static Store;
 
 public interface IStoreActionReceiver
 {

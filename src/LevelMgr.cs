@@ -100,7 +100,7 @@ public class LevelMgr
         jointsList = new ArrayList();
 
         // layerObjects
-        layerObjects = new ArrayList[ObjectTypes.layersCount];
+        layerObjects = new ArrayList[ResConfig.LAYERS_COUNT];
         for (int i = 0; i < layerObjects.Length; i++)
         {
             layerObjects[i] = new ArrayList();
@@ -843,7 +843,7 @@ public class LevelMgr
                 {
                     addHoney(bin, fVersion);
                 }
-                else if (objType == (int)ObjectTypes.E_OBJECT_TYPE.HONEYBEE)
+                else if (objType == (int)ObjectTypes.E_OBJECT_TYPE.HONEY_BEE)
                 {
                     addHoneyBee(bin, fVersion);
                 }

@@ -351,7 +351,7 @@ public class LevelsData
                   if (lastLevel >= levelsPerZone) {
                      lastLevel = 0;
                   }
-                  levelsWriter.Write((int)levelData[lastZone][lastLevel].touchesCount);
+                  levelsWriter.Write((int)levelData[i][j].touchesCount);
                } 
             }
             levelsWriter.Write((bool)tutorialBoletus);
@@ -537,9 +537,9 @@ public class LevelsData
                         levelData[i][j].time = 60*1;
                      }
                      if (ver >= 3) {
-                        levelData[lastZone][lastLevel].touchesCount = levelsReader.ReadInt32();
+                        levelData[i][j].touchesCount = levelsReader.ReadInt32();
                      } else {
-                        levelData[lastZone][lastLevel].touchesCount = 1000;
+                        levelData[i][j].touchesCount = 1000;
                      }
                   }
                }
@@ -549,7 +549,7 @@ public class LevelsData
                      levelData[i][j].starsCount = levelsReader.ReadInt32();
                      levelData[i][j].score = levelsReader.ReadInt32();
                      levelData[i][j].time = (float)levelsReader.ReadDouble();
-                     levelData[lastZone][lastLevel].touchesCount = levelsReader.ReadInt32();
+                     levelData[i][j].touchesCount = levelsReader.ReadInt32();
                   }
                }
             }

@@ -243,7 +243,8 @@ public class ObjectTypes {
       RED2,
       VERT_WHITE,
       VERT_RED,
-      VERT_RED2
+      VERT_RED2,
+      STEEL      /* -- стальной (кнопка прижимает его к себе); уровни его не создают -- */
    }
 
    /* Тип крысы (грязной) */
@@ -276,5 +277,18 @@ public class ObjectTypes {
       BOLETUS = 3,
       MINI_PIG = 4,
       TOUCH_PIG = 5
+   };
+
+   /* -- Номера кадров в атласе @x/filter_objects -- */
+   public enum E_ATLAS_SPRITE {
+      BRICK_WHITE = 4,
+      BRICK_RED = 5,
+      BRICK_RED_CRACK = 6,
+      BONUS_BIG_ICE = 17,
+      BONUS_SMALL_EAT = 18,
+      BONUS_SMALL_JELLY = 19,
+      BONUS_BIG_RESET = 24,
+      EFFECT_LONG_RAY = 26,
+      EFFECT_CENTER_GLOW = 28
    };
 }

@@ -76,7 +76,7 @@ namespace UnityEngine
 			if (clip != null)
 				return clip;
 
-			string text = Encoding.UTF8.GetString(data);
+			string text = Encoding.UTF8.GetString(data).TrimStart('\uFEFF');
 			Shader shader = Shader.fromText(text);
 			if (shader != null)
 				return shader;
