@@ -19,6 +19,26 @@ public static class Program
 {
 	static int Main(string[] args)
 	{
+		int frames;
+		try
+		{
+			frames = start(args);
+		}
+		catch (Exception e) when (e is ArgumentException || e is FormatException || e is OverflowException)
+		{
+			Console.Error.WriteLine(e.Message);
+			Console.Error.WriteLine("usage: Player [--width W --height H] [--frames N] [--input FILE] [--save DIR] [--web DIR] [--seed N] [--debug] [--editor]");
+			return 2;
+		}
+		Player.run(frames);
+		Player.quit();
+		return 0;
+	}
+
+	// Sets up the player and builds the scene from the options; returns the number of frames to run
+	// (-1: until quit).
+	public static int start(string[] args)
+	{
 		int		width  = 480;
 		int		height = 800;
 		int		frames = -1;
@@ -29,47 +49,31 @@ public static class Program
 		bool	debug  = false;
 		bool	editor = false;
 
-		try
+		for (int i = 0; i < args.Length; i++)
 		{
-			for (int i = 0; i < args.Length; i++)
+			switch (args[i])
 			{
-				switch (args[i])
-				{
-					case "--width":  width  = int.Parse(value(args, ++i)); break;
-					case "--height": height = int.Parse(value(args, ++i)); break;
-					case "--frames": frames = int.Parse(value(args, ++i)); break;
-					case "--seed":   seed   = int.Parse(value(args, ++i)); break;
-					case "--input":  input  = value(args, ++i); break;
-					case "--save":   save   = value(args, ++i); break;
-					case "--web":    web    = value(args, ++i); break;
-					case "--debug":  debug  = true; break;
-					case "--editor": editor = true; break;
-					default: throw new ArgumentException("unknown option " + args[i]);
-				}
+				case "--width":  width  = int.Parse(value(args, ++i)); break;
+				case "--height": height = int.Parse(value(args, ++i)); break;
+				case "--frames": frames = int.Parse(value(args, ++i)); break;
+				case "--seed":   seed   = int.Parse(value(args, ++i)); break;
+				case "--input":  input  = value(args, ++i); break;
+				case "--save":   save   = value(args, ++i); break;
+				case "--web":    web    = value(args, ++i); break;
+				case "--debug":  debug  = true; break;
+				case "--editor": editor = true; break;
+				default: throw new ArgumentException("unknown option " + args[i]);
 			}
-		}
-		catch (Exception e) when (e is ArgumentException || e is FormatException || e is OverflowException)
-		{
-			Console.Error.WriteLine(e.Message);
-			Console.Error.WriteLine("usage: Player [--width W --height H] [--frames N] [--input FILE] [--save DIR] [--web DIR] [--seed N] [--debug] [--editor]");
-			return 2;
 		}
 
 		string home = unityPath(AppContext.BaseDirectory.TrimEnd('/', '\\'));
-		Assembly game = Assembly.Load("Assembly-CSharp");
-		Type root = game.GetType("_Root");
-		if (root == null)
-		{
-			Console.Error.WriteLine("the game's _Root class is not built");
-			return 1;
-		}
-
 		Player.reset();
 		Screen.SetResolution(width, height, true);
 		UnityEngine.Random.seed = seed;
+		PublicRelations.EDITOR_ENABLE = editor;
+		Debugger.DEBUG_ENABLE = debug;
 		if (editor)
 		{
-			setFlag(game, "PublicRelations", "EDITOR_ENABLE");
 			Application.setPlatform(RuntimePlatform.WindowsEditor);
 			Application.setDataPath(projectAssets());
 			Resources.root = Application.dataPath + "/Resources";
@@ -83,8 +87,6 @@ public static class Program
 		save = save != null ? unityPath(Path.GetFullPath(save)) : home + "/save";
 		Directory.CreateDirectory(save);
 		Application.setPersistentDataPath(save);
-		if (debug)
-			setFlag(game, "Debugger", "DEBUG_ENABLE");
 		WWW.webRoot = web != null ? unityPath(Path.GetFullPath(web)) : null;
 		if (input != null)
 			Player.loadInput(File.ReadAllText(input));
@@ -93,11 +95,8 @@ public static class Program
 		GameObject camera = new GameObject("Main Camera");
 		camera.tag = "MainCamera";
 		camera.AddComponent<Camera>();
-		camera.AddComponent(root);
-
-		Player.run(frames);
-		Player.quit();
-		return 0;
+		camera.AddComponent<_Root>();
+		return frames;
 	}
 
 	static string value(string[] args, int i)
@@ -120,14 +119,5 @@ public static class Program
 	static string unityPath(string path)
 	{
 		return path.Replace('\\', '/');
-	}
-
-	static void setFlag(Assembly game, string className, string fieldName)
-	{
-		Type type = game.GetType(className);
-		FieldInfo field = type != null ? type.GetField(fieldName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static) : null;
-		if (field == null)
-			throw new MissingFieldException(className, fieldName);
-		field.SetValue(null, true);
 	}
 }
