@@ -143,9 +143,13 @@ public class CText : CDrawed
 		return width;
 	}
 
-	//! высота всех строк
+	//! высота всех строк (пустой текст - 0)
 	public float getHeight()
 	{
+		if (text.Length == 0)
+		{
+			return 0;
+		}
 		return text.Split('\n').Length * font.getHeight();
 	}
 

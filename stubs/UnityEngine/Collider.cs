@@ -11,8 +11,6 @@ namespace UnityEngine
 
 		public bool				enabled = true;
 		public PhysicMaterial	material;
-
-		public Rigidbody		attachedRigidbody { get { return gameObject.GetComponent<Rigidbody>(); } }
 	}
 
 	public class BoxCollider : Collider

@@ -7,11 +7,12 @@
 // - Shapes: circles, oriented boxes and segments (see Collider.cs), found by scanning
 //   GameObject.all at every sub-step and for every ray cast, so new colliders count at once.
 // - Each step is cut into sub-steps of at most 1/240 s and at most 4 units of travel: gravity,
-//   drag, then contacts (restitution and friction by impulses, combined as the engine does), then
-//   the move and the push apart.
+//   drag, then contacts (restitution above the bounce threshold, static or dynamic friction, by
+//   impulses; the two materials combined as the engine does), then the move and the push apart.
 // - After each sub-step OnCollisionEnter goes to both objects of a pair that started touching and
 //   OnCollisionExit to both of a pair that came apart; a pair with no dynamic body, a body with
-//   detectCollisions off, a disabled collider or an ignored pair has no contact and no message.
+//   detectCollisions off, a disabled collider or an ignored pair has no contact and no message,
+//   and a touching pair that turns into one (or loses a collider) ends without OnCollisionExit.
 using System;
 using System.Collections.Generic;
 
@@ -77,6 +78,7 @@ namespace UnityEngine
 			public Vector2		v;
 			public float		w;
 			public Vector2		move;		// this sub-step's translation
+			public float		turn;		// and rotation
 		}
 
 		class Shape
@@ -220,12 +222,13 @@ namespace UnityEngine
 			Dictionary<long, Manifold> contactOf = new Dictionary<long, Manifold>();
 			for (int i = 0; i < shapes.Count; i++)
 			{
+				Shape a = shapes[i];
+				if (!a.body.dynamic)
+					continue;
 				for (int j = 0; j < shapes.Count; j++)
 				{
-					Shape a = shapes[i], b = shapes[j];
-					if (!a.body.dynamic || (b.body.dynamic && j <= i) || !canTouch(a, b))
-						continue;
-					if ((b.c - a.c).magnitude > a.r + b.r + CONTACT_OFFSET)
+					Shape b = shapes[j];
+					if ((b.body.dynamic && j <= i) || (b.c - a.c).magnitude > a.r + b.r + CONTACT_OFFSET || !canTouch(a, b))
 						continue;
 					Manifold m = collide(a, b);
 					if (m != null)
@@ -257,13 +260,15 @@ namespace UnityEngine
 						b.rb.WakeUp();
 					b.move = b.v * h;
 				}
+				if (b.dynamic)
+					b.turn = b.w * h;
 			}
 			for (int it = 0; it < 3; it++)
 				foreach (Manifold m in contacts)
 					pushApart(m);
 			foreach (Body b in bodies)
 				if (b.dynamic)
-					store(b, h);
+					store(b);
 
 			sendMessages(shapes, contacts, contactOf);
 		}
@@ -425,7 +430,12 @@ namespace UnityEngine
 			PhysicMaterial ma = m.a.col.material ?? defaultMaterial;
 			PhysicMaterial mb = m.b.col.material ?? defaultMaterial;
 			float bounce = combine(ma.bounciness, mb.bounciness, ma.bounceCombine, mb.bounceCombine);
-			m.friction   = combine(ma.dynamicFriction, mb.dynamicFriction, ma.frictionCombine, mb.frictionCombine);
+			// a pair that does not slide yet holds by the static friction
+			bool sliding = Mathf.Abs(Vector2.Dot(relativeVelocity(m, 0), t)) > threshold;
+			if (sliding)
+				m.friction = combine(ma.dynamicFriction, mb.dynamicFriction, ma.frictionCombine, mb.frictionCombine);
+			else
+				m.friction = combine(ma.staticFriction, mb.staticFriction, ma.frictionCombine, mb.frictionCombine);
 			for (int k = 0; k < m.count; k++)
 			{
 				Vector2 ra = m.p[k] - a.com, rb = m.p[k] - b.com;
@@ -480,31 +490,35 @@ namespace UnityEngine
 			b.w += b.invInertia * cross(m.p[k] - b.com, p);
 		}
 
+		// moves (and turns) the pair so that each contact point overlaps by SLOP at most
 		static void pushApart(Manifold m)
 		{
 			Body a = m.a.body, b = m.b.body;
-			float share = a.invMass + b.invMass;
-			if (share <= 0)
-				return;
-			float deepest = 0;
 			for (int k = 0; k < m.count; k++)
-				deepest = Mathf.Max(deepest, m.pen[k]);
-			float overlap = deepest - Vector2.Dot(b.move - a.move, m.n);
-			if (overlap <= SLOP)
-				return;
-			float push = (overlap - SLOP) * 0.8f / share;
-			a.move -= m.n * (push * a.invMass);
-			b.move += m.n * (push * b.invMass);
+			{
+				if (m.kn[k] <= 0)
+					continue;
+				Vector2 ra = m.p[k] - a.com, rb = m.p[k] - b.com;
+				Vector2 shiftA = a.move + new Vector2(-a.turn * ra.y, a.turn * ra.x);
+				Vector2 shiftB = b.move + new Vector2(-b.turn * rb.y, b.turn * rb.x);
+				float overlap = m.pen[k] - Vector2.Dot(shiftB - shiftA, m.n);
+				if (overlap <= SLOP)
+					continue;
+				Vector2 push = m.n * ((overlap - SLOP) * 0.8f / m.kn[k]);
+				a.move -= push * a.invMass;
+				a.turn -= a.invInertia * cross(ra, push);
+				b.move += push * b.invMass;
+				b.turn += b.invInertia * cross(rb, push);
+			}
 		}
 
 		// a dynamic body's new pose and velocity back to its transform and rigidbody
-		static void store(Body b, float h)
+		static void store(Body b)
 		{
-			float turn = b.w * h;
-			Vector2 posite = b.com + b.move + rotate(b.posite - b.com, turn);
+			Vector2 posite = b.com + b.move + rotate(b.posite - b.com, b.turn);
 			b.tm.position = new Vector3(posite.x, posite.y, b.tm.position.z);
-			if (turn != 0)
-				b.tm.rotation = Quaternion.AngleAxis((b.angle + turn) * Mathf.Rad2Deg, Vector3.forward);
+			if (b.turn != 0)
+				b.tm.rotation = Quaternion.AngleAxis((b.angle + b.turn) * Mathf.Rad2Deg, Vector3.forward);
 
 			bool sleeping = b.rb.IsSleeping();
 			b.rb.velocity        = new Vector3(b.v.x, b.v.y, b.rb.velocity.z);

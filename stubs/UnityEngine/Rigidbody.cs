@@ -53,12 +53,6 @@ namespace UnityEngine
 			set { spinVelocity = value; sleeping = false; }
 		}
 
-		public bool freezeRotation
-		{
-			get { return (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; }
-			set { constraints = value ? constraints | RigidbodyConstraints.FreezeRotation : constraints & ~RigidbodyConstraints.FreezeRotation; }
-		}
-
 		// a sleeping body keeps still (no gravity) until it is woken, given a velocity or hit
 		public void Sleep()
 		{
