@@ -17,11 +17,14 @@ public sealed class GameRun : IDisposable
 
 	public GameRun(params string[] options) : this(null, options) { }
 
-	// save: an existing save folder (a run after another), or null for a new one
-	public GameRun(string saveFolder, params string[] options)
+	// save: an existing save folder (a run after another), or null for a new one; the options as an
+	// array (with params, C# would take a lone option for the folder)
+	public GameRun(string saveFolder, string[] options)
 	{
 		save = saveFolder ?? Path.Combine(Path.GetTempPath(), "game_run_" + Guid.NewGuid().ToString("N"));
 		Console.SetOut(output);
+		// a new program: the ad banner's manager, made once per process, is not there yet
+		typeof(CDPBannerMgr).GetField("cdpMgr", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		Program.start(options.Concat(new[] { "--save", save }).ToArray());
 	}
 

@@ -1,5 +1,7 @@
-// Stands in for the engine (UnityEngine): textures. Nothing is decoded or drawn: an image gets its
-// size from the PNG/JPG header and blank pixels; the pixel arrays are kept as set.
+// Stands in for the engine (UnityEngine): textures. Nothing is drawn: an image gets its size from
+// the PNG/JPG header; the pixels of an 8-bit, non-interlaced grey or true-colour PNG are decoded
+// (the banner tests the alpha of a tapped pixel), other images keep blank pixels; the pixel arrays
+// are kept as set.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -148,7 +150,8 @@ namespace UnityEngine
 		{
 		}
 
-		/** takes the size from a PNG or JPG header, blank pixels; other data gives an 8x8 texture and false */
+		/** takes the size from a PNG or JPG header, and the pixels of a PNG readPngPixels reads (else
+		    blank pixels); other data gives an 8x8 texture and false */
 		public bool LoadImage(byte[] data)
 		{
 			int w, h;
@@ -156,6 +159,7 @@ namespace UnityEngine
 			{
 				m_Format = TextureFormat.ARGB32;
 				resize(w, h);
+				readPngPixels(data);
 				return true;
 			}
 			if (readJpgSize(data, out w, out h))
@@ -185,6 +189,62 @@ namespace UnityEngine
 			w = readBig32(data, 16);
 			h = readBig32(data, 20);
 			return w > 0 && h > 0;
+		}
+
+		/** 8-bit grey (0), RGB (2), grey and alpha (4) or RGBA (6), not interlaced; other PNGs stay blank */
+		private void readPngPixels(byte[] data)
+		{
+			int channels;
+			switch (data[25])
+			{
+				case 0:  channels = 1; break;
+				case 2:  channels = 3; break;
+				case 4:  channels = 2; break;
+				case 6:  channels = 4; break;
+				default: return;
+			}
+			if (data[24] != 8 || data[28] != 0)
+				return;
+
+			MemoryStream packed = new MemoryStream();
+			for (int pos = 8; pos + 8 <= data.Length; )
+			{
+				int len = readBig32(data, pos);
+				if (data[pos + 4] == 'I' && data[pos + 5] == 'D' && data[pos + 6] == 'A' && data[pos + 7] == 'T')
+					packed.Write(data, pos + 8, len);
+				pos += 12 + len;
+			}
+			int stride = m_Width * channels;
+			byte[] raw = new byte[m_Height * (stride + 1)];
+			packed.Position = 0;
+			using (ZLibStream z = new ZLibStream(packed, CompressionMode.Decompress))
+				z.ReadExactly(raw, 0, raw.Length);
+
+			// undo the row filters (None, Sub, Up, Average, Paeth) in place; rows run from the top
+			for (int y = 0; y < m_Height; y++)
+			{
+				int row = y * (stride + 1) + 1;
+				int filter = raw[row - 1];
+				for (int i = 0; filter != 0 && i < stride; i++)
+				{
+					int a = i >= channels ? raw[row + i - channels] : 0;
+					int b = y > 0 ? raw[row + i - stride - 1] : 0;
+					int c = i >= channels && y > 0 ? raw[row + i - channels - stride - 1] : 0;
+					int p = a + b - c;
+					int pred = filter == 1 ? a : filter == 2 ? b : filter == 3 ? (a + b) / 2 :
+						(Math.Abs(p - a) <= Math.Abs(p - b) && Math.Abs(p - a) <= Math.Abs(p - c) ? a : Math.Abs(p - b) <= Math.Abs(p - c) ? b : c);
+					raw[row + i] = (byte)(raw[row + i] + pred);
+				}
+				for (int x = 0; x < m_Width; x++)
+				{
+					int q = row + x * channels;
+					float r = raw[q] / 255.0f;
+					float g = channels >= 3 ? raw[q + 1] / 255.0f : r;
+					float bl = channels >= 3 ? raw[q + 2] / 255.0f : r;
+					float al = channels == 4 ? raw[q + 3] / 255.0f : channels == 2 ? raw[q + 1] / 255.0f : 1.0f;
+					pixels[(m_Height - 1 - y) * m_Width + x] = new Color(r, g, bl, al);
+				}
+			}
 		}
 
 		private static bool readJpgSize(byte[] data, out int w, out int h)
