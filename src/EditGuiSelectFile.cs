@@ -160,6 +160,21 @@ public class EditGuiSelectFile : MonoBehaviour
 	static void confirm()
 	{
 		fileName = fileName.Trim();
+		// A name typed with a folder (absolute, or relative to the folder shown) moves the window
+		// to that folder.
+		string dir = Path.GetDirectoryName(fileName);
+		if (!string.IsNullOrEmpty(dir))
+		{
+			dir = Path.GetFullPath(Path.Combine(curPath, dir)).Replace('\\', '/');
+			if (!Directory.Exists(dir))
+			{
+				message = "Нет такой папки";
+				return;
+			}
+			curPath = dir;
+			fileName = Path.GetFileName(fileName);
+			updateList();
+		}
 		if (fileName.Length == 0)
 		{
 			message = "Не задано имя файла";

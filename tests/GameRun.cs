@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -23,8 +24,10 @@ public sealed class GameRun : IDisposable
 	{
 		save = saveFolder ?? Path.Combine(Path.GetTempPath(), "game_run_" + Guid.NewGuid().ToString("N"));
 		Console.SetOut(output);
-		// a new program: the ad banner's manager, made once per process, is not there yet
-		typeof(CDPBannerMgr).GetField("cdpMgr", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		// a new program: the ad banner's manager and the managers' process list, made once per
+		// process, are not there yet
+		typeof(CDPBannerMgr).GetField("cdpMgr", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		((System.Collections.ArrayList)typeof(ProcessMgr).GetField("processes", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		Program.start(options.Concat(new[] { "--save", save }).ToArray());
 	}
 
