@@ -1,58 +1,68 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net.NetworkInformation;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The services GameLoaderCom drives every frame: the ad banner of the win panel (CDPBannerMgr, its
-/// server a web folder of the test's own) and the analytics counts (Analityc), sent when the
+/// The services GameLoaderCom drives every frame, through a real win of level 1-1 played with the
+/// README's scripts (example/input/services-*.txt): the ad banner of the win panel (CDPBannerMgr,
+/// its server the folder example/input/web) and the analytics counts (Analityc), sent when the
 /// connection check succeeds.
 /// </summary>
-public class ServicesTests : IDisposable
+public class ServicesTests
 {
-	readonly string web = Path.Combine(Path.GetTempPath(), "services_web_" + Guid.NewGuid().ToString("N"));
+	// what the connection check (the replacement of the Connection plugin) finds on this machine:
+	// a network interface that is up
+	static readonly bool online = NetworkInterface.GetAllNetworkInterfaces().Any(i =>
+		i.OperationalStatus == OperationalStatus.Up && i.NetworkInterfaceType != NetworkInterfaceType.Loopback);
 
-	class CScene : IActionReceiver
+	static string repo
 	{
-		public void onAction(int action) { }
+		get
+		{
+			DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
+			while (!File.Exists(Path.Combine(dir.FullName, "Game.sln")))
+				dir = dir.Parent;
+			return dir.FullName;
+		}
 	}
 
-	// the ad server's answers: a config in the format CDPBannerMgr parses and a 300x100 opaque image;
-	// the close circle (radius 16) sits 20 pixels in from the image's top-right corner
-	public ServicesTests()
+	static string script(string name) { return File.ReadAllText(Path.Combine(repo, "example", "input", name)); }
+
+	static string web { get { return Path.Combine(repo, "example", "input", "web"); } }
+
+	static string newFolder()
 	{
-		Directory.CreateDirectory(web);
-		File.WriteAllText(Path.Combine(web, "config.txt"),
-			"banner_path=http://ads.example/adsystem/banners\nbanner_name=banner.png\nbanner_link=https://example.com/promo\n" +
-			"align_x=center\nalign_y=min\ntime_delta=0\nclose_480=280,20,16\n");
-		Texture2D image = new Texture2D(300, 100);
-		image.SetPixels(Enumerable.Repeat(Color.white, 300 * 100).ToArray());
-		File.WriteAllBytes(Path.Combine(web, "banner.png"), image.EncodeToPNG());
+		return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "services_" + Guid.NewGuid().ToString("N"))).FullName;
 	}
 
-	public void Dispose()
+	// the script loaded by the last play goes on for the given frames
+	static void go(int frames)
 	{
-		Directory.Delete(web, true);
+		Player.run(frames);
+		Assert.Empty(Player.exceptions);
 	}
 
-	// The main menu, the level's files cached beside it, and the win panel shown as CSceneLevel
-	// shows it on a win (a won level is not reachable yet).
-	static CGuiWinPanel winPanel(GameRun run)
+	// the game keeps the scene's state and the analytics counts in private fields
+	static object peek(object owner, string name)
 	{
-		for (int i = 0; i < 300 && !ScenesMgr.isReadyForStart(); i++)
-			run.wait(1);
-		run.wait(2);
-		ResourcesMgr.cacheFiles(new CSceneMenu(CSceneMenu.E_MODE.NONE).getCacheList().Union(new CSceneLevel().getCacheList()).ToArray());
-		for (int i = 0; i < 300 && !ResourcesMgr.isCacheDone(); i++)
-			run.wait(1);
-		CGuiWinPanel panel = new CGuiWinPanel();
-		panel.create(new CScene());
-		panel.setPosite(RenderMgr.getWidth() * 0.5f, 0);
-		panel.show();
-		run.wait(10);
-		return panel;
+		Type type = owner as Type ?? owner.GetType();
+		return type.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).GetValue(owner is Type ? null : owner);
+	}
+
+	static string sceneState { get { return peek(peek(typeof(ScenesMgr), "curScene"), "state").ToString(); } }
+
+	static bool bannerShown { get { return CDPBannerMgr.getBanner().isBannerShow(); } }
+
+	// Analityc's unsent count of one outcome (win, lose, refresh, skip) of level 1-1
+	static int kept(string outcome)
+	{
+		object level = ((Array)((Array)peek(typeof(Analityc), "levels")).GetValue(0)).GetValue(0);
+		return (int)peek(peek(level, outcome), "sumCount");
 	}
 
 	static int count(string text, string part)
@@ -61,94 +71,91 @@ public class ServicesTests : IDisposable
 	}
 
 	[Fact]
-	public void BannerShowsOnTheWinPanelOpensItsLinkClosesAndComesBackFromTheCache()
+	public void BannerOnTheWinPanelOpensItsLinkClosesAndComesBackFromTheCache()
+	{
+		string cache = newFolder();
+		using (GameRun run = new GameRun("--web", web))
+		{
+			// the first win panel shows the banner; a tap on it opens its link and hides it
+			run.play(script("services-banner.txt"), 590);
+			Assert.True(bannerShown);
+			go(40);
+			Assert.False(bannerShown);
+			Assert.Equal(1, count(run.printed, "OpenURL https://example.com/promo"));
+
+			// replayed and won again: the banner is back; a tap in its close circle hides it
+			go(320);
+			Assert.True(bannerShown);
+			go(40);
+			Assert.False(bannerShown);
+			Assert.Equal(1, count(run.printed, "OpenURL"));
+			foreach (string file in new[] { "banner_config.dat", "banner_image.dat" })
+				File.Copy(Path.Combine(run.save, file), Path.Combine(cache, file));
+		}
+
+		// a new game without the server, with only the cached config and image
+		using (GameRun run = new GameRun(cache, new string[0]))
+		{
+			run.play(script("services-banner.txt"), 630);
+			Assert.Equal(1, count(run.printed, "OpenURL https://example.com/promo"));
+		}
+	}
+
+	// A 404 from the ad server disables the banner and empties its cache; then, without the server,
+	// there is nothing to restore: the win panel shows no banner and a tap in its place opens nothing.
+	[Fact]
+	public void A404EmptiesTheBannerCacheAndWithoutTheServerTheWinPanelHasNone()
 	{
 		string save;
 		using (GameRun run = new GameRun("--web", web))
 		{
 			save = run.save;
-			CGuiWinPanel panel = winPanel(run);
-			// the banner slid up to the bottom centre (x 90 to 390, y 0 to 100); a tap opens the link
-			Assert.True(CDPBannerMgr.getBanner().isBannerShow());
-			run.tap(240, 50);
-			Assert.Equal(1, count(run.printed, "OpenURL https://example.com/promo"));
-			Assert.False(CDPBannerMgr.getBanner().isBannerShow());
-
-			// shown again, the close circle hides it without opening the link
-			panel.show();
 			run.wait(10);
-			Assert.True(CDPBannerMgr.getBanner().isBannerShow());
-			run.tap(370, 80);
-			Assert.False(CDPBannerMgr.getBanner().isBannerShow());
-			Assert.Equal(1, count(run.printed, "OpenURL"));
+			Assert.True(CDPBannerMgr.getBanner().isReady());
 		}
-		Assert.True(File.Exists(Path.Combine(save, "banner_config.dat")));
-		Assert.True(File.Exists(Path.Combine(save, "banner_image.dat")));
-
-		// the next run, without the server, shows the cached banner
+		using (GameRun run = new GameRun(save, new[] { "--web", newFolder() }))
+		{
+			run.wait(10);
+			Assert.False(CDPBannerMgr.getBanner().isReady());
+		}
 		using (GameRun run = new GameRun(save, new string[0]))
 		{
-			winPanel(run);
-			Assert.True(CDPBannerMgr.getBanner().isBannerShow());
-			run.tap(240, 50);
-			Assert.Contains("OpenURL https://example.com/promo", run.printed);
-		}
-	}
-
-	[Fact]
-	public void WithoutTheServerTheWinPanelShowsNoBanner()
-	{
-		using (GameRun run = new GameRun())
-		{
-			winPanel(run);
-			Assert.False(CDPBannerMgr.getBanner().isBannerShow());
-			run.tap(240, 50);
+			run.play(script("services-banner.txt"), 630);
+			Assert.Equal("WIN", sceneState);
+			Assert.False(CDPBannerMgr.getBanner().isReady());
 			Assert.DoesNotContain("OpenURL", run.printed);
 		}
 	}
 
+	// Sent only when the connection check succeeds; otherwise kept in analitycs.dat for a later send.
 	[Fact]
-	public void LevelCountsAreSavedThenSentAndCleared()
+	public void LevelCountsAreSavedSentAndCleared()
 	{
 		string save;
-		bool online;
 		using (GameRun run = new GameRun())
 		{
 			save = run.save;
-			// the main menu starts a send (a first run: the install), if the connection check succeeds
+			// the win panel sends the win of 1-1; the refresh after the replay is only counted
+			run.play(script("services-analytics.txt"), 800);
+			Assert.Equal(online, run.printed.Contains("| level_1.1 | win_count | 1"));
+			Assert.DoesNotContain("refresh_count", run.printed);
+		}
+
+		// the next start reads what analitycs.dat kept; its main menu sends it and clears it
+		using (GameRun run = new GameRun(save, new string[0]))
+		{
+			Assert.Equal(online ? 0 : 1, kept("win"));
+			Assert.Equal(1, kept("refresh"));
 			run.wait(60);
-			online = run.printed.Contains("analytics dispatch");
-			// what CSceneLevel counts: a win and two losses of level 1.3, a refresh and a skip of 2.5
-			LevelsData.setLast(0, 2);
-			Analityc.finishLevel(Analityc.E_LEVEL_END.WIN);
-			Analityc.finishLevel(Analityc.E_LEVEL_END.LOSE);
-			Analityc.finishLevel(Analityc.E_LEVEL_END.LOSE);
-			LevelsData.setLast(1, 4);
-			Analityc.finishLevel(Analityc.E_LEVEL_END.REFRESH);
-			Analityc.finishLevel(Analityc.E_LEVEL_END.SKIP);
+			Assert.Equal(online, run.printed.Contains("| level_1.1 | refresh_count | 1"));
+			Assert.DoesNotContain("win_count", run.printed);
 		}
 
-		// the next run's menu sends what analitycs.dat kept
+		// the start after that has nothing left to send
 		using (GameRun run = new GameRun(save, new string[0]))
 		{
-			run.wait(90);
-			if (!online)
-			{
-				Assert.DoesNotContain("analytics event", run.printed);
-				return;
-			}
-			Assert.Contains("| level_1.3 | win_count | 1", run.printed);
-			Assert.Contains("| level_1.3 | lose_count | 2", run.printed);
-			Assert.Contains("| level_2.5 | refresh_count | 1", run.printed);
-			Assert.Contains("| level_2.5 | skip_count | 1", run.printed);
-			Assert.Equal(0, count(run.printed, "level_1.3 | refresh"));
-			Assert.Contains("analytics dispatch 16 events", run.printed);
-		}
-
-		// sent counts were cleared: nothing more to send
-		using (GameRun run = new GameRun(save, new string[0]))
-		{
-			run.wait(90);
+			Assert.Equal(online ? 0 : 1, kept("refresh"));
+			run.wait(60);
 			Assert.DoesNotContain("analytics event", run.printed);
 		}
 	}
