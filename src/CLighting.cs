@@ -187,8 +187,13 @@ public class CLighting : CJoint, ILevelObject
 			Vector2 pigCenter = pig.getPosite() + pig.getCenter();
 			bool fromUp = pigCenter.y > getPositeY() + getCenterY();
 			bool fromRight = pigCenter.x > getPositeX() + getCenterX();
+			// A pig thrown off the beam is still on it in the frame of the throw: it is struck
+			// again only when it comes back.
+			bool away = lightingType == ObjectTypes.E_LIGHTING_TYPE.HORIZONTAL ?
+				(fromUp ? pig.getVelocity().y > 0f : pig.getVelocity().y < 0f) :
+				(fromRight ? pig.getVelocity().x > 0f : pig.getVelocity().x < 0f);
 
-			if (pig.stateLighting(fromUp, fromRight, lightingType == ObjectTypes.E_LIGHTING_TYPE.HORIZONTAL))
+			if (!away && pig.stateLighting(fromUp, fromRight, lightingType == ObjectTypes.E_LIGHTING_TYPE.HORIZONTAL))
 			{
 				Achievements.onLighting();
 			}
