@@ -8,8 +8,6 @@ using UnityEngine;
 /// </summary>
 public class CGuiButtonsPanel : CGuiPanel, IActionReceiver
 {
-	private enum E_STATE {NONE, WAIT_REFRESH, WAIT_REFRESH2, WAIT_LOSE, WAIT_LOSE2}
-
 	// frames of gui common @/level_interface.bin and gui common @/level_buttons.bin
 	private const int PLATE_FRAME = 4;
 	private const int PAUSE_UP_FRAME = 0;
@@ -25,8 +23,13 @@ public class CGuiButtonsPanel : CGuiPanel, IActionReceiver
 	/// Gap between the buttons and the screen edges, as a share of the screen width.
 	/// </summary>
 	private const float BORDER = 0.02f;
+	/// <summary>
+	/// The reload action is sent this many frames after show, so the plate is drawn first.
+	/// </summary>
+	private const int WAIT_FRAMES = 2;
 
-	private E_STATE state;
+	private int waitFrames;		// frames left until waitAction goes to the scene; 0: none waits
+	private int waitAction;
 	private IActionReceiver scene;
 	private CGuiButton pause;
 	private CGuiButton refresh;
@@ -73,7 +76,7 @@ public class CGuiButtonsPanel : CGuiPanel, IActionReceiver
 		setFrame(PLATE_FRAME);
 		ignoreCamera = true;
 
-		state = E_STATE.NONE;
+		waitFrames = 0;
 		deactivate();
 	}
 
@@ -93,24 +96,13 @@ public class CGuiButtonsPanel : CGuiPanel, IActionReceiver
 		pause.process();
 		refresh.process();
 		sight.process();
-		// The action is sent two frames later, so the plate is drawn before the level reloads.
-		if (state == E_STATE.WAIT_REFRESH)
+		if (waitFrames > 0)
 		{
-			state = E_STATE.WAIT_REFRESH2;
-		}
-		else if (state == E_STATE.WAIT_REFRESH2)
-		{
-			state = E_STATE.NONE;
-			scene.onAction(CSceneLevel.ACTION_REFRESH);
-		}
-		else if (state == E_STATE.WAIT_LOSE)
-		{
-			state = E_STATE.WAIT_LOSE2;
-		}
-		else if (state == E_STATE.WAIT_LOSE2)
-		{
-			state = E_STATE.NONE;
-			scene.onAction(CSceneLevel.ACTION_LOSE);
+			waitFrames--;
+			if (waitFrames == 0)
+			{
+				scene.onAction(waitAction);
+			}
 		}
 	}
 
@@ -142,12 +134,13 @@ public class CGuiButtonsPanel : CGuiPanel, IActionReceiver
 		}
 		if (lose)
 		{
-			state = E_STATE.WAIT_LOSE;
+			waitAction = CSceneLevel.ACTION_LOSE;
 		}
 		else
 		{
-			state = E_STATE.WAIT_REFRESH;
+			waitAction = CSceneLevel.ACTION_REFRESH;
 		}
+		waitFrames = WAIT_FRAMES;
 	}
 
 	public void enableButtons()

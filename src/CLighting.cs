@@ -207,19 +207,6 @@ public class CLighting : CJoint, ILevelObject
 		getTimer().setPositeY(getPositeY() + getMaxY() - getTimer().getMinY());
 	}
 
-	/// <summary>
-	/// The pig's circle touches the beam frame when the nearest point of the frame lies within
-	/// its radius.
-	/// </summary>
-	bool isPigCross(CPig pig)
-	{
-		Vector2 pigCenter = pig.getPosite() + pig.getCenter();
-		Vector2 nearest;
-		nearest.x = Mathf.Clamp(pigCenter.x, getPositeX() + getMinX(), getPositeX() + getMaxX());
-		nearest.y = Mathf.Clamp(pigCenter.y, getPositeY() + getMinY(), getPositeY() + getMaxY());
-		return (pigCenter - nearest).magnitude < pig.getRadius();
-	}
-
 	void switchBeam(bool on)
 	{
 		if (on)

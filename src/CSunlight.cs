@@ -141,9 +141,9 @@ public class CSunlight : CQuadSprite, ILevelObject
 	}
 
 	/// <summary>
-	/// A split, caught or held pig cannot leave the level.
+	/// A split, caught or held pig cannot leave the level (nor a trap take it).
 	/// </summary>
-	bool isPigFree(CPig pig)
+	public static bool isPigFree(CPig pig)
 	{
 		CPigContainer.E_STATE state = pig.getState();
 		return state != CPigContainer.E_STATE.WIN &&

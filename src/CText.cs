@@ -2,9 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// Text drawn with a bitmap CFont of ResourcesMgr, line by line ('\n' breaks a line). The posite
-/// is the top of the first line; x is its left end, middle or right end by the alignment. The
-/// text keeps its characters in use in the font, and is registered with ResourcesMgr, which calls
-/// updateFont after the fonts are reloaded.
+/// is the top of the first line, in screen coordinates; x is its left end, middle or right end by
+/// the alignment. The text keeps its characters in use in the font, and is registered with
+/// ResourcesMgr, which calls updateFont after the fonts are reloaded.
 /// </summary>
 public class CText : CDrawed
 {
@@ -14,10 +14,6 @@ public class CText : CDrawed
 		CENTER,
 		RIGHT
 	}
-
-	//! позиция в координатах экрана (как у CDrawedMesh.ignoreCamera)
-	public bool ignoreCamera;
-	public float alphaColor;
 
 	private string text;
 	private E_FONT fontType;
@@ -29,8 +25,6 @@ public class CText : CDrawed
 	{
 		text = "";
 		align = E_ALIGN.CENTER;
-		ignoreCamera = true;
-		alphaColor = 1;
 		fontType = E_FONT.WHITE;
 		font = findFont(fontType);
 		ResourcesMgr.regText(this);
@@ -167,7 +161,7 @@ public class CText : CDrawed
 	{
 		if (showed && text.Length > 0)
 		{
-			RenderMgr.setupMaterial(alphaColor, font.getTexture().orignTex);
+			RenderMgr.setupMaterial(1, font.getTexture().orignTex);
 
 			string[] lines = text.Split('\n');
 			for (int i = 0; i < lines.Length; i++)
@@ -182,13 +176,10 @@ public class CText : CDrawed
 				{
 					x -= calcLineWidth(lines[i]);
 				}
-				if (ignoreCamera)
-				{
-					// Screen positions are shifted the same way as in CDrawedMesh, so the text stays
-					// in place on screen.
-					x = x + (int)Camera2D.getPositeX() - Screen.width / 2;
-					y = y + (int)Camera2D.getPositeY() - Screen.height / 2;
-				}
+				// Screen positions are shifted the same way as in CDrawedMesh with ignoreCamera, so
+				// the text stays in place on screen.
+				x = x + (int)Camera2D.getPositeX() - Screen.width / 2;
+				y = y + (int)Camera2D.getPositeY() - Screen.height / 2;
 
 				for (int j = 0; j < lines[i].Length; j++)
 				{

@@ -223,6 +223,19 @@ public class CTouch : CPhysicObject2D
 		return (getWorldCircleCenter() - obj.getWorldCircleCenter()).magnitude < getWorldCircleRadius();
 	}
 
+	/// <summary>
+	/// The pig's circle (its collider radius about its centre) touches the bounds: the nearest
+	/// point of the bounds lies within the radius. Scale is not applied.
+	/// </summary>
+	public bool isPigCross(CPig pig)
+	{
+		Vector2 pigCenter = pig.getPosite() + pig.getCenter();
+		Vector2 nearest;
+		nearest.x = Mathf.Clamp(pigCenter.x, getPositeX() + getMinX(), getPositeX() + getMaxX());
+		nearest.y = Mathf.Clamp(pigCenter.y, getPositeY() + getMinY(), getPositeY() + getMaxY());
+		return (pigCenter - nearest).magnitude < pig.getRadius();
+	}
+
 	//! границы объекта в мировых координатах, с масштабом
 	private static CRect getWorldRect(CPhysicObject2D obj)
 	{

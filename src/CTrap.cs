@@ -175,7 +175,7 @@ public class CTrap : CQuadSprite, ILevelObject
 
 		if (state == E_STATE.WAIT)
 		{
-			if (LevelMgr.isPlaying() && isPigFree(pig) && isPigCross(pig))
+			if (LevelMgr.isPlaying() && CSunlight.isPigFree(pig) && isPigCross(pig))
 			{
 				if (pig.statePreBlock())
 				{
@@ -219,34 +219,5 @@ public class CTrap : CQuadSprite, ILevelObject
 				}
 			}
 		}
-	}
-
-	/// <summary>
-	/// A split, caught or held pig is not taken.
-	/// </summary>
-	bool isPigFree(CPig pig)
-	{
-		CPigContainer.E_STATE pigState = pig.getState();
-		return pigState != CPigContainer.E_STATE.WIN &&
-			pigState != CPigContainer.E_STATE.BOLETUS &&
-			pigState != CPigContainer.E_STATE.RAT_BLOCK &&
-			pigState != CPigContainer.E_STATE.RATING &&
-			pigState != CPigContainer.E_STATE.COBWEB &&
-			pigState != CPigContainer.E_STATE.TRAP &&
-			pigState != CPigContainer.E_STATE.PREBLOCK &&
-			pigState != CPigContainer.E_STATE.BLOCK;
-	}
-
-	/// <summary>
-	/// The pig's circle touches the frame when the nearest point of the frame lies within its
-	/// radius.
-	/// </summary>
-	bool isPigCross(CPig pig)
-	{
-		Vector2 pigCenter = pig.getPosite() + pig.getCenter();
-		Vector2 nearest;
-		nearest.x = Mathf.Clamp(pigCenter.x, getPositeX() + getMinX(), getPositeX() + getMaxX());
-		nearest.y = Mathf.Clamp(pigCenter.y, getPositeY() + getMinY(), getPositeY() + getMaxY());
-		return (pigCenter - nearest).magnitude < pig.getRadius();
 	}
 }

@@ -41,13 +41,9 @@ namespace UnityEngine
 
 		public FieldType GetStatic<FieldType>(string fieldName)
 		{
-			BindingFlags flags = BindingFlags.Public | BindingFlags.Static;
-			FieldInfo field = javaClass.GetField(fieldName, flags);
+			FieldInfo field = javaClass.GetField(fieldName, BindingFlags.Public | BindingFlags.Static);
 			if (field != null)
 				return fromJava<FieldType>(field.GetValue(null));
-			PropertyInfo prop = javaClass.GetProperty(fieldName, flags);
-			if (prop != null)
-				return fromJava<FieldType>(prop.GetValue(null));
 			throw new AndroidJavaException("java.lang.NoSuchFieldError: no static field with name='" + fieldName + "' in class " + javaClass.FullName);
 		}
 

@@ -7,23 +7,14 @@ namespace UnityEngine
 	public sealed class AudioClip : Object
 	{
 		private float	m_Length;
-		private int		m_Samples;
-		private int		m_Channels;
-		private int		m_Frequency;
 
-		private AudioClip(string name, int samples, int channels, int frequency)
+		private AudioClip(string name, float length)
 		{
-			this.name   = name;
-			m_Samples   = samples;
-			m_Channels  = channels;
-			m_Frequency = frequency;
-			m_Length    = frequency > 0 ? (float)samples / frequency : 0;
+			this.name = name;
+			m_Length  = length;
 		}
 
-		public float length    { get { return m_Length; } }
-		public int   samples   { get { return m_Samples; } }
-		public int   channels  { get { return m_Channels; } }
-		public int   frequency { get { return m_Frequency; } }
+		public float length { get { return m_Length; } }
 
 		/** a clip from WAV file data (RIFF/WAVE with fmt and data chunks), or null for other data */
 		internal static AudioClip fromWav(string name, byte[] data)
@@ -31,14 +22,13 @@ namespace UnityEngine
 			if (data.Length < 12 || !tag(data, 0, "RIFF") || !tag(data, 8, "WAVE"))
 				return null;
 
-			int channels = 0, frequency = 0, blockAlign = 0;
+			int frequency = 0, blockAlign = 0;
 			int pos = 12;
 			while (pos + 8 <= data.Length)
 			{
 				int size = BitConverter.ToInt32(data, pos + 4);
 				if (tag(data, pos, "fmt ") && pos + 24 <= data.Length)
 				{
-					channels   = BitConverter.ToInt16(data, pos + 10);
 					frequency  = BitConverter.ToInt32(data, pos + 12);
 					blockAlign = BitConverter.ToInt16(data, pos + 20);
 				}
@@ -48,7 +38,8 @@ namespace UnityEngine
 						return null;
 					// a short file counts only the bytes it has
 					int bytes = Math.Min(size, data.Length - pos - 8);
-					return new AudioClip(name, bytes / blockAlign, channels, frequency);
+					int samples = bytes / blockAlign;
+					return new AudioClip(name, frequency > 0 ? (float)samples / frequency : 0);
 				}
 				pos += 8 + size + (size & 1);
 			}
@@ -68,7 +59,6 @@ namespace UnityEngine
 	{
 		Auto,
 		Fixed,
-		Dynamic,
 	}
 
 	public class AudioSource : Behaviour

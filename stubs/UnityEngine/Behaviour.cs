@@ -1,6 +1,6 @@
-// Stands in for the engine: Behaviour (a component that can be switched off) and MonoBehaviour, the
-// base of the game's scripts. The player loop and SendMessage call a script's messages (Awake,
-// Start, Update, OnGUI, ...) by name, whatever their visibility.
+// Stands in for the engine: Behaviour and MonoBehaviour, the base of the game's scripts. The player
+// loop and SendMessage call a script's messages (Awake, Start, Update, OnGUI, ...) by name,
+// whatever their visibility.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -9,7 +9,6 @@ namespace UnityEngine
 {
 	public class Behaviour : Component
 	{
-		public bool		enabled = true;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -49,19 +48,19 @@ namespace UnityEngine
 			return found;
 		}
 
-		// calls the message without an argument; false if the script has no such method
-		internal bool callMessage(string methodName)
+		// calls the message without an argument, if the script has such a method
+		internal void callMessage(string methodName)
 		{
-			return callMessage(methodName, null);
+			callMessage(methodName, null);
 		}
 
-		// calls the message, with the value if the method takes one; false if the script has no
-		// such method
-		internal bool callMessage(string methodName, object value)
+		// calls the message, with the value if the method takes one, if the script has such a
+		// method
+		internal void callMessage(string methodName, object value)
 		{
 			MethodInfo[] found = findMessage(GetType(), methodName);
 			if (found.Length == 0)
-				return false;
+				return;
 
 			int wanted = value != null ? 1 : 0;
 			MethodInfo method = found[0];
@@ -85,7 +84,6 @@ namespace UnityEngine
 			{
 				Player.reportException(e.InnerException);
 			}
-			return true;
 		}
 	}
 }

@@ -1,5 +1,5 @@
 // Stands in for the engine: a camera. It holds its settings and renders nothing; the player loop
-// sends OnPostRender to the scripts on each enabled camera's game object.
+// sends OnPostRender to the scripts on each camera's game object.
 namespace UnityEngine
 {
 	public enum CameraClearFlags
@@ -15,7 +15,7 @@ namespace UnityEngine
 		public Color			backgroundColor  = new Color(0.192157f, 0.301961f, 0.474510f, 0.019608f);
 		public CameraClearFlags	clearFlags       = CameraClearFlags.Skybox;
 
-		// the first enabled camera tagged "MainCamera"
+		// the first camera tagged "MainCamera"
 		public static Camera main
 		{
 			get
@@ -27,7 +27,7 @@ namespace UnityEngine
 					foreach (Component com in go.components)
 					{
 						Camera cam = com as Camera;
-						if (cam != null && cam.enabled)
+						if (cam != null)
 							return cam;
 					}
 				}

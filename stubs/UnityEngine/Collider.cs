@@ -9,7 +9,6 @@ namespace UnityEngine
 
 		internal readonly int	id = ++lastId;	// names the pair of two colliders in Physics
 
-		public bool				enabled = true;
 		public PhysicMaterial	material;
 	}
 

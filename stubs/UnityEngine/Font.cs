@@ -4,15 +4,6 @@ namespace UnityEngine
 	public sealed class Font : Object
 	{
 		public Material		material;
-
-		public Font()
-		{
-		}
-
-		public Font(string name)
-		{
-			this.name = name;
-		}
 	}
 
 	public sealed class TextMesh : Component

@@ -1,6 +1,7 @@
 // Stands in for the engine: a game object, a named list of components with a Transform first.
-// AddComponent runs the new component's Awake at once; SendMessage finds the method by name on
-// every MonoBehaviour of the object, whatever its visibility.
+// AddComponent runs the new component's Awake at once; SendMessage (the physics' collision
+// messages) finds the method by name on every MonoBehaviour of the object, whatever its
+// visibility.
 using System;
 using System.Collections.Generic;
 
@@ -8,8 +9,7 @@ namespace UnityEngine
 {
 	public enum SendMessageOptions
 	{
-		RequireReceiver,
-		DontRequireReceiver
+		DontRequireReceiver = 1
 	}
 
 	public sealed class GameObject : Object
@@ -21,11 +21,6 @@ namespace UnityEngine
 		Transform					tm;
 
 		public string				tag   = "Untagged";
-		public int					layer = 0;
-
-		public GameObject() : this("New Game Object")
-		{
-		}
 
 		public GameObject(string name)
 		{
@@ -36,7 +31,6 @@ namespace UnityEngine
 
 		public Transform	transform { get { return tm; } }
 		public Rigidbody	rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Collider		collider  { get { return GetComponent<Collider>(); } }
 		public Renderer		renderer  { get { return GetComponent<Renderer>(); } }
 		public AudioSource	audio     { get { return GetComponent<AudioSource>(); } }
 
@@ -110,32 +104,14 @@ namespace UnityEngine
 		//--------------
 		// messages
 		//--------------
-		public void SendMessage(string methodName)
-		{
-			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			SendMessage(methodName, null, options);
-		}
-
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
-			bool received = false;
 			foreach (Component com in components.ToArray())
 			{
 				MonoBehaviour behaviour = com as MonoBehaviour;
-				if (behaviour != null && !behaviour.destroyed && behaviour.callMessage(methodName, value))
-					received = true;
+				if (behaviour != null && !behaviour.destroyed)
+					behaviour.callMessage(methodName, value);
 			}
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
 		//--------------

@@ -5,10 +5,16 @@ namespace UnityEngine
 	{
 		public static void DrawMeshNow(Mesh mesh, Vector3 position, Quaternion rotation)
 		{
-			DrawMeshNow(mesh, Matrix4x4.TRS(position, rotation, Vector3.one));
+			checkMesh(mesh);
 		}
 
 		public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix)
+		{
+			checkMesh(mesh);
+		}
+
+		// as the engine: a missing mesh is an error
+		static void checkMesh(Mesh mesh)
 		{
 			if (mesh == null)
 				throw new System.ArgumentNullException("mesh");

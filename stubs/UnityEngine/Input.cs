@@ -11,8 +11,7 @@ namespace UnityEngine
 		Began = 0,
 		Moved = 1,
 		Stationary = 2,
-		Ended = 3,
-		Canceled = 4
+		Ended = 3
 	}
 
 	public enum DeviceOrientation
@@ -24,49 +23,24 @@ namespace UnityEngine
 		LandscapeRight = 4
 	}
 
+	// the keys the game reads, and Backspace and Return for typing
 	public enum KeyCode
 	{
-		None = 0,
 		Backspace = 8,
 		Return = 13,
 		Escape = 27,
-		Alpha0 = 48,
 		Alpha1 = 49,
 		Alpha2 = 50,
-		Alpha3 = 51,
-		Alpha4 = 52,
-		Alpha5 = 53,
-		Alpha6 = 54,
-		Alpha7 = 55,
-		Alpha8 = 56,
-		Alpha9 = 57,
 		Delete = 127,
-		Keypad0 = 256,
 		Keypad1 = 257,
 		Keypad2 = 258,
-		Keypad3 = 259,
-		Keypad4 = 260,
-		Keypad5 = 261,
-		Keypad6 = 262,
-		Keypad7 = 263,
-		Keypad8 = 264,
-		Keypad9 = 265,
 		UpArrow = 273,
 		DownArrow = 274,
 		RightArrow = 275,
 		LeftArrow = 276,
-		F1 = 282,
 		F2 = 283,
-		F3 = 284,
-		F4 = 285,
-		F5 = 286,
-		F6 = 287,
-		F7 = 288,
 		F8 = 289,
 		F9 = 290,
-		F10 = 291,
-		F11 = 292,
-		F12 = 293,
 		Mouse0 = 323,
 		Mouse1 = 324,
 		Mouse2 = 325
@@ -76,13 +50,10 @@ namespace UnityEngine
 	{
 		internal int		finger;
 		internal Vector2	pos;
-		internal Vector2	delta;
 		internal TouchPhase	touchPhase;
 
-		public int			fingerId      { get { return finger; } }
-		public Vector2		position      { get { return pos; } }
-		public Vector2		deltaPosition { get { return delta; } }
-		public TouchPhase	phase         { get { return touchPhase; } }
+		public Vector2		position { get { return pos; } }
+		public TouchPhase	phase    { get { return touchPhase; } }
 	}
 
 	public static class Input
@@ -105,13 +76,11 @@ namespace UnityEngine
 		//--------------
 		public static Touch[] touches { get { return touchList.ToArray(); } }
 		public static int touchCount { get { return touchList.Count; } }
-		public static Touch GetTouch(int index) { return touchList[index]; }
 
 		//--------------
 		// mouse
 		//--------------
 		public static Vector3 mousePosition { get { return mousePos; } }
-		public static bool GetMouseButton(int button) { return mouseHeld[button]; }
 		public static bool GetMouseButtonDown(int button) { return mouseDown[button]; }
 		public static bool GetMouseButtonUp(int button) { return mouseUp[button]; }
 
@@ -206,13 +175,12 @@ namespace UnityEngine
 			for (int i = touchList.Count - 1; i >= 0; i--)
 			{
 				Touch t = touchList[i];
-				if (t.touchPhase == TouchPhase.Ended || t.touchPhase == TouchPhase.Canceled)
+				if (t.touchPhase == TouchPhase.Ended)
 				{
 					touchList.RemoveAt(i);
 					continue;
 				}
 				t.touchPhase = TouchPhase.Stationary;
-				t.delta = Vector2.zero;
 				touchList[i] = t;
 			}
 		}
@@ -230,7 +198,6 @@ namespace UnityEngine
 			Touch t = new Touch();
 			t.finger = finger;
 			t.pos = position;
-			t.delta = Vector2.zero;
 			t.touchPhase = TouchPhase.Began;
 
 			int i = findTouch(finger);
@@ -247,7 +214,6 @@ namespace UnityEngine
 				return;
 
 			Touch t = touchList[i];
-			t.delta += position - t.pos;
 			t.pos = position;
 			if (t.touchPhase == TouchPhase.Stationary)
 				t.touchPhase = TouchPhase.Moved;
@@ -261,7 +227,6 @@ namespace UnityEngine
 				return;
 
 			Touch t = touchList[i];
-			t.delta += position - t.pos;
 			t.pos = position;
 			t.touchPhase = TouchPhase.Ended;
 			touchList[i] = t;

@@ -1,5 +1,5 @@
 // Stands in for the engine's physics: the hinge joint. A body that is not kinematic and has a hinge
-// turns about the anchor (the body's own pivot point by default) at motor.targetVelocity degrees
+// turns about its own pivot point at motor.targetVelocity degrees
 // per second while useMotor is on (a positive speed turns the way a positive angle about the axis
 // does); it is pinned there and contacts do not push it.
 namespace UnityEngine
@@ -14,7 +14,6 @@ namespace UnityEngine
 	public class Joint : Component
 	{
 		public Rigidbody	connectedBody;	// the pair of the two bodies never collides
-		public Vector3		anchor = Vector3.zero;
 		public Vector3		axis   = Vector3.right;
 	}
 

@@ -14,14 +14,6 @@ namespace UnityEngine
 			this.name   = "";
 		}
 
-		public Material(Material source)
-		{
-			this.shader      = source.shader;
-			this.color       = source.color;
-			this.mainTexture = source.mainTexture;
-			this.name        = source.name;
-		}
-
 		/** makes the pass current for GL and Graphics.DrawMeshNow: there is nothing to set up */
 		public bool SetPass(int pass)
 		{

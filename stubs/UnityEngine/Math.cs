@@ -10,14 +10,7 @@ namespace UnityEngine
 
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 
-		public float this[int index]
-		{
-			get { switch (index) { case 0: return x; case 1: return y; default: throw new IndexOutOfRangeException("Invalid Vector2 index!"); } }
-			set { switch (index) { case 0: x = value; break; case 1: y = value; break; default: throw new IndexOutOfRangeException("Invalid Vector2 index!"); } }
-		}
-
 		public static Vector2 zero  { get { return new Vector2(0, 0); } }
-		public static Vector2 one   { get { return new Vector2(1, 1); } }
 		public static Vector2 up    { get { return new Vector2(0, 1); } }
 		public static Vector2 right { get { return new Vector2(1, 0); } }
 
@@ -39,19 +32,16 @@ namespace UnityEngine
 		}
 
 		public static float Dot(Vector2 a, Vector2 b)      { return a.x * b.x + a.y * b.y; }
-		public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
 		public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
 		{
 			t = Mathf.Clamp01(t);
 			return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
 		}
-		public static Vector2 Scale(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
 
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
 		public static Vector2 operator -(Vector2 a)            { return new Vector2(-a.x, -a.y); }
 		public static Vector2 operator *(Vector2 a, float d)   { return new Vector2(a.x * d, a.y * d); }
-		public static Vector2 operator *(float d, Vector2 a)   { return new Vector2(a.x * d, a.y * d); }
 		public static Vector2 operator /(Vector2 a, float d)   { return new Vector2(a.x / d, a.y / d); }
 		public static bool operator ==(Vector2 a, Vector2 b)   { return (a - b).sqrMagnitude < 9.99999944E-11f; }
 		public static bool operator !=(Vector2 a, Vector2 b)   { return !(a == b); }
@@ -78,23 +68,13 @@ namespace UnityEngine
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 		public Vector3(float x, float y)          { this.x = x; this.y = y; this.z = 0; }
 
-		public float this[int index]
-		{
-			get { switch (index) { case 0: return x; case 1: return y; case 2: return z; default: throw new IndexOutOfRangeException("Invalid Vector3 index!"); } }
-			set { switch (index) { case 0: x = value; break; case 1: y = value; break; case 2: z = value; break; default: throw new IndexOutOfRangeException("Invalid Vector3 index!"); } }
-		}
-
 		public static Vector3 zero    { get { return new Vector3(0, 0, 0); } }
 		public static Vector3 one     { get { return new Vector3(1, 1, 1); } }
 		public static Vector3 up      { get { return new Vector3(0, 1, 0); } }
-		public static Vector3 down    { get { return new Vector3(0, -1, 0); } }
 		public static Vector3 right   { get { return new Vector3(1, 0, 0); } }
-		public static Vector3 left    { get { return new Vector3(-1, 0, 0); } }
 		public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
-		public static Vector3 back    { get { return new Vector3(0, 0, -1); } }
 
 		public float magnitude    { get { return Mathf.Sqrt(x * x + y * y + z * z); } }
-		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 
 		public Vector3 normalized
 		{
@@ -110,29 +90,13 @@ namespace UnityEngine
 				this = zero;
 		}
 
-		public static float Dot(Vector3 a, Vector3 b)      { return a.x * b.x + a.y * b.y + a.z * b.z; }
-		public static Vector3 Cross(Vector3 a, Vector3 b)
-		{
-			return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-		}
-		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-		}
-		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 		public static Vector3 Min(Vector3 a, Vector3 b)   { return new Vector3(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y), Mathf.Min(a.z, b.z)); }
 		public static Vector3 Max(Vector3 a, Vector3 b)   { return new Vector3(Mathf.Max(a.x, b.x), Mathf.Max(a.y, b.y), Mathf.Max(a.z, b.z)); }
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-		public static Vector3 operator -(Vector3 a)            { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float d)   { return new Vector3(a.x * d, a.y * d, a.z * d); }
-		public static Vector3 operator *(float d, Vector3 a)   { return new Vector3(a.x * d, a.y * d, a.z * d); }
 		public static Vector3 operator /(Vector3 a, float d)   { return new Vector3(a.x / d, a.y / d, a.z / d); }
-		public static bool operator ==(Vector3 a, Vector3 b)   { return (a - b).sqrMagnitude < 9.99999944E-11f; }
-		public static bool operator !=(Vector3 a, Vector3 b)   { return !(a == b); }
 
 		public override bool Equals(object other)
 		{
@@ -142,23 +106,6 @@ namespace UnityEngine
 		}
 		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
 		public override string ToString() { return String.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
-	}
-
-	public struct Vector4
-	{
-		public float x;
-		public float y;
-		public float z;
-		public float w;
-
-		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-
-		public static Vector4 zero { get { return new Vector4(0, 0, 0, 0); } }
-
-		public static implicit operator Vector4(Vector3 v) { return new Vector4(v.x, v.y, v.z, 0); }
-		public static implicit operator Vector3(Vector4 v) { return new Vector3(v.x, v.y, v.z); }
-
-		public override string ToString() { return String.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
 	}
 
 	public struct Quaternion
@@ -197,63 +144,6 @@ namespace UnityEngine
 			angle *= Mathf.Rad2Deg;
 		}
 
-		/** Unity's order: z, then x, then y (degrees) */
-		public static Quaternion Euler(float x, float y, float z)
-		{
-			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
-		}
-		public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
-
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				// rotation matrix entries of the normalized quaternion
-				float n = (float)Math.Sqrt(x * x + y * y + z * z + w * w);
-				float qx = x / n, qy = y / n, qz = z / n, qw = w / n;
-				float m12 = 2 * (qy * qz - qx * qw);
-				float ex, ey, ez;
-				if (m12 < 0.999999f && m12 > -0.999999f)
-				{
-					ex = (float)Math.Asin(-m12);
-					ey = (float)Math.Atan2(2 * (qx * qz + qy * qw), 1 - 2 * (qx * qx + qy * qy));
-					ez = (float)Math.Atan2(2 * (qx * qy + qz * qw), 1 - 2 * (qx * qx + qz * qz));
-				}
-				else
-				{
-					// gimbal lock: put all of the y/z turn into y
-					ex = m12 < 0 ? Mathf.PI * 0.5f : -Mathf.PI * 0.5f;
-					ey = (float)Math.Atan2(-2 * (qx * qz - qy * qw), 1 - 2 * (qy * qy + qz * qz));
-					ez = 0;
-				}
-				return new Vector3(wrap(ex * Mathf.Rad2Deg), wrap(ey * Mathf.Rad2Deg), wrap(ez * Mathf.Rad2Deg));
-			}
-			set { this = Euler(value); }
-		}
-
-		private static float wrap(float deg)
-		{
-			deg = deg % 360.0f + 0.0f;	// + 0 turns -0 into 0
-			return deg < 0 ? deg + 360.0f : deg;
-		}
-
-		public static Quaternion Inverse(Quaternion q)
-		{
-			float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
-			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
-		}
-
-		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
-
-		public static Quaternion operator *(Quaternion a, Quaternion b)
-		{
-			return new Quaternion(
-				a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
-				a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
-				a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
-				a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
-		}
-
 		public static Vector3 operator *(Quaternion q, Vector3 v)
 		{
 			float x2 = q.x * 2, y2 = q.y * 2, z2 = q.z * 2;
@@ -265,9 +155,6 @@ namespace UnityEngine
 				(xy + wz) * v.x + (1 - (xx + zz)) * v.y + (yz - wx) * v.z,
 				(xz - wy) * v.x + (yz + wx) * v.y + (1 - (xx + yy)) * v.z);
 		}
-
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
 
 		public override bool Equals(object other)
 		{
@@ -319,18 +206,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Matrix4x4 zero { get { return new Matrix4x4(); } }
-
-		public static Matrix4x4 identity
-		{
-			get
-			{
-				Matrix4x4 m = new Matrix4x4();
-				m.m00 = m.m11 = m.m22 = m.m33 = 1;
-				return m;
-			}
-		}
-
 		/** translation, rotation and scale: T * R * S */
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
 		{
@@ -350,41 +225,6 @@ namespace UnityEngine
 			Matrix4x4 m = new Matrix4x4();
 			m.m00 = s.x; m.m11 = s.y; m.m22 = s.z; m.m33 = 1;
 			return m;
-		}
-
-		public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
-		{
-			Matrix4x4 m = identity;
-			m.m00 = 2.0f / (right - left);
-			m.m11 = 2.0f / (top - bottom);
-			m.m22 = -2.0f / (zFar - zNear);
-			m.m03 = -(right + left) / (right - left);
-			m.m13 = -(top + bottom) / (top - bottom);
-			m.m23 = -(zFar + zNear) / (zFar - zNear);
-			return m;
-		}
-
-		public Vector3 MultiplyPoint(Vector3 v)
-		{
-			Vector3 r = MultiplyPoint3x4(v);
-			float w = m30 * v.x + m31 * v.y + m32 * v.z + m33;
-			return r / w;
-		}
-
-		public Vector3 MultiplyPoint3x4(Vector3 v)
-		{
-			return new Vector3(
-				m00 * v.x + m01 * v.y + m02 * v.z + m03,
-				m10 * v.x + m11 * v.y + m12 * v.z + m13,
-				m20 * v.x + m21 * v.y + m22 * v.z + m23);
-		}
-
-		public Vector3 MultiplyVector(Vector3 v)
-		{
-			return new Vector3(
-				m00 * v.x + m01 * v.y + m02 * v.z,
-				m10 * v.x + m11 * v.y + m12 * v.z,
-				m20 * v.x + m21 * v.y + m22 * v.z);
 		}
 
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
@@ -407,30 +247,17 @@ namespace UnityEngine
 	{
 		public const float PI       = (float)Math.PI;
 		public const float Infinity = float.PositiveInfinity;
-		public const float NegativeInfinity = float.NegativeInfinity;
 		public const float Deg2Rad  = (float)(Math.PI / 180.0);
 		public const float Rad2Deg  = (float)(180.0 / Math.PI);
-		public static readonly float Epsilon = float.Epsilon;
 
 		public static float Abs(float f)          { return Math.Abs(f); }
-		public static int   Abs(int v)            { return Math.Abs(v); }
 		public static float Max(float a, float b) { return a > b ? a : b; }
-		public static int   Max(int a, int b)     { return a > b ? a : b; }
 		public static float Min(float a, float b) { return a < b ? a : b; }
-		public static int   Min(int a, int b)     { return a < b ? a : b; }
 		public static float Sin(float f)          { return (float)Math.Sin(f); }
 		public static float Cos(float f)          { return (float)Math.Cos(f); }
-		public static float Tan(float f)          { return (float)Math.Tan(f); }
-		public static float Asin(float f)         { return (float)Math.Asin(f); }
-		public static float Acos(float f)         { return (float)Math.Acos(f); }
-		public static float Atan(float f)         { return (float)Math.Atan(f); }
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
 		public static float Sqrt(float f)         { return (float)Math.Sqrt(f); }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
-		public static float Floor(float f)        { return (float)Math.Floor(f); }
-		public static float Ceil(float f)         { return (float)Math.Ceiling(f); }
-		public static float Round(float f)        { return (float)Math.Round(f); }
-		public static int   FloorToInt(float f)   { return (int)Math.Floor(f); }
 		public static int   CeilToInt(float f)    { return (int)Math.Ceiling(f); }
 		public static int   RoundToInt(float f)   { return (int)Math.Round(f); }
 		public static float Sign(float f)         { return f >= 0.0f ? 1.0f : -1.0f; }
@@ -465,25 +292,7 @@ namespace UnityEngine
 		public float a;
 
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public Color(float r, float g, float b)          { this.r = r; this.g = g; this.b = b; this.a = 1.0f; }
 
-		public static Color white   { get { return new Color(1, 1, 1, 1); } }
-		public static Color black   { get { return new Color(0, 0, 0, 1); } }
-		public static Color clear   { get { return new Color(0, 0, 0, 0); } }
-		public static Color red     { get { return new Color(1, 0, 0, 1); } }
-		public static Color green   { get { return new Color(0, 1, 0, 1); } }
-		public static Color blue    { get { return new Color(0, 0, 1, 1); } }
-		public static Color yellow  { get { return new Color(1, 0.9215686f, 0.01568628f, 1); } }
-		public static Color gray    { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
-
-		public static Color Lerp(Color a, Color b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-		}
-
-		public static Color operator *(Color a, Color b) { return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a); }
-		public static Color operator *(Color a, float f) { return new Color(a.r * f, a.g * f, a.b * f, a.a * f); }
 		public static bool operator ==(Color a, Color b)
 		{
 			float dr = a.r - b.r, dg = a.g - b.g, db = a.b - b.b, da = a.a - b.a;
@@ -513,26 +322,17 @@ namespace UnityEngine
 			this.x = left; this.y = top; this.width = width; this.height = height;
 		}
 
-		public float xMin { get { return x; } set { float xMax = this.xMax; x = value; width = xMax - x; } }
-		public float yMin { get { return y; } set { float yMax = this.yMax; y = value; height = yMax - y; } }
-		public float xMax { get { return x + width; } set { width = value - x; } }
-		public float yMax { get { return y + height; } set { height = value - y; } }
-
-		public Vector2 center { get { return new Vector2(x + width / 2f, y + height / 2f); } }
-
 		public bool Contains(Vector2 point)
 		{
-			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+			return point.x >= x && point.x < x + width && point.y >= y && point.y < y + height;
 		}
-		public bool Contains(Vector3 point)
+
+		public override bool Equals(object other)
 		{
-			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+			if (!(other is Rect)) return false;
+			Rect r = (Rect)other;
+			return x == r.x && y == r.y && width == r.width && height == r.height;
 		}
-
-		public static bool operator ==(Rect a, Rect b) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
-		public static bool operator !=(Rect a, Rect b) { return !(a == b); }
-
-		public override bool Equals(object other) { return other is Rect && this == (Rect)other; }
 		public override int GetHashCode() { return x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1); }
 		public override string ToString() { return String.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
 	}
@@ -550,7 +350,6 @@ namespace UnityEngine
 
 		public Vector3 center  { get { return m_Center; } set { m_Center = value; } }
 		public Vector3 size    { get { return m_Extents * 2.0f; } set { m_Extents = value * 0.5f; } }
-		public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
 		public Vector3 min     { get { return m_Center - m_Extents; } set { SetMinMax(value, max); } }
 		public Vector3 max     { get { return m_Center + m_Extents; } set { SetMinMax(min, value); } }
 
@@ -563,12 +362,6 @@ namespace UnityEngine
 		public void Encapsulate(Vector3 point)
 		{
 			SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-		}
-
-		public bool Contains(Vector3 point)
-		{
-			Vector3 lo = min, hi = max;
-			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
 		}
 
 		public override string ToString() { return String.Format("Center: {0}, Extents: {1}", m_Center, m_Extents); }

@@ -5,7 +5,6 @@ namespace UnityEngine
 	public sealed class Mesh : Object
 	{
 		private Vector3[]	m_Vertices  = new Vector3[0];
-		private Vector3[]	m_Normals   = new Vector3[0];
 		private Vector2[]	m_Uv        = new Vector2[0];
 		private int[]		m_Triangles = new int[0];
 		private Bounds		m_Bounds;
@@ -18,12 +17,6 @@ namespace UnityEngine
 		{
 			get { return (Vector3[])m_Vertices.Clone(); }
 			set { m_Vertices = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
-		}
-
-		public Vector3[] normals
-		{
-			get { return (Vector3[])m_Normals.Clone(); }
-			set { m_Normals = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
 		}
 
 		public Vector2[] uv
@@ -43,8 +36,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int vertexCount { get { return m_Vertices.Length; } }
-
 		public Bounds bounds
 		{
 			get { return m_Bounds; }
@@ -54,7 +45,6 @@ namespace UnityEngine
 		public void Clear()
 		{
 			m_Vertices  = new Vector3[0];
-			m_Normals   = new Vector3[0];
 			m_Uv        = new Vector2[0];
 			m_Triangles = new int[0];
 			m_Bounds    = new Bounds();
@@ -73,21 +63,9 @@ namespace UnityEngine
 			m_Bounds = b;
 		}
 
-		/** each vertex gets the normalized sum of the normals of the triangles that use it */
+		/** normals only light a drawn mesh, and nothing is drawn */
 		public void RecalculateNormals()
 		{
-			Vector3[] n = new Vector3[m_Vertices.Length];
-			for (int i = 0; i + 2 < m_Triangles.Length; i += 3)
-			{
-				int a = m_Triangles[i], b = m_Triangles[i + 1], c = m_Triangles[i + 2];
-				Vector3 face = Vector3.Cross(m_Vertices[b] - m_Vertices[a], m_Vertices[c] - m_Vertices[a]).normalized;
-				n[a] += face;
-				n[b] += face;
-				n[c] += face;
-			}
-			for (int i = 0; i < n.Length; i++)
-				n[i].Normalize();
-			m_Normals = n;
 		}
 	}
 }

@@ -113,7 +113,6 @@ namespace UnityEngine
 
 		public static bool operator ==(Object x, Object y) { return compare(x, y); }
 		public static bool operator !=(Object x, Object y) { return !compare(x, y); }
-		public static implicit operator bool(Object exists) { return !compare(exists, null); }
 
 		public override bool Equals(object other)
 		{

@@ -7,12 +7,13 @@
 // - Shapes: circles, oriented boxes and segments (see Collider.cs), found by scanning
 //   GameObject.all at every sub-step and for every ray cast, so new colliders count at once.
 // - Each step is cut into sub-steps of at most 1/240 s and at most 4 units of travel: gravity,
-//   drag, then contacts (restitution above the bounce threshold, static or dynamic friction, by
-//   impulses; the two materials combined as the engine does), then the move and the push apart.
+//   angular drag, then contacts (restitution above the bounce threshold, static or dynamic
+//   friction, by impulses; the two materials combined as the engine does), then the move and the
+//   push apart.
 // - After each sub-step OnCollisionEnter goes to both objects of a pair that started touching and
 //   OnCollisionExit to both of a pair that came apart; a pair with no dynamic body, a body with
-//   detectCollisions off, a disabled collider or an ignored pair has no contact and no message,
-//   and a touching pair that turns into one (or loses a collider) ends without OnCollisionExit.
+//   detectCollisions off or an ignored pair has no contact and no message, and a touching pair
+//   that turns into one (or loses a collider) ends without OnCollisionExit.
 using System;
 using System.Collections.Generic;
 
@@ -36,8 +37,6 @@ namespace UnityEngine
 
 	public struct RaycastHit
 	{
-		public Vector3		point;
-		public Vector3		normal;
 		public float		distance;
 		public Collider		collider;
 	}
@@ -121,25 +120,11 @@ namespace UnityEngine
 		//--------------
 		public static void IgnoreCollision(Collider collider1, Collider collider2)
 		{
-			IgnoreCollision(collider1, collider2, true);
+			ignoredPairs.Add(pairKey(collider1, collider2));
 		}
 
-		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore)
-		{
-			if (ignore)
-				ignoredPairs.Add(pairKey(collider1, collider2));
-			else
-				ignoredPairs.Remove(pairKey(collider1, collider2));
-		}
-
+		// every collider the ray enters, nearest first; a collider that holds the origin is not hit
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction)
-		{
-			return RaycastAll(origin, direction, Mathf.Infinity);
-		}
-
-		// every enabled collider the ray enters within distance, nearest first; a collider that
-		// holds the origin is not hit
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance)
 		{
 			List<RaycastHit> hits = new List<RaycastHit>();
 			Vector2 o = new Vector2(origin.x, origin.y);
@@ -153,13 +138,10 @@ namespace UnityEngine
 			foreach (Shape s in shapes)
 			{
 				float t;
-				Vector2 normal;
-				if (raycast(s, o, d, out t, out normal) && t <= distance)
+				if (raycast(s, o, d, out t))
 				{
 					RaycastHit hit = new RaycastHit();
 					hit.distance = t;
-					hit.point    = new Vector3(o.x + d.x * t, o.y + d.y * t, origin.z);
-					hit.normal   = new Vector3(normal.x, normal.y, 0);
 					hit.collider = s.col;
 					hits.Add(hit);
 				}
@@ -205,15 +187,14 @@ namespace UnityEngine
 			List<Body> bodies = new List<Body>();
 			collect(shapes, bodies);
 
-			// gravity and drag
+			// gravity and angular drag
 			Vector2 g = new Vector2(gravity.x, gravity.y);
 			foreach (Body b in bodies)
 			{
 				if (!b.dynamic || b.hinged)
 					continue;
-				if (!b.rb.IsSleeping() && b.rb.useGravity)
+				if (!b.rb.IsSleeping())
 					b.v += g * h;
-				b.v = b.v * (1.0f / (1.0f + b.rb.drag * h));
 				b.w = Mathf.Clamp(b.w / (1.0f + b.rb.angularDrag * h), -MAX_ANGULAR_VELOCITY, MAX_ANGULAR_VELOCITY);
 			}
 
@@ -252,10 +233,6 @@ namespace UnityEngine
 			{
 				if (b.dynamic && !b.hinged)
 				{
-					if ((b.rb.constraints & RigidbodyConstraints.FreezePositionX) != 0)
-						b.v.x = 0;
-					if ((b.rb.constraints & RigidbodyConstraints.FreezePositionY) != 0)
-						b.v.y = 0;
 					if (b.rb.IsSleeping() && (b.v.magnitude > 0 || b.w != 0))
 						b.rb.WakeUp();
 					b.move = b.v * h;
@@ -273,7 +250,7 @@ namespace UnityEngine
 			sendMessages(shapes, contacts, contactOf);
 		}
 
-		// shapes of the enabled colliders of every live game object, with their bodies
+		// shapes of the colliders of every live game object, with their bodies
 		static void collect(List<Shape> shapes, List<Body> bodies)
 		{
 			foreach (GameObject go in GameObject.all)
@@ -300,8 +277,6 @@ namespace UnityEngine
 				int first = shapes.Count;
 				foreach (Collider col in cols)
 				{
-					if (!col.enabled)
-						continue;
 					Shape s = makeShape(col, body);
 					if (s != null)
 						shapes.Add(s);
@@ -324,8 +299,8 @@ namespace UnityEngine
 				}
 				if (body.hinged)
 				{
-					// pinned at the anchor, turned by the motor
-					body.com = body.posite + rotate(new Vector2(body.hinge.anchor.x * body.scale.x, body.hinge.anchor.y * body.scale.y), body.angle);
+					// pinned at its own pivot, turned by the motor
+					body.com = body.posite;
 					body.v = Vector2.zero;
 					if (body.hinge.useMotor)
 						body.w = body.hinge.motor.targetVelocity * Mathf.Deg2Rad * (body.hinge.axis.z >= 0 ? 1 : -1);
@@ -339,7 +314,7 @@ namespace UnityEngine
 						Shape s = shapes[first];
 						inertia = s.circle ? 0.4f * rb.mass * s.r * s.r : rb.mass * (s.h.x * s.h.x + s.h.y * s.h.y) / 3.0f;
 					}
-					if (inertia > 0 && (rb.constraints & RigidbodyConstraints.FreezeRotationZ) == 0)
+					if (inertia > 0)
 						body.invInertia = 1.0f / inertia;
 					else
 						body.w = 0;
@@ -754,11 +729,10 @@ namespace UnityEngine
 			return m;
 		}
 
-		// where the ray o + d t enters the shape (t >= 0), and that side's normal
-		static bool raycast(Shape s, Vector2 o, Vector2 d, out float t, out Vector2 normal)
+		// where the ray o + d t enters the shape (t >= 0)
+		static bool raycast(Shape s, Vector2 o, Vector2 d, out float t)
 		{
 			t = 0;
-			normal = Vector2.zero;
 			Vector2 f = o - s.c;
 			if (s.circle)
 			{
@@ -769,7 +743,6 @@ namespace UnityEngine
 				if (disc < 0 || b > 0)
 					return false;
 				t = -b - Mathf.Sqrt(disc);
-				normal = (f + d * t) / s.r;
 				return true;
 			}
 
@@ -781,7 +754,6 @@ namespace UnityEngine
 			for (int i = 0; i < 2; i++)
 			{
 				float p = i == 0 ? lo.x : lo.y, q = i == 0 ? ld.x : ld.y, e = i == 0 ? s.h.x : s.h.y;
-				Vector2 axis = i == 0 ? s.ax : s.ay;
 				if (q == 0)
 				{
 					if (Mathf.Abs(p) > e)
@@ -789,20 +761,8 @@ namespace UnityEngine
 					continue;
 				}
 				float t0 = (-e - p) / q, t1 = (e - p) / q;
-				Vector2 side = -axis;
-				if (t0 > t1)
-				{
-					float swap = t0;
-					t0 = t1;
-					t1 = swap;
-					side = axis;
-				}
-				if (t0 > enter)
-				{
-					enter = t0;
-					normal = side;
-				}
-				leave = Mathf.Min(leave, t1);
+				enter = Mathf.Max(enter, Mathf.Min(t0, t1));
+				leave = Mathf.Min(leave, Mathf.Max(t0, t1));
 			}
 			if (enter > leave || enter < 0)
 				return false;

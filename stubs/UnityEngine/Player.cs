@@ -74,8 +74,6 @@ namespace UnityEngine
 		public static int frameCount { get { return frames; } }
 		// Application.Quit or a quit event came; run() stops
 		public static bool quitRequested { get { return quitAsked; } }
-		// the application is paused (between a pause and a resume event)
-		public static bool paused { get { return isPaused; } }
 		// exceptions thrown by the game's messages since reset (also printed to stderr); the loop
 		// goes on after them, as the engine does
 		public static readonly List<Exception>	exceptions = new List<Exception>();
@@ -241,7 +239,7 @@ namespace UnityEngine
 			if (quitDone)
 				return;
 			quitDone = true;
-			foreach (MonoBehaviour behaviour in behaviours())
+			foreach (MonoBehaviour behaviour in inScene<MonoBehaviour>())
 				if (!behaviour.destroyed)
 					behaviour.callMessage("OnApplicationQuit");
 		}
@@ -348,9 +346,9 @@ namespace UnityEngine
 			callAll("Update");
 			callAll("LateUpdate");
 
-			foreach (Camera cam in cameras())
+			foreach (Camera cam in inScene<Camera>())
 			{
-				if (cam.destroyed || !cam.enabled)
+				if (cam.destroyed)
 					continue;
 				foreach (Component com in cam.gameObject.components.ToArray())
 				{
@@ -371,48 +369,36 @@ namespace UnityEngine
 		//--------------
 		// scripts
 		//--------------
-		// every script of the scene, in the order of their objects
-		static List<MonoBehaviour> behaviours()
+		// every component of the type in the scene (the scripts, the cameras), in the order of
+		// their objects
+		static List<T> inScene<T>() where T : Component
 		{
-			List<MonoBehaviour> list = new List<MonoBehaviour>();
+			List<T> list = new List<T>();
 			foreach (GameObject go in GameObject.all)
 				foreach (Component com in go.components)
 				{
-					MonoBehaviour behaviour = com as MonoBehaviour;
-					if (behaviour != null)
-						list.Add(behaviour);
-				}
-			return list;
-		}
-
-		static List<Camera> cameras()
-		{
-			List<Camera> list = new List<Camera>();
-			foreach (GameObject go in GameObject.all)
-				foreach (Component com in go.components)
-				{
-					Camera cam = com as Camera;
-					if (cam != null)
-						list.Add(cam);
+					T found = com as T;
+					if (found != null)
+						list.Add(found);
 				}
 			return list;
 		}
 
 		static bool isRunning(MonoBehaviour behaviour)
 		{
-			return !behaviour.destroyed && behaviour.enabled && behaviour.started;
+			return !behaviour.destroyed && behaviour.started;
 		}
 
-		// Start for the enabled scripts that have not started (and for those their Start adds)
+		// Start for the scripts that have not started (and for those their Start adds)
 		static void startNew()
 		{
 			bool any = true;
 			while (any)
 			{
 				any = false;
-				foreach (MonoBehaviour behaviour in behaviours())
+				foreach (MonoBehaviour behaviour in inScene<MonoBehaviour>())
 				{
-					if (behaviour.destroyed || !behaviour.enabled || behaviour.started)
+					if (behaviour.destroyed || behaviour.started)
 						continue;
 					behaviour.started = true;
 					any = true;
@@ -424,14 +410,14 @@ namespace UnityEngine
 		// the message to every running script; those added meanwhile wait for the next frame
 		static void callAll(string methodName)
 		{
-			foreach (MonoBehaviour behaviour in behaviours())
+			foreach (MonoBehaviour behaviour in inScene<MonoBehaviour>())
 				if (isRunning(behaviour))
 					behaviour.callMessage(methodName);
 		}
 
 		static void sendToAll(string methodName, object value)
 		{
-			foreach (MonoBehaviour behaviour in behaviours())
+			foreach (MonoBehaviour behaviour in inScene<MonoBehaviour>())
 				if (!behaviour.destroyed)
 					behaviour.callMessage(methodName, value);
 		}

@@ -24,15 +24,5 @@ namespace UnityEngine
 		{
 			return min + (float)generator.NextDouble() * (max - min);
 		}
-
-		// min..max-1 (max excluded)
-		public static int Range(int min, int max)
-		{
-			if (min == max)
-				return min;
-			if (min > max)
-				return generator.Next(max + 1, min + 1);
-			return generator.Next(min, max);
-		}
 	}
 }

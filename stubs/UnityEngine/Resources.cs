@@ -9,16 +9,6 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public class YieldInstruction
-	{
-	}
-
-	public class AsyncOperation : YieldInstruction
-	{
-		public bool		isDone   { get { return true; } }
-		public float	progress { get { return 1; } }
-	}
-
 	public static class Resources
 	{
 		/** the Assets/Resources folder; set by the host */
@@ -26,11 +16,6 @@ namespace UnityEngine
 
 		// one instance per asset, as Unity hands out the same object on each load
 		static Dictionary<string, Object>	loaded = new Dictionary<string, Object>();
-
-		public static Object Load(string path)
-		{
-			return Load(path, typeof(Object));
-		}
 
 		/** the asset at path (no extension) of the given type, or null */
 		public static Object Load(string path, Type systemTypeInstance)
@@ -65,9 +50,8 @@ namespace UnityEngine
 		}
 
 		/** every asset stays loaded: there is nothing to free */
-		public static AsyncOperation UnloadUnusedAssets()
+		public static void UnloadUnusedAssets()
 		{
-			return new AsyncOperation();
 		}
 
 		private static Object makeAsset(string name, byte[] data)

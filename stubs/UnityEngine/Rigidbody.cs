@@ -5,22 +5,16 @@ namespace UnityEngine
 	public enum CollisionDetectionMode
 	{
 		Discrete,
-		Continuous,
-		ContinuousDynamic
+		ContinuousDynamic = 2
 	}
 
+	// the game freezes only what the plane already keeps (z, and the turns about x and y)
 	public enum RigidbodyConstraints
 	{
 		None            = 0,
-		FreezePositionX = 2,
-		FreezePositionY = 4,
 		FreezePositionZ = 8,
-		FreezePosition  = 14,
 		FreezeRotationX = 16,
-		FreezeRotationY = 32,
-		FreezeRotationZ = 64,
-		FreezeRotation  = 112,
-		FreezeAll       = 126
+		FreezeRotationY = 32
 	}
 
 	public class Rigidbody : Component
@@ -30,15 +24,11 @@ namespace UnityEngine
 		bool							sleeping;
 
 		public float					mass            = 1.0f;
-		public float					drag            = 0.0f;
 		public float					angularDrag     = 0.05f;
 		public bool						isKinematic;
-		public bool						useGravity      = true;
 		public bool						detectCollisions = true;
 		public RigidbodyConstraints		constraints     = RigidbodyConstraints.None;
 		public CollisionDetectionMode	collisionDetectionMode = CollisionDetectionMode.Discrete; // sub-steps stand for all modes
-		public float					sleepVelocity        = Physics.sleepVelocity;
-		public float					sleepAngularVelocity = Physics.sleepAngularVelocity;
 
 		// setting a velocity wakes the body, as in the engine
 		public Vector3 velocity

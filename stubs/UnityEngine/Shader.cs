@@ -1,4 +1,4 @@
-// Stands in for the engine (UnityEngine): a shader is its ShaderLab text and the name it declares;
+// Stands in for the engine (UnityEngine): a shader is the name its ShaderLab text declares;
 // nothing is compiled.
 using System.Text.RegularExpressions;
 
@@ -8,12 +8,9 @@ namespace UnityEngine
 	{
 		static readonly Regex	NAME = new Regex("^\\s*Shader\\s+\"([^\"]*)\"");
 
-		private string			source;
-
-		private Shader(string name, string source)
+		private Shader(string name)
 		{
-			this.name   = name;
-			this.source = source;
+			this.name = name;
 		}
 
 		/** a shader from ShaderLab text (`Shader "name" { ... }`), or null when the text is no shader */
@@ -22,7 +19,7 @@ namespace UnityEngine
 			Match m = NAME.Match(stripComments(text));
 			if (!m.Success)
 				return null;
-			return new Shader(m.Groups[1].Value, text);
+			return new Shader(m.Groups[1].Value);
 		}
 
 		private static string stripComments(string text)

@@ -10,9 +10,7 @@ namespace UnityEngine
 {
 	public enum TextureFormat
 	{
-		Alpha8  = 1,
 		RGB24   = 3,
-		RGBA32  = 4,
 		ARGB32  = 5,
 	}
 
@@ -20,7 +18,6 @@ namespace UnityEngine
 	{
 		Point,
 		Bilinear,
-		Trilinear,
 	}
 
 	public enum TextureWrapMode
@@ -92,11 +89,6 @@ namespace UnityEngine
 			pixels[y * m_Width + x] = color;
 		}
 
-		public Color[] GetPixels()
-		{
-			return (Color[])pixels.Clone();
-		}
-
 		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
 		{
 			checkBlock(x, y, blockWidth, blockHeight);
@@ -104,16 +96,6 @@ namespace UnityEngine
 			for (int j = 0; j < blockHeight; j++)
 				Array.Copy(pixels, (y + j) * m_Width + x, res, j * blockWidth, blockWidth);
 			return res;
-		}
-
-		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight, int miplevel)
-		{
-			return GetPixels(x, y, blockWidth, blockHeight);
-		}
-
-		public void SetPixels(Color[] colors)
-		{
-			SetPixels(0, 0, m_Width, m_Height, colors);
 		}
 
 		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
@@ -139,10 +121,6 @@ namespace UnityEngine
 
 		/** uploads to the graphics card in Unity; here the pixels just stay as set */
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
-		{
-		}
-
-		public void Apply(bool updateMipmaps)
 		{
 		}
 

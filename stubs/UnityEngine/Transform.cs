@@ -1,5 +1,5 @@
 // Stands in for the engine: a transform. The game never parents objects, so every transform is a
-// root one: the local values are the world values.
+// root one: its scale is the local one.
 namespace UnityEngine
 {
 	public class Transform : Component
@@ -7,24 +7,6 @@ namespace UnityEngine
 		public Vector3		position   { get; set; } = Vector3.zero;
 		public Quaternion	rotation   { get; set; } = Quaternion.identity;
 		public Vector3		localScale { get; set; } = Vector3.one;
-
-		public Vector3 localPosition
-		{
-			get { return position; }
-			set { position = value; }
-		}
-
-		public Quaternion localRotation
-		{
-			get { return rotation; }
-			set { rotation = value; }
-		}
-
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
 
 		// a game object keeps its transform while it lives
 		internal override void destroyObject()

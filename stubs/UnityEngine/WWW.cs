@@ -6,22 +6,19 @@
 using System;
 using System.IO;
 using System.IO.Compression;
-using System.Text;
 
 namespace UnityEngine
 {
-	public sealed class WWW : IDisposable
+	public sealed class WWW
 	{
 		/** folder that answers http(s) requests by file name; null: no network */
 		public static string	webRoot;
 
-		private string			m_Url;
 		private byte[]			m_Bytes;
 		private string			m_Error;
 
 		public WWW(string url)
 		{
-			m_Url = url;
 			try
 			{
 				m_Bytes = fetch(url);
@@ -35,14 +32,10 @@ namespace UnityEngine
 				m_Error = "Couldn't open file " + url;
 		}
 
-		public string url      { get { return m_Url; } }
 		public bool   isDone   { get { return true; } }
-		public float  progress { get { return 1; } }
 		public string error    { get { return m_Error; } }
 
 		public byte[] bytes { get { return m_Bytes ?? new byte[0]; } }
-
-		public string text { get { return m_Bytes == null ? "" : Encoding.UTF8.GetString(m_Bytes); } }
 
 		/** a new texture each time: the image's size and blank pixels; 8x8 when the data is no image */
 		public Texture2D texture
@@ -53,10 +46,6 @@ namespace UnityEngine
 				tex.LoadImage(bytes);
 				return tex;
 			}
-		}
-
-		public void Dispose()
-		{
 		}
 
 		private byte[] fetch(string url)
