@@ -155,7 +155,7 @@ public class EditorTests
 		Directory.CreateDirectory(folder);
 		try
 		{
-			using (GameRun run = editor(script("editor-save-load.txt").Replace("/tmp/editor-level.lvs", file)))
+			using (GameRun run = editor(script("editor-save-load.txt").Replace("/tmp/editor/level.lvs", file)))
 			{
 				playTo(190);
 
