@@ -10,10 +10,12 @@ public class CPigStateRating : IPigState
     public const int ANIM_RAT = 3;
 
     private CPigContainer container;
+    protected int anim;     // animation set of the held pig
 
     public CPigStateRating()
     {
         container = null;
+        anim = ANIM_RAT;
     }
 
     public CPigContainer.E_STATE getType()
@@ -34,7 +36,7 @@ public class CPigStateRating : IPigState
         container.setKinematic(true);
 
         container.setViewMode(CPigContainer.E_VIEW_MODE.SPRITE2);
-        container.sprite2.setAnimate(ANIM_RAT);
+        container.sprite2.setAnimate(anim);
         container.sprite2.playAnimate(0, true, false);
         container.playSound("sounds/lvl_exit_sad.wav");
     }
