@@ -128,8 +128,15 @@ public class EditGuiSelectFile : MonoBehaviour
 			message = "Нет доступа к папке";
 		}
 		
-		dirs.Sort(new AlphanumComparer());
-		files.Sort(new AlphanumComparer());
+		try
+		{
+			dirs.Sort(new AlphanumComparer());
+			files.Sort(new AlphanumComparer());
+		}
+		catch (System.InvalidOperationException)
+		{
+			// AlphanumComparer throws on a digit run longer than an int: the list stays as read.
+		}
 	}
 
 	/// <summary>

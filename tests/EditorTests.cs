@@ -153,6 +153,9 @@ public class EditorTests
 		string folder = Path.Combine(Path.GetTempPath(), "editor_tests_" + Guid.NewGuid().ToString("N"));
 		string file = Path.Combine(folder, "editor-level.lvs").Replace('\\', '/');
 		Directory.CreateDirectory(folder);
+		// names whose digit runs AlphanumComparer cannot parse: the window lists them as read
+		File.WriteAllBytes(Path.Combine(folder, "x1.lvs"), new byte[0]);
+		File.WriteAllBytes(Path.Combine(folder, "x12345678901.lvs"), new byte[0]);
 		try
 		{
 			using (GameRun run = editor(script("editor-save-load.txt").Replace("/tmp/editor/level.lvs", file)))
