@@ -15,6 +15,7 @@ public sealed class GameRun : IDisposable
 	public readonly string save;
 	readonly StringWriter output = new StringWriter();
 	readonly TextWriter console = Console.Out;
+	bool handedOn;
 
 	public GameRun(params string[] options) : this(null, options) { }
 
@@ -29,6 +30,13 @@ public sealed class GameRun : IDisposable
 		typeof(CDPBannerMgr).GetField("cdpMgr", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		((System.Collections.ArrayList)typeof(ProcessMgr).GetField("processes", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		Program.start(options.Concat(new[] { "--save", save }).ToArray());
+	}
+
+	// the save folder, kept for a later run to go on in; Dispose removes it otherwise
+	public string handOn()
+	{
+		handedOn = true;
+		return save;
 	}
 
 	// what the program printed so far
@@ -67,5 +75,7 @@ public sealed class GameRun : IDisposable
 		Player.quit();
 		Player.reset();
 		Console.SetOut(console);
+		if (!handedOn && Directory.Exists(save))
+			Directory.Delete(save, true);
 	}
 }

@@ -180,7 +180,7 @@ public class LevelTests
 		string save;
 		using (GameRun run = new GameRun())
 		{
-			save = run.save;
+			save = run.handOn();
 			run.play(script("level-play.txt"), 145);
 			Assert.IsType<CSceneBeginComix>(scene);
 			go(155);
@@ -447,7 +447,7 @@ public class LevelTests
 		Func<Vector3> dots = () => ((CQuadSprite)peek(pig.guiDirect, "sight")).getPosite();
 		using (GameRun run = new GameRun())
 		{
-			save = run.save;
+			save = run.handOn();
 			// skip: level 1-2, open in levels.dat
 			run.play(script("level-pause.txt"), 470);
 			Assert.Equal(1, LevelsData.getLastLevel());

@@ -141,7 +141,7 @@ public class MenuTests : IDisposable
 		string save;
 		using (GameRun run = new GameRun())
 		{
-			save = run.save;
+			save = run.handOn();
 			LevelsData.setLast(0, 3);
 			LevelsData.setLastLevelScore(500, 3, 20, 2);
 			LevelsData.saveData();

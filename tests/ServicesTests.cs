@@ -109,12 +109,13 @@ public class ServicesTests
 		string save;
 		using (GameRun run = new GameRun("--web", web))
 		{
-			save = run.save;
+			save = run.handOn();
 			run.wait(10);
 			Assert.True(CDPBannerMgr.getBanner().isReady());
 		}
-		using (GameRun run = new GameRun(save, new[] { "--web", newFolder() }))
+		using (GameRun run = new GameRun(save, new[] { "--web", Path.Combine(save, "web") }))
 		{
+			run.handOn();
 			run.wait(10);
 			Assert.False(CDPBannerMgr.getBanner().isReady());
 		}
@@ -134,7 +135,7 @@ public class ServicesTests
 		string save;
 		using (GameRun run = new GameRun())
 		{
-			save = run.save;
+			save = run.handOn();
 			// the win panel sends the win of 1-1; the refresh after the replay is only counted
 			run.play(script("services-analytics.txt"), 800);
 			Assert.Equal(online, run.printed.Contains("| level_1.1 | win_count | 1"));
@@ -144,6 +145,7 @@ public class ServicesTests
 		// the next start reads what analitycs.dat kept; its main menu sends it and clears it
 		using (GameRun run = new GameRun(save, new string[0]))
 		{
+			run.handOn();
 			Assert.Equal(online ? 0 : 1, kept("win"));
 			Assert.Equal(1, kept("refresh"));
 			run.wait(60);
