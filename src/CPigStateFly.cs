@@ -2,9 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// The pig flies under physics. Hard hits throw collision stars and a voice; a tap on the pig
-/// uses the taken bonus (the ICE or BOLETUS maybe). The flight ends through CPig.onStabilSleep,
-/// either from ComPhysicCaller or from the rest test here, since a pig that rolls to a stop
-/// gives ComPhysicCaller no more contacts to count.
+/// uses the taken bonus (the ICE, JELLY or BOLETUS maybe). The flight ends through
+/// CPig.onStabilSleep, either from ComPhysicCaller or from the rest test here, since a pig that
+/// rolls to a stop gives ComPhysicCaller no more contacts to count.
 /// </summary>
 public class CPigStateFly : IPigState
 {
@@ -45,6 +45,14 @@ public class CPigStateFly : IPigState
             if (!LevelsData.tutorialIce)
             {
                 container.finger.show(ObjectTypes.E_TUTORIAL_TYPE.ICE);
+            }
+        }
+        else if (container.getCurrentBonus() == ObjectTypes.E_BONUS_TYPE.JELLY)
+        {
+            container.addMaybe(new CPigStateJelly());
+            if (!LevelsData.tutorialJelly)
+            {
+                container.finger.show(ObjectTypes.E_TUTORIAL_TYPE.JELLY);
             }
         }
         else if (container.getCurrentBonus() == ObjectTypes.E_BONUS_TYPE.BOLETUS)
