@@ -411,10 +411,10 @@ public class LevelTests
 	[Fact]
 	public void ATakenBonusIsUsedByATapOnTheFlyingPig()
 	{
-		// the pig falls through the bonus and is tapped: ice freezes it into a block, jelly has no
-		// use on a tap, boletus splits it into six mini pigs
+		// the pig falls through the bonus and is tapped: ice freezes it into a block, jelly turns it
+		// to jelly, boletus splits it into six mini pigs
 		var uses = new[] { new { bonus = ObjectTypes.E_BONUS_TYPE.ICE, tapped = CPigContainer.E_STATE.ICED },
-			new { bonus = ObjectTypes.E_BONUS_TYPE.JELLY, tapped = CPigContainer.E_STATE.FLY },
+			new { bonus = ObjectTypes.E_BONUS_TYPE.JELLY, tapped = CPigContainer.E_STATE.JELLY },
 			new { bonus = ObjectTypes.E_BONUS_TYPE.BOLETUS, tapped = CPigContainer.E_STATE.BOLETUS } };
 		foreach (var use in uses)
 		using (GameRun run = playBuilt(new Vector2(100, 700), () => LevelMgr.addBonus(LevelMgr.genId(), use.bonus, new Vector2(100, 550))))
@@ -425,6 +425,16 @@ public class LevelTests
 			run.wait(4);
 			tapPig(run, 4);
 			Assert.Equal(use.tapped, pig.getState());
+			if (use.bonus == ObjectTypes.E_BONUS_TYPE.JELLY)
+			{
+				// it bounces on the jumped-pig material and bursts jelly where it lands hard; at rest
+				// it is a plain pig, to be launched again
+				Assert.Same(ResourcesMgr.getResource(ResConfig.JUMPED_PIG_MATERIAL_NAME).physicMaterial, pig.getCollider().material);
+				until(run, () => Enumerable.Range(0, LevelMgr.getObjectsCount(ObjectTypes.E_OBJECT_TYPE.EFFECT))
+					.Any(i => peek(LevelMgr.getObject(ObjectTypes.E_OBJECT_TYPE.EFFECT, i), "effectType").ToString() == "JELLY_UP"), 60);
+				until(run, () => pig.getState() == CPigContainer.E_STATE.IDLE);
+				Assert.Same(ResourcesMgr.getResource("pig_mat.material").physicMaterial, pig.getCollider().material);
+			}
 			if (use.bonus != ObjectTypes.E_BONUS_TYPE.BOLETUS)
 				continue;
 
@@ -437,6 +447,35 @@ public class LevelTests
 			Assert.Equal(CPigContainer.E_STATE.FLY, pig.getState());
 			Assert.All(minis, mini => Assert.False(mini.isActive()));
 			Assert.True((pig.getPosite() - minis[2].getPosite()).magnitude < 60);
+		}
+	}
+
+	[Fact]
+	public void AFanARotaterAJellyAndAResetBonusInLevels11To13()
+	{
+		using (GameRun run = new GameRun())
+		{
+			Func<ObjectTypes.E_OBJECT_TYPE, bool> working = type => LevelMgr.getObject(type, 0).getJoint().isActionDo();
+			// 1-11: the button switches the fan on, and the fan pushes the pig into the sunlight
+			run.play(script("level-fan-rotater-jelly.txt"), 1370);
+			Assert.Equal(10, LevelsData.getLastLevel());
+			Assert.True(working(ObjectTypes.E_OBJECT_TYPE.FAN));
+			go(30);
+			Assert.True(pig.getVelocity().x > 100);
+			// 1-12: the lever turns the rotater
+			go(140);
+			Assert.False(working(ObjectTypes.E_OBJECT_TYPE.ROTATER));
+			go(20);
+			Assert.True(working(ObjectTypes.E_OBJECT_TYPE.ROTATER));
+			// 1-13: the tap turns the pig to jelly; the reset bonus clears the jelly and hides it
+			go(280);
+			Assert.Equal(CPigContainer.E_STATE.JELLY, pig.getState());
+			go(130);
+			Assert.Equal(ObjectTypes.E_BONUS_TYPE.RESETOR, pig.getCurrentBonus());
+			Assert.False(pig.bonusesGui.showed);
+			go(300);
+			for (int level = 10; level <= 12; level++)
+				Assert.Equal(1, onDisk(run.save, 0, level)[0]);
 		}
 	}
 
