@@ -73,7 +73,7 @@ public class CPigStateJelly : IPigState
 
     public void onCollisionEnter(Collision collision, CPhysicObject2D callObj)
     {
-        if (collision.contacts.Length == 0)
+        if (container.curState != this || collision.contacts.Length == 0)
         {
             return;
         }

@@ -419,9 +419,17 @@ public class LevelTests
 		foreach (var use in uses)
 		using (GameRun run = playBuilt(new Vector2(100, 700), () => LevelMgr.addBonus(LevelMgr.genId(), use.bonus, new Vector2(100, 550))))
 		{
+			Func<string, bool> effect = type => Enumerable.Range(0, LevelMgr.getObjectsCount(ObjectTypes.E_OBJECT_TYPE.EFFECT))
+				.Any(i => peek(LevelMgr.getObject(ObjectTypes.E_OBJECT_TYPE.EFFECT, i), "effectType").ToString().StartsWith(type));
 			until(run, () => pig.getCurrentBonus() == use.bonus);
 			Assert.Equal(0, LevelMgr.getObjectsCount(ObjectTypes.E_OBJECT_TYPE.BONUS));
 			Assert.True(pig.bonusesGui.showed);
+			if (use.bonus == ObjectTypes.E_BONUS_TYPE.JELLY)
+			{
+				// held but not yet tapped, the jelly bursts nowhere on a hard landing
+				until(run, () => pig.getVelocity().y > 0, 60);
+				Assert.False(effect("JELLY_"));
+			}
 			run.wait(4);
 			tapPig(run, 4);
 			Assert.Equal(use.tapped, pig.getState());
@@ -430,8 +438,7 @@ public class LevelTests
 				// it bounces on the jumped-pig material and bursts jelly where it lands hard; at rest
 				// it is a plain pig, to be launched again
 				Assert.Same(ResourcesMgr.getResource(ResConfig.JUMPED_PIG_MATERIAL_NAME).physicMaterial, pig.getCollider().material);
-				until(run, () => Enumerable.Range(0, LevelMgr.getObjectsCount(ObjectTypes.E_OBJECT_TYPE.EFFECT))
-					.Any(i => peek(LevelMgr.getObject(ObjectTypes.E_OBJECT_TYPE.EFFECT, i), "effectType").ToString() == "JELLY_UP"), 60);
+				until(run, () => effect("JELLY_UP"), 60);
 				until(run, () => pig.getState() == CPigContainer.E_STATE.IDLE);
 				Assert.Same(ResourcesMgr.getResource("pig_mat.material").physicMaterial, pig.getCollider().material);
 			}
