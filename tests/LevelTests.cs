@@ -77,13 +77,15 @@ public class LevelTests
 		run.play(drag(from, from + new Vector2(dx, dy)), framesAfter);
 	}
 
-	// levels.dat: stars (-1 locked) and score of a level
+	// levels.dat: stars (-1 locked), score and touch count (9999: none yet) of a level
 	static int[] onDisk(string save, int zone, int level)
 	{
 		using (BinaryReader reader = new BinaryReader(File.OpenRead(Path.Combine(save, "levels.dat"))))
 		{
 			reader.BaseStream.Position = 13 + (zone * LevelsData.getLevelsPerZone() + level) * 20;
-			return new[] { reader.ReadInt32(), reader.ReadInt32() };
+			int stars = reader.ReadInt32(), score = reader.ReadInt32();
+			reader.ReadDouble();
+			return new[] { stars, score, reader.ReadInt32() };
 		}
 	}
 
@@ -218,15 +220,17 @@ public class LevelTests
 	[Fact]
 	public void AWinShowsThePanelSavesTheResultAndItsButtonsLeadOn()
 	{
+		string save;
 		using (GameRun run = new GameRun())
 		{
+			save = run.handOn();
 			run.play(script("level-win-panel.txt"), 590);
 			CGuiWinPanel panel = (CGuiWinPanel)peek(scene, "winPanel");
 			Assert.Equal("WIN", state);
 			Assert.Equal(1, panel.starsCount);
 			Assert.True(panel.score > 0);
-			Assert.Equal(new[] { 1, panel.score }, onDisk(run.save, 0, 0));
-			Assert.Equal(new[] { 0, 0 }, onDisk(run.save, 0, 1));
+			Assert.Equal(new[] { 1, panel.score, 1 }, onDisk(run.save, 0, 0));
+			Assert.Equal(new[] { 0, 0, 9999 }, onDisk(run.save, 0, 1));
 
 			// Next: 1-2, whose pig stands higher
 			go(100);
@@ -242,6 +246,9 @@ public class LevelTests
 			Assert.Equal("SEL_LEVEL", state);
 			Assert.Equal(0, onDisk(run.save, 0, 2)[0]);
 		}
+		// the next start reads each level's touch count back
+		using (GameRun run = new GameRun(save, new string[0]))
+			Assert.Equal(new[] { 1, 1, 9999 }, new[] { 0, 1, 2 }.Select(level => LevelsData.getLevelData(0, level).touchesCount));
 	}
 
 	[Fact]
