@@ -69,7 +69,9 @@ public class Connection : IAutoCalled
 		}
 	}
 	
+	#if UNITY_ANDROID
 	static AndroidJavaClass		cls_Connection = new AndroidJavaClass("com.torvazo.plugins.Connection");
+	#endif
 	public static		void	detect    () {
 										      if(Debugger.CONNECTION_TEST_ENABLE)
 										      {
