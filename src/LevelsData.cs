@@ -327,7 +327,7 @@ public class LevelsData
       if (canSaveData) {
          try {
             /* записываем в файл, состояние игры */
-            FileStream levelsStream = File.Open(Platform.getSavePath() + "/levels.dat", FileMode.Create);
+            using FileStream levelsStream = File.Open(Platform.getSavePath() + "/levels.dat", FileMode.Create);
             BinaryWriter levelsWriter = new BinaryWriter(levelsStream);
             // The layout is: int version, int lastZone, int lastLevel, bool resume flag, then for
             // each level int stars, int score, double time and int touches, then five tutorial
@@ -511,7 +511,7 @@ public class LevelsData
       try {
          if (File.Exists(Platform.getSavePath() + "/levels.dat")) {
             /* считываем в файла, состояние игры */
-            FileStream levelsStream = File.Open(Platform.getSavePath() + "/levels.dat", FileMode.Open, FileAccess.Read);
+            using FileStream levelsStream = File.Open(Platform.getSavePath() + "/levels.dat", FileMode.Open, FileAccess.Read);
             BinaryReader levelsReader = new BinaryReader(levelsStream);
             // The version chooses which layout branches below are read.
             int ver = levelsReader.ReadInt32();                        /* читаем версию */
