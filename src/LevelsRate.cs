@@ -34,7 +34,7 @@ public class LevelsRate
 			{
 				try
 				{
-                    FileStream file = File.Open(Platform.getSavePath()+"/levelsrate.dat", FileMode.Open, FileAccess.Read);
+                    using FileStream file = File.Open(Platform.getSavePath()+"/levelsrate.dat", FileMode.Open, FileAccess.Read);
 					BinaryReader reader = new BinaryReader(file);
 					// The format version is read and discarded, so a file of another version is
 					// parsed with this same layout.
@@ -67,7 +67,7 @@ public class LevelsRate
 		{
 			try
 			{
-				FileStream file	= File.Open(Platform.getSavePath()+"/levelsrate.dat", FileMode.Create);
+				using FileStream file	= File.Open(Platform.getSavePath()+"/levelsrate.dat", FileMode.Create);
 				BinaryWriter writer	= new BinaryWriter(file);
 				writer.Write(FORMAT_VERSION);
 				writer.Write(rates.Count);
