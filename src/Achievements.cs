@@ -164,7 +164,7 @@ public class Achievements
         {
             try
             {
-                FileStream f = File.Open(Platform.getSavePath() + "/achievements.dat", FileMode.Open, FileAccess.Read);
+                using FileStream f = File.Open(Platform.getSavePath() + "/achievements.dat", FileMode.Open, FileAccess.Read);
                 BinaryReader reader = new BinaryReader(f);
                 int levelOfSave = reader.ReadInt32();
                 // The count comes from the file and indexes achis directly. A file holding more
@@ -239,7 +239,7 @@ public class Achievements
             return;
         try
         {
-            FileStream f = File.Open(Platform.getSavePath() + "/achievements.dat", FileMode.Create);
+            using FileStream f = File.Open(Platform.getSavePath() + "/achievements.dat", FileMode.Create);
             BinaryWriter writer = new BinaryWriter(f);
             writer.Write(FORMAT_VERSION);
             writer.Write(achis.Length);
