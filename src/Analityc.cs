@@ -304,7 +304,7 @@ public class Analityc
             {
                 try
                 {
-                    FileStream file = File.Open(Platform.getSavePath() + "/analitycs.dat", FileMode.Open, FileAccess.Read);
+                    using FileStream file = File.Open(Platform.getSavePath() + "/analitycs.dat", FileMode.Open, FileAccess.Read);
                     BinaryReader br = new BinaryReader(file);
                     int format = br.ReadInt32();
                     installCommited = br.ReadBoolean();
@@ -422,7 +422,7 @@ public class Analityc
             {
                 // OpenOrCreate does not truncate, so bytes past the new end of a longer older file
                 // remain.
-                FileStream file = File.Open(Platform.getSavePath() + "/analitycs.dat", FileMode.OpenOrCreate);
+                using FileStream file = File.Open(Platform.getSavePath() + "/analitycs.dat", FileMode.OpenOrCreate);
                 BinaryWriter bw = new BinaryWriter(file);
                 bw.Write(FORMAT_VERSION);
                 bw.Write(installCommited);
