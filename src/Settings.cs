@@ -20,7 +20,7 @@ public class Settings
 		{
 			try
 			{
-				FileStream file = File.Open(Platform.getSavePath() + "/" + ResConfig.SAVE_SETTINGS_FILENAME, FileMode.Open, FileAccess.Read);
+				using FileStream file = File.Open(Platform.getSavePath() + "/" + ResConfig.SAVE_SETTINGS_FILENAME, FileMode.Open, FileAccess.Read);
 				BinaryReader reader = new BinaryReader(file);
 
 				// Files older than FORMAT_VERSION lack pr_go, and version 1 files also lack the
@@ -64,7 +64,7 @@ public class Settings
 		{
 			try
 			{
-				FileStream file = File.Open(Platform.getSavePath() + "/" + ResConfig.SAVE_SETTINGS_FILENAME, FileMode.Create);
+				using FileStream file = File.Open(Platform.getSavePath() + "/" + ResConfig.SAVE_SETTINGS_FILENAME, FileMode.Create);
 				BinaryWriter writer = new BinaryWriter(file);
 
 				// Always writes the newest layout: language, then pr_go, then the accelerometer
