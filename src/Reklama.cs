@@ -36,7 +36,7 @@ public class Reklama
         {
             try
             {
-                FileStream file = File.Open(Platform.getSavePath() + "/" + path0, FileMode.Open, FileAccess.Read);
+                using FileStream file = File.Open(Platform.getSavePath() + "/" + path0, FileMode.Open, FileAccess.Read);
                 BinaryReader reader = new BinaryReader(file);
                 // The whole file is read in one call, so a file larger than int range cannot be
                 // loaded.
@@ -66,7 +66,7 @@ public class Reklama
 		try
 		{
             // FileMode.Create truncates any existing cache before writing bytes1.
-            FileStream file = File.Open(Platform.getSavePath() + "/" + path0, FileMode.Create);
+            using FileStream file = File.Open(Platform.getSavePath() + "/" + path0, FileMode.Create);
             BinaryWriter writer = new BinaryWriter(file);
 			writer.Write(bytes1);
 			file.Dispose();					
