@@ -25,7 +25,7 @@ public static class Store
 		{
 			try
 			{
-				FileStream file = System.IO.File.Open(Platform.getSavePath() + "/" + ResConfig.SAVE_STORE_FILENAME, FileMode.Open, FileAccess.Read);
+				using FileStream file = System.IO.File.Open(Platform.getSavePath() + "/" + ResConfig.SAVE_STORE_FILENAME, FileMode.Open, FileAccess.Read);
 				BinaryReader reader = new BinaryReader(file);
 
 				int version = reader.ReadInt32();
@@ -49,6 +49,8 @@ public static class Store
 			catch
 			{
 				Debugger.addError("Error load store data");
+				// An unreadable file leaves the sight enabled, as no file does.
+				sightEnable = true;
 			} // catch
 		}
 		else
@@ -64,7 +66,7 @@ public static class Store
 		{
 			if (canSave)
 			{
-				FileStream file = System.IO.File.Open(Platform.getSavePath() + "/" + ResConfig.SAVE_STORE_FILENAME, FileMode.Create);
+				using FileStream file = System.IO.File.Open(Platform.getSavePath() + "/" + ResConfig.SAVE_STORE_FILENAME, FileMode.Create);
 				BinaryWriter writer = new BinaryWriter(file);
 
 				writer.Write(FORMAT_VERSION);
