@@ -64,13 +64,13 @@ public class AlphanumComparer : IComparer
 
             int result;
 
-            // Two digit chunks compare by value, so "2" sorts before "10"; int.Parse throws on a
-            // run longer than int can hold.
+            // Two digit chunks compare by value, so "2" sorts before "10"; without the padding and
+            // leading zeros the longer run is the larger, so runs of any length compare.
             if (char.IsDigit(space1[0]) && char.IsDigit(space2[0]))
             {
-                int value =  int.Parse(str1);
-                int value2 = int.Parse(str2);
-                result = value.CompareTo(value2);
+                string value =  str1.TrimEnd('\0').TrimStart('0');
+                string value2 = str2.TrimEnd('\0').TrimStart('0');
+                result = value.Length != value2.Length ? value.Length.CompareTo(value2.Length) : string.CompareOrdinal(value, value2);
             }
             else
                 result = str1.CompareTo(str2);

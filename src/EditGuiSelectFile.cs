@@ -128,15 +128,8 @@ public class EditGuiSelectFile : MonoBehaviour
 			message = "Нет доступа к папке";
 		}
 		
-		try
-		{
-			dirs.Sort(new AlphanumComparer());
-			files.Sort(new AlphanumComparer());
-		}
-		catch (System.InvalidOperationException)
-		{
-			// AlphanumComparer throws on a digit run longer than an int: the list stays as read.
-		}
+		dirs.Sort(new AlphanumComparer());
+		files.Sort(new AlphanumComparer());
 	}
 
 	/// <summary>

@@ -153,8 +153,8 @@ public class EditorTests
 		string folder = Path.Combine(Path.GetTempPath(), "editor_tests_" + Guid.NewGuid().ToString("N"));
 		string file = Path.Combine(folder, "editor-level.lvs").Replace('\\', '/');
 		Directory.CreateDirectory(folder);
-		// names whose digit runs AlphanumComparer cannot parse: the window lists them as read
-		File.WriteAllBytes(Path.Combine(folder, "x1.lvs"), new byte[0]);
+		// a name with a digit run longer than an int: the window still sorts 2 before it
+		File.WriteAllBytes(Path.Combine(folder, "x2.lvs"), new byte[0]);
 		File.WriteAllBytes(Path.Combine(folder, "x12345678901.lvs"), new byte[0]);
 		try
 		{
@@ -174,6 +174,7 @@ public class EditorTests
 				assertAt(150, 300, objects()[0]);
 				assertAt(250, 450, objects()[3]);
 				Assert.True(objects().All(o => o.isEditing()));
+				Assert.Equal(new[] { "editor-level.lvs", "x2.lvs", "x12345678901.lvs" }, ((System.Collections.ArrayList)typeof(EditGuiSelectFile).GetField("files", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Cast<string>());
 			}
 		}
 		finally
