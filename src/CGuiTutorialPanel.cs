@@ -78,9 +78,9 @@ public class CGuiTutorialPanel : CGuiPanel, IActionReceiver
 		
 		play.selEnable = false;
 		play.showed = false;
-		// The caption stays visible after deactivate whenever it has text.
+		// The caption is hidden on deactivate whenever it has text.
 		if ( description.getText().Length > 0 )
-			description.showText = true;
+			description.showText = false;
 
 	}
 

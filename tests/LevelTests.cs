@@ -553,6 +553,11 @@ public class LevelTests
 			run.tap(404, 295);
 			Assert.Equal("GAME", state);
 			Assert.True(LevelMgr.getLevelTime() > 0);
+			// the panel gone, its caption (1-10's) is gone too
+			CGuiTutorialPanel panel = (CGuiTutorialPanel)peek(scene, "tutorial");
+			until(run, panel.isHide);
+			CGuiLabel caption = (CGuiLabel)peek(panel, "description");
+			Assert.False(caption.showText && caption.getText().Length > 0);
 		}
 	}
 
