@@ -129,10 +129,9 @@ public class CDPBannerMgr
 							{
 								if(lines[i].IndexOf('=')>=0)
 								{
-									// Only the text before the first and second '=' is kept, so a
-									// value containing '=' is cut short; a repeated key throws in
-									// Add and lands in the catch below.
-									string[] attr=lines[i].Split('=');
+									// The key ends at the first '=' and the value keeps any later
+									// '='; a repeated key throws in Add and lands in the catch below.
+									string[] attr=lines[i].Split(new char[] {'='}, 2);
 									config.Add(attr[0].ToLower(), attr[1]);
 								}
 							}

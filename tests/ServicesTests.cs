@@ -81,7 +81,7 @@ public class ServicesTests
 			Assert.True(bannerShown);
 			go(40);
 			Assert.False(bannerShown);
-			Assert.Equal(1, count(run.printed, "OpenURL https://example.com/promo"));
+			Assert.Equal(1, count(run.printed, "OpenURL https://example.com/promo?from=game"));
 
 			// replayed and won again: the banner is back; a tap in its close circle hides it
 			go(320);
@@ -97,7 +97,7 @@ public class ServicesTests
 		using (GameRun run = new GameRun(cache, new string[0]))
 		{
 			run.play(script("services-banner.txt"), 630);
-			Assert.Equal(1, count(run.printed, "OpenURL https://example.com/promo"));
+			Assert.Equal(1, count(run.printed, "OpenURL https://example.com/promo?from=game"));
 		}
 	}
 
