@@ -440,8 +440,8 @@ public class CDPBannerMgr
 				banner.onReinit(this.imageTex, imageSize);
 				banner.setPosite2(this.hidePosite);
 				// Speed scales so a slide takes the same time at any width: 800 px/s at 640 wide,
-				// 400 px/s at 1280.
-				bannerSpeed=SPEED_640X*640f/screenSize.x;
+				// 1600 px/s at 1280.
+				bannerSpeed=SPEED_640X*screenSize.x/640f;
 				if(centered)
 					banner.setAlpha(alpha);
 				banner.onDebug("is ready");
