@@ -95,6 +95,8 @@ public class CDPBannerMgr
 								string.Compare(config["image_resolution"], "default", true)!=0 &&
 								float.Parse(config["image_resolution"])==screenSize.x)
 							{
+								if(imageTex!=null)
+									MonoBehaviour.DestroyImmediate(imageTex);
 								imageTex=loadImage();
 								imageSize.x=float.Parse(config["image_width"]);
 								imageSize.y=float.Parse(config["image_height"]);
@@ -151,6 +153,8 @@ public class CDPBannerMgr
 									string.Compare(config["image_resolution"], "default", true)!=0 &&
 									float.Parse(config["image_resolution"])==screenSize.x)
 								{
+									if(imageTex!=null)
+										MonoBehaviour.DestroyImmediate(imageTex);
 									imageTex=loadImage();
 									imageSize.x=float.Parse(config["image_width"]);
 									imageSize.y=float.Parse(config["image_height"]);
@@ -195,7 +199,6 @@ public class CDPBannerMgr
 						// 8x8 - проверка на урл 404 на стороне сервера
 						try
 						{
-							tex=request.texture;
 							// Texture is copied into a power-of-two canvas, e.g. 300x130 becomes
 							// 512x256; imageSize keeps the real 300x130 so layout and hit tests
 							// ignore the padding.
@@ -236,6 +239,8 @@ public class CDPBannerMgr
 					}
 					else
 					{
+						if(tex!=null)
+							MonoBehaviour.DestroyImmediate(tex);
 						banner.onDebug("load image from web response: "+(request.error!=null ? request.error : "unknown 8x8"));
 						// A failed per-width fetch reuses a cached "default" image before asking
 						// the server for the default one; a failed default fetch ends in ERROR.
@@ -371,7 +376,7 @@ public class CDPBannerMgr
 						}
 						else
 						{
-							hidePosite.x=-imageSize.x;
+							hidePosite.x=screenSize.x;
 							hidePosite.y=showPosite.y;
 						}
 					}
@@ -385,7 +390,7 @@ public class CDPBannerMgr
 						}
 						else
 						{
-							hidePosite.x=-imageSize.x;
+							hidePosite.x=screenSize.x;
 							hidePosite.y=showPosite.y;
 						}
 					}
@@ -574,6 +579,7 @@ public class CDPBannerMgr
 			state=E_STATE.HIDED;
 			banner.onHide();
 			banner.setPosite2(hidePosite);
+			alpha=0;
 		}
 	}
 	
