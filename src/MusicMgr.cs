@@ -64,7 +64,8 @@ public class MusicMgr : IAutoCalled
 	{ 
 		if (enable)
 		{
-			// Asking for the playing track only updates looping, so the same track never restarts.
+			// Asking for the playing track updates looping and fades it back in if it was fading to
+			// silence or to another track, so the same track never restarts.
 			if (curFileName != musicFileName)
 			{
 				// Fades out the current track first; the next one loads in process once the volume
@@ -74,7 +75,11 @@ public class MusicMgr : IAutoCalled
 				nextLoop = true;
 			}
 			else
+			{
 				audioSource.loop = true;
+				if (state == E_STATE.SILENCE || state == E_STATE.SWITCH_DOWN)
+					state = E_STATE.SWITCH_UP;
+			}
 		}
 	}
 	
@@ -89,7 +94,11 @@ public class MusicMgr : IAutoCalled
 				nextLoop = false;
 			}
 			else
+			{
 				audioSource.loop = false;
+				if (state == E_STATE.SILENCE || state == E_STATE.SWITCH_DOWN)
+					state = E_STATE.SWITCH_UP;
+			}
 		}
 	}
 	
@@ -153,7 +162,10 @@ public class MusicMgr : IAutoCalled
 						state = E_STATE.SWITCH_UP;
 					}
 					else
+					{
 						Debugger.addError("Unknown music name '" + curFileName + "'");
+						state = E_STATE.NONE;
+					}
 				}
 			}
 			
