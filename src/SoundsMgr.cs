@@ -370,22 +370,18 @@ public class SoundsMgr : IAutoCalled
 		}
 		
 		bool enableBigger = true;
-		// Only looped sounds check for a copy of the same file already playing; enableBigger is
-		// therefore always true for one-shots.
-		if (sound.isLooped()) {
-			for (int ii=0; ii<sources.Length; ii++) {
-				if (sources[ii].sound != null && sources[ii].sound.getFileName() == sound.getFileName()
-								&& !sources[ii].paused) {
-					if (sources[ii].sound.isLooped()) {
-						spaceOnlyLooped = sources[ii];
-					}
-					
-					// playTime holds Time.time from when the sound got its player, so this
-					// compares an absolute time against MIN_PLAY_TIME rather than how long the
-					// sound has played.
-					if (enableBigger && sources[ii].sound.getPlayTime() < MIN_PLAY_TIME) {
-						enableBigger = false;
-					}
+		// Every sound checks for a copy of the same file already playing: a loop finds the copy it
+		// may replace, a one-shot is not started while a copy has played under MIN_PLAY_TIME.
+		for (int ii=0; ii<sources.Length; ii++) {
+			if (sources[ii].sound != null && sources[ii].sound.getFileName() == sound.getFileName()
+							&& !sources[ii].paused) {
+				if (sources[ii].sound.isLooped()) {
+					spaceOnlyLooped = sources[ii];
+				}
+				
+				// playTime holds Time.time from when the sound got its player.
+				if (enableBigger && Time.time - sources[ii].sound.getPlayTime() < MIN_PLAY_TIME) {
+					enableBigger = false;
 				}
 			}
 		}
