@@ -274,12 +274,13 @@ public class TouchMgr : IAutoCalled
 								}
 							}
 							
-							// Each Began finger can run this, but later fingers only replace the
-							// selection when it is still null.
+							// The first Began finger that selects a target begins the touch; later
+							// fingers of the frame are not looked at.
 							if(selectedTouch != null)
 							{
 								lastTouchPosite = Input.touches[i].position;
 								selectedTouch.onTouchBegin(Input.touches[i].position);
+								break;
 							}
 						}
 					}
