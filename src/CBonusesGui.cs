@@ -81,7 +81,7 @@ public class CBonusGuiSprite : CAnimateSprite
    protected override void onWillChangeFrame(int newFrameNum) {
       // Restores the cut mesh to its original shape, then clears the capture so that the next
       // setProgress recaptures from the new frame.
-      if (vertexes != null && getCurrentFrame() > 0) {
+      if (vertexes != null && getCurrentFrame() >= 0) {
          // возвращаем обратно вершины и координаты кодинат текущего мэша
          meshes[getCurrentFrame()].vertices = vertexes;
          meshes[getCurrentFrame()].uv = texCoords;
