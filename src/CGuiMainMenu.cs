@@ -458,6 +458,11 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 					}
 					this.urlDialog.release();
 					this.urlDialog = null;
+					if (this.gd_pics != null)
+					{
+						this.gd_pics.release();
+						this.gd_pics = null;
+					}
 					this.activate();
 				}
 			}
