@@ -95,6 +95,8 @@ public class CDPBannerMgr
 								string.Compare(config["image_resolution"], "default", true)!=0 &&
 								float.Parse(config["image_resolution"])==screenSize.x)
 							{
+								if(imageTex!=null)
+									MonoBehaviour.DestroyImmediate(imageTex);
 								imageTex=loadImage();
 								imageSize.x=float.Parse(config["image_width"]);
 								imageSize.y=float.Parse(config["image_height"]);
@@ -129,10 +131,9 @@ public class CDPBannerMgr
 							{
 								if(lines[i].IndexOf('=')>=0)
 								{
-									// Only the text before the first and second '=' is kept, so a
-									// value containing '=' is cut short; a repeated key throws in
-									// Add and lands in the catch below.
-									string[] attr=lines[i].Split('=');
+									// The key ends at the first '=' and the value keeps any later
+									// '='; a repeated key throws in Add and lands in the catch below.
+									string[] attr=lines[i].Split(new char[] {'='}, 2);
 									config.Add(attr[0].ToLower(), attr[1]);
 								}
 							}
@@ -152,6 +153,8 @@ public class CDPBannerMgr
 									string.Compare(config["image_resolution"], "default", true)!=0 &&
 									float.Parse(config["image_resolution"])==screenSize.x)
 								{
+									if(imageTex!=null)
+										MonoBehaviour.DestroyImmediate(imageTex);
 									imageTex=loadImage();
 									imageSize.x=float.Parse(config["image_width"]);
 									imageSize.y=float.Parse(config["image_height"]);
@@ -196,7 +199,6 @@ public class CDPBannerMgr
 						// 8x8 - проверка на урл 404 на стороне сервера
 						try
 						{
-							tex=request.texture;
 							// Texture is copied into a power-of-two canvas, e.g. 300x130 becomes
 							// 512x256; imageSize keeps the real 300x130 so layout and hit tests
 							// ignore the padding.
@@ -237,6 +239,8 @@ public class CDPBannerMgr
 					}
 					else
 					{
+						if(tex!=null)
+							MonoBehaviour.DestroyImmediate(tex);
 						banner.onDebug("load image from web response: "+(request.error!=null ? request.error : "unknown 8x8"));
 						// A failed per-width fetch reuses a cached "default" image before asking
 						// the server for the default one; a failed default fetch ends in ERROR.
@@ -372,7 +376,7 @@ public class CDPBannerMgr
 						}
 						else
 						{
-							hidePosite.x=-imageSize.x;
+							hidePosite.x=screenSize.x;
 							hidePosite.y=showPosite.y;
 						}
 					}
@@ -386,7 +390,7 @@ public class CDPBannerMgr
 						}
 						else
 						{
-							hidePosite.x=-imageSize.x;
+							hidePosite.x=screenSize.x;
 							hidePosite.y=showPosite.y;
 						}
 					}
@@ -441,8 +445,8 @@ public class CDPBannerMgr
 				banner.onReinit(this.imageTex, imageSize);
 				banner.setPosite2(this.hidePosite);
 				// Speed scales so a slide takes the same time at any width: 800 px/s at 640 wide,
-				// 400 px/s at 1280.
-				bannerSpeed=SPEED_640X*640f/screenSize.x;
+				// 1600 px/s at 1280.
+				bannerSpeed=SPEED_640X*screenSize.x/640f;
 				if(centered)
 					banner.setAlpha(alpha);
 				banner.onDebug("is ready");
@@ -575,6 +579,7 @@ public class CDPBannerMgr
 			state=E_STATE.HIDED;
 			banner.onHide();
 			banner.setPosite2(hidePosite);
+			alpha=0;
 		}
 	}
 	
