@@ -69,11 +69,12 @@ public class CParticles : CDrawed
 			Vector3[] vertex = mesh.vertices;
 			for (int i = 0; i < vertex.Length; i++)
 			{
-				// Writes into the array returned by mesh.vertices, not into the mesh itself, so
-				// this loop does not move the mesh.
-				mesh.vertices[i].x = vertex[i].x + mesh.bounds.min.x - mesh.bounds.size.x / 2.0f;
-				mesh.vertices[i].y = vertex[i].y + mesh.bounds.min.y - mesh.bounds.size.y / 2.0f;
+				// mesh.vertices hands out a copy: the moved vertices go back to the mesh below.
+				vertex[i].x = vertex[i].x - mesh.bounds.min.x - mesh.bounds.size.x / 2.0f;
+				vertex[i].y = vertex[i].y - mesh.bounds.min.y - mesh.bounds.size.y / 2.0f;
 			}
+			mesh.vertices = vertex;
+			mesh.RecalculateBounds();
 		}
 		
 		// Reallocates the pool to 10 slots, dropping any earlier setParticlesCount; set the count

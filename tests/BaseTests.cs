@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using Xunit;
@@ -47,14 +48,14 @@ public class BaseTests : IDisposable
 		File.WriteAllBytes(path, data);
 	}
 
-	// A Spriter 4 file: one w x h part, one frame with its base point in the middle, one animation.
-	static byte[] sprite(short w, short h)
+	// A Spriter 4 file: one w x h part, one frame with its base point at (x, y), one animation.
+	static byte[] sprite(short w, short h, short x, short y)
 	{
 		MemoryStream s = new MemoryStream();
 		s.WriteByte(4);
 		for (int i = 0; i < 9; i++)
 			s.WriteByte(2);
-		short[] values = { 1, 0, 0, w, h, 1, (short)(w / 2), (short)(h / 2), 1, 0, 0, 0, 0, 1, 1, 0, 100 };
+		short[] values = { 1, 0, 0, w, h, 1, x, y, 1, 0, 0, 0, 0, 1, 1, 0, 100 };
 		foreach (short v in values)
 		{
 			s.WriteByte((byte)(v >> 8));
@@ -95,7 +96,7 @@ public class BaseTests : IDisposable
 	public void CacheRunsToDoneAndFindsTheScreensFiles()
 	{
 		// 480x800 reads the 540x level art and the 480x800 GUI.
-		writeAsset("540x/s.bin", sprite(20, 10));
+		writeAsset("540x/s.bin", sprite(20, 10, 10, 5));
 		writeAsset("540x/s.png", new Texture2D(32, 16).EncodeToPNG());
 		writeAsset("gui 480x800/g.png", new Texture2D(16, 4).EncodeToPNG());
 
@@ -121,6 +122,23 @@ public class BaseTests : IDisposable
 		Assert.Equal(20f, spr.getWidth());
 		Assert.Equal(10f, spr.getHeight());
 		spr.release();
+	}
+
+	[Fact]
+	public void AParticleEmitterMadeWithCentrateHasItsFrameCentred()
+	{
+		// a 20x10 frame with its base point at the bottom-left corner
+		writeAsset("540x/c.bin", sprite(20, 10, 0, 0));
+		writeAsset("540x/c.png", new Texture2D(32, 16).EncodeToPNG());
+		ResourcesMgr.cacheFiles(new string[] { "@x/c.bin", "@x/c.png -bilinear" });
+		while (!ResourcesMgr.isCacheDone())
+			Player.frame();
+
+		// a particle emitter made with centrate has the frame's middle on each particle's place
+		CParticles parts = new CParticles();
+		parts.create("@x/c.bin", "@x/c.png", 0, true);
+		Mesh mesh = (Mesh)typeof(CParticles).GetField("mesh", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(parts);
+		Assert.Equal(Vector3.zero, mesh.bounds.center);
 	}
 
 	[Fact]
