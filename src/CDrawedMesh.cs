@@ -149,6 +149,11 @@ public abstract class CDrawedMesh : CTouch
                 float maxLen = Mathf.Max(Mathf.Abs(getMaxX()), Mathf.Abs(getMaxY()));
                 maxLen = Mathf.Max(maxLen, Mathf.Abs(getMinX()));
                 maxLen = Mathf.Max(maxLen, Mathf.Abs(getMinY()));
+                // The scaling types draw the mesh scaled, so the radius grows with it.
+                if (transformType != E_TRANSFORM_TYPE.TFM_TR)
+                {
+                    maxLen *= Mathf.Max(Mathf.Abs(getScaleX()), Mathf.Abs(getScaleY()));
+                }
                 if (dist < RenderMgr.cameraDistance + maxLen)
                 {
                     isInside = true;

@@ -10,7 +10,7 @@ using Xunit;
 
 /// <summary>
 /// Rules of the game's framework, run through its own start-up (Framework) on an Android player of
-/// 480x800 with an APK folder and a save folder of each test's own.
+/// 480x800 with an APK folder and a save folder of each test's own, and the shipped Resources.
 /// </summary>
 public class BaseTests : IDisposable
 {
@@ -29,6 +29,7 @@ public class BaseTests : IDisposable
 		Application.setPlatform(RuntimePlatform.Android);
 		Application.setDataPath(Path.Combine(root, "apk"));
 		Application.setPersistentDataPath(Path.Combine(root, "save"));
+		Resources.root = Path.Combine(AppContext.BaseDirectory, "Assets", "Resources");
 		GameObject camera = new GameObject("Main Camera");
 		camera.tag = "MainCamera";
 		camera.AddComponent<Camera>();
@@ -125,7 +126,7 @@ public class BaseTests : IDisposable
 	}
 
 	[Fact]
-	public void AParticleEmitterMadeWithCentrateHasItsFrameCentred()
+	public void MeshesAreCentredWhenAskedAndDrawnWhereTheyReachIntoTheView()
 	{
 		// a 20x10 frame with its base point at the bottom-left corner
 		writeAsset("540x/c.bin", sprite(20, 10, 0, 0));
@@ -139,6 +140,20 @@ public class BaseTests : IDisposable
 		parts.create("@x/c.bin", "@x/c.png", 0, true);
 		Mesh mesh = (Mesh)typeof(CParticles).GetField("mesh", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(parts);
 		Assert.Equal(Vector3.zero, mesh.bounds.center);
+
+		// scaled three times and turned toward the view from 30 past its top-right corner, a sprite
+		// reaches 30 into the view and is drawn
+		CQuadSprite spr = new CQuadSprite();
+		spr.createFromFiles("@x/c.bin", "@x/c.png");
+		spr.transformType = CDrawedMesh.E_TRANSFORM_TYPE.TFM_TRS;
+		spr.setScale(3, 3);
+		Vector2 away = new Vector2(240, 400).normalized;
+		spr.setPosite(new Vector2(480, 800) + away * 30);
+		spr.setRotate(180 + Mathf.Atan2(away.y, away.x) * Mathf.Rad2Deg);
+		RenderMgr.beginRender();
+		spr.draw();
+		Assert.Equal(1, RenderMgr.meshesDrawed);
+		spr.release();
 	}
 
 	[Fact]
