@@ -144,8 +144,8 @@ public class CParticles : CDrawed
 			}
 			if (isVisible)
 			{
-				// When no particle fades, the material is set once; otherwise each particle with
-				// alpha below 1 sets its own.
+				// When no particle fades, the material is set once; otherwise each particle sets its
+				// own.
 				if (minAlphaVelos == 0 && maxAlphaVelos == 0)
 				{
 				RenderMgr.setupMaterial(1.0f, rszTex.orignTex);
@@ -157,7 +157,7 @@ public class CParticles : CDrawed
 				{
 					if (parts[i].enable)
 					{
-						if (parts[i].alpha != 1.0f)
+						if (minAlphaVelos != 0 || maxAlphaVelos != 0)
 						{
 							RenderMgr.setupMaterial(parts[i].alpha, rszTex.orignTex);
 						}
@@ -239,7 +239,7 @@ public class CParticles : CDrawed
 			if (enable)
 			{
 				lastTime -= Time.deltaTime;
-				i = 0;
+				i = -1;
 				// Spawns one particle per elapsed interval, so a long frame can spawn several at
 				// once; e.g. 0.35 s at 10 per second spawns 3 or 4.
 				while (lastTime <= 0)
@@ -248,7 +248,7 @@ public class CParticles : CDrawed
 					// fresh interval; the last slot is refilled only when found by this scan.
 					if (i < parts.Length - 1)
 					{
-						for (int j = i; j < parts.Length; j++)
+						for (int j = i + 1; j < parts.Length; j++)
 						{
 							// begin
 							i = j;
