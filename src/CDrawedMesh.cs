@@ -313,12 +313,12 @@ public abstract class CDrawedMesh : CTouch
         {
             if (boxCollider != null)
             {
-                // The rectangle's size is scaled, but its corner offset is not.
-                RenderMgr.drawRect(new Rect(getPositeX() + boxCollider.center.x - boxCollider.size.x / 2.0f, getPositeY() + boxCollider.center.y - boxCollider.size.y / 2.0f, boxCollider.size.x * getScaleX(), boxCollider.size.y * getScaleY()), Debugger.COLLISION_BORDER_COLOR, ignoreCamera);
+                // Sizes and offsets from the position are both scaled, as the scene object is.
+                RenderMgr.drawRect(new Rect(getPositeX() + (boxCollider.center.x - boxCollider.size.x / 2.0f) * getScaleX(), getPositeY() + (boxCollider.center.y - boxCollider.size.y / 2.0f) * getScaleY(), boxCollider.size.x * getScaleX(), boxCollider.size.y * getScaleY()), Debugger.COLLISION_BORDER_COLOR, ignoreCamera);
             }
             else if (circleCollider != null)
             {
-                RenderMgr.drawEllipse(new Vector2(getPositeX() + circleCollider.center.x, getPositeY() + circleCollider.center.y), circleCollider.radius * getScaleX(), circleCollider.radius * getScaleY(), Debugger.COLLISION_BORDER_COLOR, ignoreCamera);
+                RenderMgr.drawEllipse(new Vector2(getPositeX() + circleCollider.center.x * getScaleX(), getPositeY() + circleCollider.center.y * getScaleY()), circleCollider.radius * getScaleX(), circleCollider.radius * getScaleY(), Debugger.COLLISION_BORDER_COLOR, ignoreCamera);
             }
             else if (meshCollider != null)
             {
