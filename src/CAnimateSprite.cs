@@ -62,6 +62,8 @@ public abstract class CAnimateSprite : CDrawedMesh
         {
             animatesTime[j] = _animatesTime[j];
         }
+        // The current animation may not exist in the new set.
+        curAnimate = 0;
     }
 
     /*
