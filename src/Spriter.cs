@@ -213,7 +213,7 @@ public class Spriter {
       texCrds[i * n * n + k * n + j].y = (rszTex.orignHeight + heightDamageFix - sources[i].y - sources[i].height * (n - 1 - k) / (n - 1)) / rszTex.orignTex.height;
     } else if (trans == E_TRANSFORM.MIRROR_ROT90) {
       texCrds[i * n * n + k * n + j].x = (sources[i].x - damageFix + sources[i].width * (n - 1 - j) / (n - 1)) / rszTex.orignTex.width;
-      texCrds[i * n * n + k * n + j].y = (rszTex.orignHeight + heightDamageFix - sources[i].y - sources[i].height * k / (n - 1)) / rszTex.orignTex.height;
+      texCrds[i * n * n + k * n + j].y = (rszTex.orignHeight - heightDamageFix - sources[i].y - sources[i].height * k / (n - 1)) / rszTex.orignTex.height;
     } else if (trans == E_TRANSFORM.ROT270) {
       texCrds[i * n * n + k * n + j].x = (sources[i].x + damageFix + sources[i].width * j / (n - 1)) / rszTex.orignTex.width;
       texCrds[i * n * n + k * n + j].y = (rszTex.orignHeight - heightDamageFix - sources[i].y - sources[i].height * k / (n - 1)) / rszTex.orignTex.height;
@@ -225,7 +225,7 @@ public class Spriter {
       texCrds[i * n * n + j * n + k].y = (rszTex.orignHeight - sources[i].y + heightDamageFix - sources[i].height * (n - 1 - k) / (n - 1)) / rszTex.orignTex.height;
     } else if (trans == E_TRANSFORM.MIRROR_ROT180) {
       texCrds[i * n * n + j * n + k].x = (sources[i].x + damageFix + sources[i].width * j / (n - 1)) / rszTex.orignTex.width;
-      texCrds[i * n * n + j * n + k].y = (rszTex.orignHeight + heightDamageFix - sources[i].y - sources[i].height * k / (n - 1)) / rszTex.orignTex.height;
+      texCrds[i * n * n + j * n + k].y = (rszTex.orignHeight - heightDamageFix - sources[i].y - sources[i].height * k / (n - 1)) / rszTex.orignTex.height;
     }
   }
 
