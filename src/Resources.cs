@@ -249,6 +249,7 @@ public class ResourcesMgr : IAutoCalled
             {
                 tex = loader.texture;
             }
+            loader.Dispose();
 
             // An 8x8 result is rejected the same way as a failed load.
             if (tex != null && (tex.width != 8 || tex.height != 8))
@@ -344,6 +345,7 @@ public class ResourcesMgr : IAutoCalled
             {
                 ret = loader.bytes;
             }
+            loader.Dispose();
 
 
             if (ret != null)

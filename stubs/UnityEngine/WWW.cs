@@ -37,6 +37,12 @@ namespace UnityEngine
 
 		public byte[] bytes { get { return m_Bytes ?? new byte[0]; } }
 
+		/** releases the loaded data */
+		public void Dispose()
+		{
+			m_Bytes = null;
+		}
+
 		/** a new texture each time: the image's size and blank pixels; 8x8 when the data is no image */
 		public Texture2D texture
 		{
