@@ -69,11 +69,12 @@ public class CParticles : CDrawed
 			Vector3[] vertex = mesh.vertices;
 			for (int i = 0; i < vertex.Length; i++)
 			{
-				// Writes into the array returned by mesh.vertices, not into the mesh itself, so
-				// this loop does not move the mesh.
-				mesh.vertices[i].x = vertex[i].x + mesh.bounds.min.x - mesh.bounds.size.x / 2.0f;
-				mesh.vertices[i].y = vertex[i].y + mesh.bounds.min.y - mesh.bounds.size.y / 2.0f;
+				// mesh.vertices hands out a copy: the moved vertices go back to the mesh below.
+				vertex[i].x = vertex[i].x - mesh.bounds.min.x - mesh.bounds.size.x / 2.0f;
+				vertex[i].y = vertex[i].y - mesh.bounds.min.y - mesh.bounds.size.y / 2.0f;
 			}
+			mesh.vertices = vertex;
+			mesh.RecalculateBounds();
 		}
 		
 		// Reallocates the pool to 10 slots, dropping any earlier setParticlesCount; set the count
@@ -143,8 +144,8 @@ public class CParticles : CDrawed
 			}
 			if (isVisible)
 			{
-				// When no particle fades, the material is set once; otherwise each particle with
-				// alpha below 1 sets its own.
+				// When no particle fades, the material is set once; otherwise each particle sets its
+				// own.
 				if (minAlphaVelos == 0 && maxAlphaVelos == 0)
 				{
 				RenderMgr.setupMaterial(1.0f, rszTex.orignTex);
@@ -156,7 +157,7 @@ public class CParticles : CDrawed
 				{
 					if (parts[i].enable)
 					{
-						if (parts[i].alpha != 1.0f)
+						if (minAlphaVelos != 0 || maxAlphaVelos != 0)
 						{
 							RenderMgr.setupMaterial(parts[i].alpha, rszTex.orignTex);
 						}
@@ -238,7 +239,7 @@ public class CParticles : CDrawed
 			if (enable)
 			{
 				lastTime -= Time.deltaTime;
-				i = 0;
+				i = -1;
 				// Spawns one particle per elapsed interval, so a long frame can spawn several at
 				// once; e.g. 0.35 s at 10 per second spawns 3 or 4.
 				while (lastTime <= 0)
@@ -247,7 +248,7 @@ public class CParticles : CDrawed
 					// fresh interval; the last slot is refilled only when found by this scan.
 					if (i < parts.Length - 1)
 					{
-						for (int j = i; j < parts.Length; j++)
+						for (int j = i + 1; j < parts.Length; j++)
 						{
 							// begin
 							i = j;
