@@ -503,9 +503,9 @@ public class CWall : CQuadSprite, ILevelObject
 				colliders.Add(tmpPart);
 			}
 			
-			// If pads overlap, this can move the cursor backwards. The next strip then has a
-			// negative height and is skipped.
-			cutRect.y = lineRes.x + lineRes.width;
+			// The cursor never moves back, so a pad within an earlier, longer one leaves the
+			// longer pad's gap open.
+			cutRect.y = Mathf.Max(cutRect.y, lineRes.x + lineRes.width);
 		}
 		// The last strip runs from the end of the last pad to the end of the wall.
 		cutRect.height = postRect.y + postRect.height - cutRect.y;
@@ -574,7 +574,7 @@ public class CWall : CQuadSprite, ILevelObject
 				colliders.Add(tmpPart);
 			}
 			
-			cutRect.x = lineRes.x + lineRes.width;
+			cutRect.x = Mathf.Max(cutRect.x, lineRes.x + lineRes.width);
 		}
 		cutRect.width = postRect.x + postRect.width - cutRect.x;
 		if (cutRect.width > 0.0f)

@@ -329,6 +329,29 @@ public class LevelTests
 		}
 	}
 
+	[Fact]
+	public void PadsOnAWallEndLeaveTheLongerPadsGapOpen()
+	{
+		// each wall has two pads over one end, the one reaching further in placed first; the
+		// strips of each half of the wall start: the half without pads at its end, the padded half
+		// where the longer pad ends
+		CWall vert = null, horiz = null;
+		using (GameRun run = build(new Vector2(300, 400), () =>
+		{
+			vert = LevelMgr.addWall(LevelMgr.genId(), ObjectTypes.E_WALL_TYPE.VERT4, new Vector2(200, 300));
+			LevelMgr.addVelcro(LevelMgr.genId(), ObjectTypes.E_VELCRO_TYPE.LEFT, new Vector2(205, 230));
+			LevelMgr.addVelcro(LevelMgr.genId(), ObjectTypes.E_VELCRO_TYPE.LEFT, new Vector2(205, 210));
+			horiz = LevelMgr.addWall(LevelMgr.genId(), ObjectTypes.E_WALL_TYPE.HORIZ4, new Vector2(200, 100));
+			LevelMgr.addVelcro(LevelMgr.genId(), ObjectTypes.E_VELCRO_TYPE.DOWN, new Vector2(220, 95));
+			LevelMgr.addVelcro(LevelMgr.genId(), ObjectTypes.E_VELCRO_TYPE.DOWN, new Vector2(200, 95));
+		}))
+		{
+			Func<CWall, string> strips = wall => string.Join(" ", ((System.Collections.ArrayList)peek(wall, "colliders")).Cast<CTmpPart>().Select(strip => strip.getPosite()));
+			Assert.Equal("(211.5, 210.0) (200.0, 269.0)", strips(vert));
+			Assert.Equal("(260.0, 88.5) (200.0, 77.0)", strips(horiz));
+		}
+	}
+
 	[Theory]
 	[InlineData(ObjectTypes.E_OBJECT_TYPE.COBWEB, CPigContainer.E_STATE.COBWEB)]
 	[InlineData(ObjectTypes.E_OBJECT_TYPE.RAT, CPigContainer.E_STATE.RATING)]
