@@ -15,6 +15,7 @@ public class ComPhysicCaller : MonoBehaviour
 	float					lastFix;           // Момент последнего положения объекта
 	Vector2					lastVelocity;      // Посл. скорость объекта до столкновения
 	bool					colEnter;
+	Hashtable				colObjects;        // Коллайдеры, о касании которых сообщено, и их callObj
 	
 	/**
 	* Возвращает последню скорость объекта перед столкновением.
@@ -35,6 +36,7 @@ public class ComPhysicCaller : MonoBehaviour
 		lastFix        = 0;
 		lastPosites    = new ArrayList();
 		lastVelocity   = Vector2.zero;
+		colObjects     = new Hashtable();
 	}
 
 	/// <summary>
@@ -88,7 +90,7 @@ public class ComPhysicCaller : MonoBehaviour
 		}
 		
 		/**
-		* Отменом все предыдущие информации
+		* Сбрасываем признак удара от прошлого касания
 		*/
 		
 		colEnter = false;
@@ -121,10 +123,10 @@ public class ComPhysicCaller : MonoBehaviour
 					colEnter = true;
 			}
 		}
-		else if(col.rigidbody != null && !col.rigidbody.isKinematic)
+		else if(col.rigidbody != null && !col.rigidbody.isKinematic && b != null)
 		{
-			// Uses the other object's recorded velocity, so the other object must carry a
-			// ComPhysicCaller or this throws.
+			// Uses the other object's recorded velocity; an object without a ComPhysicCaller has
+			// none, and its contact is no hit.
 			Vector2 lastVelocity = b.getLastVelocity();
 			if(lastVelocity.x != 0)
 			{
@@ -150,20 +152,23 @@ public class ComPhysicCaller : MonoBehaviour
 		* Если есть контакт передаем его объекту
 		*/
 
-		if(colEnter)
-			callObj.onCollisionEnter (col, b.callObj);		
+		if(colEnter && b != null)
+		{
+			callObj.onCollisionEnter (col, b.callObj);
+			colObjects[col.collider] = b.callObj;
+		}
 	}
 	
 	/// <summary>
-	/// Exit is forwarded only for a contact that was reported on enter, keeping enter and exit
-	/// paired.
+	/// Exit is forwarded only for a collider whose contact was reported on enter, keeping enter
+	/// and exit paired for each of them.
 	/// </summary>
 	void OnCollisionExit(Collision col)
 	{
-		if(colEnter)
+		if(colObjects.ContainsKey(col.collider))
 		{
-			callObj.onCollisionExit (col, col.gameObject.GetComponent<ComPhysicCaller>().callObj);
-			colEnter = false;
+			callObj.onCollisionExit (col, (CPhysicObject2D)colObjects[col.collider]);
+			colObjects.Remove(col.collider);
 		}
 	}	
 }
