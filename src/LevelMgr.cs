@@ -891,9 +891,10 @@ public class LevelMgr
         }
     }
     /// <summary>
-    /// Callers must call endConstructLevel afterwards; loadFromFile does both steps.
+    /// Callers must call endConstructLevel afterwards; loadFromFile does both steps. False when
+    /// the file could not be opened: the current level is then left as it was.
     /// </summary>
-    static public void beginConstructFromFile(string fileName, bool localPath, STheme lvlSet)
+    static public bool beginConstructFromFile(string fileName, bool localPath, STheme lvlSet)
     {
         try
         {
@@ -925,12 +926,16 @@ public class LevelMgr
         catch
         {
             Debugger.addError("Error load level from file '" + fileName + "'");
+            return false;
         }
+        return true;
     }
     static public void loadFromFile(string fileName, bool localPath, STheme lvlSet)
     {
-        beginConstructFromFile(fileName, localPath, lvlSet);
-        endConstructLevel();
+        if (beginConstructFromFile(fileName, localPath, lvlSet))
+        {
+            endConstructLevel();
+        }
     }
 
     static public ILevelObject getObject(int index)

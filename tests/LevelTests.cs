@@ -694,6 +694,11 @@ public class LevelTests
 			pig.changeState(new CPigStateIced());
 			loadLevel(saveLevel());
 			Assert.Equal(CPigContainer.E_STATE.ICED, pig.getState());
+
+			// a level file that cannot be opened leaves the level, its camera too, as it was
+			CLevelCamera camera = LevelMgr.getCamera();
+			LevelMgr.loadFromFile(Path.Combine(run.save, "none.lvs"), false, LevelsData.getZoneData(0).theme);
+			Assert.Same(camera, LevelMgr.getCamera());
 		}
 	}
 
