@@ -594,14 +594,17 @@ public class LevelMgr
         }
     }
     /// <summary>
-    /// Releases every object right away; queued objects are also in levelObjects, so clearing the
-    /// queue does not skip them.
+    /// Releases every object right away, the queued ones too, which are no longer in levelObjects.
     /// </summary>
     static public void destroyLevel()
     {
         for (int i = 0; i < levelObjects.Count; i++)
         {
             ((ILevelObject)levelObjects[i]).release();
+        }
+        for (int i = 0; i < destroyObjects.Count; i++)
+        {
+            ((ILevelObject)destroyObjects[i]).release();
         }
 
         levelObjects.Clear();
@@ -1000,7 +1003,13 @@ public class LevelMgr
 
         for (int i = 0; i < levelObjects.Count; i++)
         {
-            ((ILevelObject)levelObjects[i]).process();
+            ILevelObject lvlObj = (ILevelObject)levelObjects[i];
+            lvlObj.process();
+            // An object removed during process shifts the next one down to i, which is not skipped.
+            if (i < levelObjects.Count && levelObjects[i] != lvlObj)
+            {
+                i--;
+            }
         }
         
         // Destroy objects
