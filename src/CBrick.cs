@@ -414,11 +414,12 @@ public class CBrick : CQuadSprite, ILevelObject
 			}
 		}
 		// Splinters are made again if none were recorded or if any recorded one is missing, and
-		// the new ids are added to the list. White bricks never get splinters.
+		// the new ids replace the recorded ones. White bricks never get splinters.
 		if (splintersIds.Count == 0 || need == false)
 		{
 			if (isWhite == false)
 			{
+				splintersIds.Clear();
 				CSplinter[] splinters = new CSplinter[5];
 				if (brickType == ObjectTypes.E_BRICK_TYPE.RED ||
 					(ResourcesMgr.getResoScreenWidth() == 354 && brickType == ObjectTypes.E_BRICK_TYPE.RED2))

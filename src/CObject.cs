@@ -52,7 +52,9 @@ public class CObject
 	//! лог в консоль всех существующих объектов
 	public static void printAllObjectsNames()
 	{
-		// Throws if no object was ever registered, since allObjects is still null then.
+		// Nothing to print while no object was ever registered: allObjects is still null then.
+		if (allObjects == null)
+			return;
 		for (int i = 0; i < allObjects.Count; i++)
 		{
 			print("---");

@@ -740,12 +740,14 @@ public class CPig : CPigContainer, ILevelObject
                     {
                         SoundsMgr.playSound("sounds/pig_collid.wav", getPosite() + getCenter());
                         soundTime = 0f;
+                        break;
                     }
                 }
                 else if (Mathf.Abs(getLastVelocity().x) > ResConfig.minSoundVelosProject)
                 {
                     SoundsMgr.playSound("sounds/pig_collid.wav", getPosite() + getCenter());
                     soundTime = 0f;
+                    break;
                 }
             }
         }
