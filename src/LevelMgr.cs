@@ -594,14 +594,17 @@ public class LevelMgr
         }
     }
     /// <summary>
-    /// Releases every object right away; queued objects are also in levelObjects, so clearing the
-    /// queue does not skip them.
+    /// Releases every object right away, the queued ones too, which are no longer in levelObjects.
     /// </summary>
     static public void destroyLevel()
     {
         for (int i = 0; i < levelObjects.Count; i++)
         {
             ((ILevelObject)levelObjects[i]).release();
+        }
+        for (int i = 0; i < destroyObjects.Count; i++)
+        {
+            ((ILevelObject)destroyObjects[i]).release();
         }
 
         levelObjects.Clear();
@@ -891,9 +894,10 @@ public class LevelMgr
         }
     }
     /// <summary>
-    /// Callers must call endConstructLevel afterwards; loadFromFile does both steps.
+    /// Callers must call endConstructLevel afterwards; loadFromFile does both steps. False when
+    /// the file could not be opened: the current level is then left as it was.
     /// </summary>
-    static public void beginConstructFromFile(string fileName, bool localPath, STheme lvlSet)
+    static public bool beginConstructFromFile(string fileName, bool localPath, STheme lvlSet)
     {
         try
         {
@@ -925,12 +929,16 @@ public class LevelMgr
         catch
         {
             Debugger.addError("Error load level from file '" + fileName + "'");
+            return false;
         }
+        return true;
     }
     static public void loadFromFile(string fileName, bool localPath, STheme lvlSet)
     {
-        beginConstructFromFile(fileName, localPath, lvlSet);
-        endConstructLevel();
+        if (beginConstructFromFile(fileName, localPath, lvlSet))
+        {
+            endConstructLevel();
+        }
     }
 
     static public ILevelObject getObject(int index)
@@ -995,7 +1003,13 @@ public class LevelMgr
 
         for (int i = 0; i < levelObjects.Count; i++)
         {
-            ((ILevelObject)levelObjects[i]).process();
+            ILevelObject lvlObj = (ILevelObject)levelObjects[i];
+            lvlObj.process();
+            // An object removed during process shifts the next one down to i, which is not skipped.
+            if (i < levelObjects.Count && levelObjects[i] != lvlObj)
+            {
+                i--;
+            }
         }
         
         // Destroy objects
