@@ -66,6 +66,11 @@ public abstract class CJoint : CQuadSprite
 			else
 			{
 				waitEnergy = false;
+				if (loopSound != null)
+				{
+					loopSound.stop();
+					loopSound = null;
+				}
 			}
 		}
 	}

@@ -380,6 +380,31 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void AnAllOnJointSwitchedOnAgainInItsCountdownStopsItsTicking()
+	{
+		using (GameRun run = playBuilt(new Vector2(100, 300), () =>
+		{
+			CDoor door = LevelMgr.addDoor(LevelMgr.genId(), ObjectTypes.E_DOOR_TYPE.NORMAL, new Vector2(300, 400));
+			door.switchType = ObjectTypes.E_SWITCH_TYPE.ALL_ON;
+			door.energyTime = 5;
+			LevelMgr.addButton(LevelMgr.genId(), ObjectTypes.E_BUTTON_TYPE.RED, new Vector2(100, 40)).jointIds.Add(door.getId());
+		}))
+		{
+			// the pig on the button opens the door; launched up off it, the door's countdown ticks;
+			// back on the button, the countdown ends with its ticking and the door stays open
+			CJoint door = LevelMgr.getObject(ObjectTypes.E_OBJECT_TYPE.DOOR, 0).getJoint();
+			until(run, () => pig.getState() == CPigContainer.E_STATE.IDLE && door.isActionDo());
+			pull(run, 0, -80, 15);
+			until(run, () => (bool)peek(door, "waitEnergy"), 30);
+			CSound ticking = (CSound)peek(door, "loopSound");
+			Assert.True(ticking.isPlaying());
+			until(run, () => !(bool)peek(door, "waitEnergy"), 60);
+			Assert.True(door.isActionDo());
+			Assert.False(ticking.isPlaying());
+		}
+	}
+
+	[Fact]
 	public void TheBeamThrowsThePigBackBeesPushItAndHardHitsBreakRedBricks()
 	{
 		using (GameRun run = playBuilt(new Vector2(100, 700), () =>
