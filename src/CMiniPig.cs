@@ -327,8 +327,8 @@ public class CMiniPig : CQuadSprite, ILevelObject
                 if (pig != null)
                 {
                     // A tap only counts while the full pig is split and lands within a 2 x 2 box
-                    // scaled by the bonus factor; the merge then happens at the mini pig nearest
-                    // the tap, not necessarily this one.
+                    // scaled by the bonus factor; the merge then happens at the shown mini pig
+                    // nearest the tap, not necessarily this one.
                     if (pig.getState() == CPigContainer.E_STATE.BOLETUS &&
                         isSelected(TouchMgr.toCameraCoords(TouchMgr.getTouchPosite()),
                                    new Vector2(2.0f * ResConfig.actBonusScale, 2.0f * ResConfig.actBonusScale)))
@@ -343,7 +343,7 @@ public class CMiniPig : CQuadSprite, ILevelObject
                         for (int i = 0; i < pig.miniPigs.Length; i++)
                         {
                             CMiniPig it = (CMiniPig)LevelMgr.findObject(ObjectTypes.E_OBJECT_TYPE.MINI_PIG, pig.miniPigs[i]);
-                            if (it != null && it != this)
+                            if (it != null && it != this && it.state != E_STATE.DEACTIVE)
                             {
                                 Vector2 pos = it.getPosite() + it.getCenter() - mPos;
                                 float dist1 = pos.magnitude;

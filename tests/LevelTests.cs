@@ -483,6 +483,26 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void ATapOnTheMiniPigsJoinsThemAtAShownOneNotAtAShrunkOne()
+	{
+		// the pig falls through a boletus bonus and is tapped; a mini pig that came to rest shrinks
+		// away beside one still shown, and a tap on that spot joins them at the shown one
+		using (GameRun run = playBuilt(new Vector2(450, 700), () => LevelMgr.addBonus(LevelMgr.genId(), ObjectTypes.E_BONUS_TYPE.BOLETUS, new Vector2(450, 550))))
+		{
+			until(run, () => pig.getCurrentBonus() == ObjectTypes.E_BONUS_TYPE.BOLETUS);
+			run.wait(4);
+			tapPig(run, 4);
+			CMiniPig[] minis = Enumerable.Range(0, 6).Select(i => (CMiniPig)LevelMgr.getObject(ObjectTypes.E_OBJECT_TYPE.MINI_PIG, i)).ToArray();
+			until(run, () => minis.Any(mini => !mini.showed));
+			CMiniPig hidden = minis.First(mini => !mini.showed);
+			Vector2 at = screen(hidden.getPosite() + hidden.getCenter());
+			run.tap(at.x, at.y, 15);
+			Assert.False(hidden.isActive());
+			Assert.Equal(CPigContainer.E_STATE.FLY, pig.getState());
+		}
+	}
+
+	[Fact]
 	public void AFanARotaterAJellyAndAResetBonusInLevels11To13()
 	{
 		using (GameRun run = new GameRun())
