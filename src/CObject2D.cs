@@ -240,10 +240,9 @@ public class CObject2D : CObject
 					onChangeRotate();
 				}
 			}
-			else
+			else if (gameObject != null)
 			{
-				// Without a rigidbody the fields are copied directly and no onChange hooks run;
-				// gameObject is not checked for null here.
+				// Without a rigidbody the fields are copied directly and no onChange hooks run.
 				Vector3 tAxis;
 				posite.x = gameObject.transform.position.x;
 				posite.y = gameObject.transform.position.y;
