@@ -170,6 +170,7 @@ public class CSceneLevel : CObject, IScene, IActionReceiver, IStoreActionReceive
 		// loadFromFile or startGame.
 		LevelMgr.receiver = this;
 		Store.receiver = this;
+		achis = new ArrayList();
 
 		waitPanel = false;
 
@@ -186,9 +187,6 @@ public class CSceneLevel : CObject, IScene, IActionReceiver, IStoreActionReceive
 			LevelMgr.loadFromFile(lev.fileName, true, LevelsData.getLastZoneData().theme);
 			startGame(LevelsData.getLastLevelData().tutorial, LevelsData.getLastLevelData().tutorialDescr, true);
 		}
-		// achis is created only after startGame, so no achievement may arrive through
-		// onAchievement while the level is starting.
-		achis = new ArrayList();
 
 		nextType = E_NEXT_TYPE.NORMAL;
 	}
