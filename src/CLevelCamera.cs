@@ -290,8 +290,8 @@ public class CLevelCamera : CObject
 						num++;
 					}
 				}
-				// With no active mini pig num is 0 and y becomes NaN.
-				y /= (float) num;
+				// With no active mini pig the camera keeps its height.
+				y = num > 0 ? y / (float) num : Camera2D.getPositeY();
 				targetPosite.x = pig.getPositeX();
 				targetPosite.y = y;
 				Vector2 delta4 = new Vector2(targetPosite.x - Camera2D.getPositeX(), targetPosite.y - Camera2D.getPositeY());
