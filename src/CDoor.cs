@@ -297,7 +297,7 @@ public class CDoor : CJoint, ILevelObject
 				{
 					if (PublicRelations.isMotorsSupport() == false)
 					{
-						fix.setRotate( fix.getRotate() - 75.0f * Time.deltaTime);
+						fix.setRotate( fix.getRotate() + 75.0f * Time.deltaTime);
 					}
 					if (fix.getRotate() >= 90.0f)
 					{
