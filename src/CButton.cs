@@ -303,6 +303,11 @@ public class CButton: CSwitcher, ILevelObject
 		}
 		else if(state == E_STATE.WAIT)
 		{
+			// A clamping brick that is gone no longer holds the button down.
+			if(clamped && LevelMgr.findObject(ObjectTypes.E_OBJECT_TYPE.BRICK, holdBrickId) == null)
+			{
+				clamped = false;
+			}
 			// Release is checked every 0.5 s, and only when the button is not clamped. Each check
 			// prunes pressers that are gone, have no touch shape or no longer overlap the face.
 			if(unpushed && !clamped && leftTime <= 0)
