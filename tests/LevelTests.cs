@@ -410,6 +410,31 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void AnAllOnJointSwitchedOnAgainInItsCountdownStopsItsTicking()
+	{
+		using (GameRun run = playBuilt(new Vector2(100, 300), () =>
+		{
+			CDoor door = LevelMgr.addDoor(LevelMgr.genId(), ObjectTypes.E_DOOR_TYPE.NORMAL, new Vector2(300, 400));
+			door.switchType = ObjectTypes.E_SWITCH_TYPE.ALL_ON;
+			door.energyTime = 5;
+			LevelMgr.addButton(LevelMgr.genId(), ObjectTypes.E_BUTTON_TYPE.RED, new Vector2(100, 40)).jointIds.Add(door.getId());
+		}))
+		{
+			// the pig on the button opens the door; launched up off it, the door's countdown ticks;
+			// back on the button, the countdown ends with its ticking and the door stays open
+			CJoint door = LevelMgr.getObject(ObjectTypes.E_OBJECT_TYPE.DOOR, 0).getJoint();
+			until(run, () => pig.getState() == CPigContainer.E_STATE.IDLE && door.isActionDo());
+			pull(run, 0, -80, 15);
+			until(run, () => (bool)peek(door, "waitEnergy"), 30);
+			CSound ticking = (CSound)peek(door, "loopSound");
+			Assert.True(ticking.isPlaying());
+			until(run, () => !(bool)peek(door, "waitEnergy"), 60);
+			Assert.True(door.isActionDo());
+			Assert.False(ticking.isPlaying());
+		}
+	}
+
+	[Fact]
 	public void TheBeamThrowsThePigBackBeesPushItAndHardHitsBreakRedBricks()
 	{
 		using (GameRun run = playBuilt(new Vector2(100, 700), () =>
@@ -484,6 +509,26 @@ public class LevelTests
 			Assert.Equal(CPigContainer.E_STATE.FLY, pig.getState());
 			Assert.All(minis, mini => Assert.False(mini.isActive()));
 			Assert.True((pig.getPosite() - minis[2].getPosite()).magnitude < 60);
+		}
+	}
+
+	[Fact]
+	public void ATapOnTheMiniPigsJoinsThemAtAShownOneNotAtAShrunkOne()
+	{
+		// the pig falls through a boletus bonus and is tapped; a mini pig that came to rest shrinks
+		// away beside one still shown, and a tap on that spot joins them at the shown one
+		using (GameRun run = playBuilt(new Vector2(450, 700), () => LevelMgr.addBonus(LevelMgr.genId(), ObjectTypes.E_BONUS_TYPE.BOLETUS, new Vector2(450, 550))))
+		{
+			until(run, () => pig.getCurrentBonus() == ObjectTypes.E_BONUS_TYPE.BOLETUS);
+			run.wait(4);
+			tapPig(run, 4);
+			CMiniPig[] minis = Enumerable.Range(0, 6).Select(i => (CMiniPig)LevelMgr.getObject(ObjectTypes.E_OBJECT_TYPE.MINI_PIG, i)).ToArray();
+			until(run, () => minis.Any(mini => !mini.showed));
+			CMiniPig hidden = minis.First(mini => !mini.showed);
+			Vector2 at = screen(hidden.getPosite() + hidden.getCenter());
+			run.tap(at.x, at.y, 15);
+			Assert.False(hidden.isActive());
+			Assert.Equal(CPigContainer.E_STATE.FLY, pig.getState());
 		}
 	}
 
