@@ -1,5 +1,5 @@
 /// <summary>
-/// Holds no members and is not referenced by any of the other shown files.
+/// Holds no members.
 /// </summary>
 internal class StringUtilsMarker
 {
