@@ -1,9 +1,9 @@
 using UnityEngine;
 
-/// <summary>
-/// Null until enableText adds the component; isTextEnabled relies on this reference.
-/// </summary>
 public class Cext : CPhysicObject2D {
+	/// <summary>
+	/// Null until enableText adds the component; isTextEnabled relies on this reference.
+	/// </summary>
 	private TextMesh textMesh;
 
 	//---
