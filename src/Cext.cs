@@ -24,7 +24,7 @@ public class Cext : CPhysicObject2D {
 			if (!isTextEnabled()) {
 				// The TextMesh is drawn through a MeshRenderer on the same object, so the renderer
 				// is added first.
-				MeshRenderer renderer = getGameObject().AddComponent<MeshRenderer>();
+				getGameObject().AddComponent<MeshRenderer>();
 
 				textMesh = getGameObject().AddComponent<TextMesh>();
 
