@@ -259,7 +259,7 @@ public class CParticles : CDrawed
 							parts[i].enable = true;
 							float velos = Random.Range(minVelos, maxVelos);
 							// Converts degrees to radians.
-							float angle = Random.Range(minAngle, maxAngle) * 0.017453292f;
+							float angle = Random.Range(minAngle, maxAngle) * Mathf.Deg2Rad;
 							parts[i].velos.x = velos * Mathf.Cos(angle);
 							parts[i].velos.y = velos * Mathf.Sin(angle);
 							
