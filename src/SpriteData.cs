@@ -18,7 +18,7 @@ public class SpriteData
 	public void createMeshes(string textureFileName, Spriter.E_TRANSFORM trans)
 	{
 		if(meshes == null)
-			meshes = new Mesh[8][];
+			meshes = new Mesh[(int)Spriter.E_TRANSFORM.COUNT][];
 	
 		if(meshes[(int)trans] == null)
 		{
