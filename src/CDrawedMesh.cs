@@ -180,7 +180,7 @@ public abstract class CDrawedMesh : CTouch
                 }
                 else
                 {
-                    pos = new Vector3((float)getPosite().x, (float)getPosite().y, 0);
+                    pos = new Vector3(getPosite().x, getPosite().y, 0);
                     if (ignoreCamera)
                     {
                         pos.x = pos.x + (int)Camera2D.getPositeX();
