@@ -66,7 +66,7 @@ public class CStarExplode : CDrawed {
 				RenderMgr.setupMaterial(1, rszTex.orignTex);
 
 				Vector3 position;
-				Vector3 scale = Vector3.forward + Vector3.right + Vector3.up;
+				Vector3 scale = Vector3.one;
 				position.z = 0;
 				for(int idx = 0; idx < parts.Length; ++idx) {
 					if(parts[idx].enable) {
