@@ -6,7 +6,7 @@ public class Framework : MonoBehaviour
 	TouchMgr				touchMgr;
 	MusicMgr				musicMgr;
 	SoundsMgr				soundsMgr;
-	GameCenter				camecenter;
+	GameCenter				gameCenter;
 	Connection				connection;
 	
 	/// <summary>
@@ -52,8 +52,8 @@ public class Framework : MonoBehaviour
 		
 		// GameCenter
 		
-		camecenter = new GameCenter();
-		camecenter.init();
+		gameCenter = new GameCenter();
+		gameCenter.init();
 		
 		
 		// Connection
