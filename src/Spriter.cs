@@ -24,7 +24,7 @@ public class Spriter {
       byte version = readByte();
       if (version == 4) {
         loadSpriteV4();
-        parseSprtie();
+        parseSprite();
       } else {
         Debugger.addError("Load sprite: unsupported version - " + version);
         sprite = null;
@@ -424,7 +424,7 @@ public class Spriter {
     bytesData = null;
   }
 
-  private static void parseSprtie() {
+  private static void parseSprite() {
     sprite.frames = new SSpriteFrame[framesInfo.Length];
     for (int i = 0; i < framesInfo.Length; i++) {
       if (framesInfoType == TYPE_INT_PACKED_ITXY) {
