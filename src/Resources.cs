@@ -368,7 +368,7 @@ public class ResourcesMgr : IAutoCalled
     {
         try {
             // Audio is looked up by its Resources path with the extension stripped.
-            AudioClip audio = (AudioClip)Resources.Load(getResoFileName (getFileNameWithoutResolution (fileName)), typeof (AudioClip));
+            AudioClip audio = (AudioClip)Resources.Load(getResoFileName (getFileNameWithoutExtension (fileName)), typeof (AudioClip));
             return audio;
         } catch {
             Debugger.addError ("Error load audioClip '" + fileName + "'");
@@ -573,7 +573,7 @@ public class ResourcesMgr : IAutoCalled
 
     static bool isTexture(String fileName)
     {
-        String fileUpper = getFileUpperResolution(fileName);
+        String fileUpper = getFileUpperExtension(fileName);
         if (fileUpper == "PNG" || fileUpper == "JPG")
         {
             return true;
@@ -583,7 +583,7 @@ public class ResourcesMgr : IAutoCalled
 
     static bool isSprite(String fileName)
     {
-        String fileUpper = getFileUpperResolution(fileName);
+        String fileUpper = getFileUpperExtension(fileName);
         if (fileUpper == "BIN")
         {
             return true;
@@ -595,7 +595,7 @@ public class ResourcesMgr : IAutoCalled
     {
         try
         {
-            PhysicMaterial physicMaterial = (PhysicMaterial)Resources.Load(getResoFileName (getFileNameWithoutResolution (fileName)), typeof(PhysicMaterial));
+            PhysicMaterial physicMaterial = (PhysicMaterial)Resources.Load(getResoFileName (getFileNameWithoutExtension (fileName)), typeof(PhysicMaterial));
             return physicMaterial;
         }
         catch
@@ -703,7 +703,7 @@ public class ResourcesMgr : IAutoCalled
         return String.Empty;
     }
 
-    static String getFileNameWithoutResolution(String fileName)
+    static String getFileNameWithoutExtension(String fileName)
     {
         int idx = fileName.LastIndexOf('.');
         if (idx >= 0)
@@ -717,7 +717,7 @@ public class ResourcesMgr : IAutoCalled
     /// Returns the upper-cased extension without options. For example, "a.png -bilinear" gives
     /// "PNG"; a name without a dot is returned whole in upper case.
     /// </summary>
-    static String getFileUpperResolution(String fileName)
+    static String getFileUpperExtension(String fileName)
     {
         int idx = fileName.LastIndexOf('.');
         if (idx >= 0)
