@@ -368,8 +368,7 @@ public class ResourcesMgr : IAutoCalled
     {
         try {
             // Audio is looked up by its Resources path with the extension stripped.
-            AudioClip audio = (AudioClip)Resources.Load(getResoFileName (getFileNameWithoutExtension (fileName)), typeof (AudioClip));
-            return audio;
+            return (AudioClip)Resources.Load(getResoFileName (getFileNameWithoutExtension (fileName)), typeof (AudioClip));
         } catch {
             Debugger.addError ("Error load audioClip '" + fileName + "'");
             return null;
@@ -595,8 +594,7 @@ public class ResourcesMgr : IAutoCalled
     {
         try
         {
-            PhysicMaterial physicMaterial = (PhysicMaterial)Resources.Load(getResoFileName (getFileNameWithoutExtension (fileName)), typeof(PhysicMaterial));
-            return physicMaterial;
+            return (PhysicMaterial)Resources.Load(getResoFileName (getFileNameWithoutExtension (fileName)), typeof(PhysicMaterial));
         }
         catch
         {
@@ -613,8 +611,7 @@ public class ResourcesMgr : IAutoCalled
 
             if (data != null)
             {
-                SpriteData spr = Spriter.loadSprite(data);
-                return spr;
+                return Spriter.loadSprite(data);
             }
             else
             {
@@ -637,8 +634,7 @@ public class ResourcesMgr : IAutoCalled
 
             if (data != null)
             {
-                CFontData fontData = new CFontData(data);
-                return fontData;
+                return new CFontData(data);
             }
             else
             {
