@@ -411,7 +411,7 @@ public class ResourcesMgr : IAutoCalled
                 {
                     if (i != j && (String)cacheList[i] == (String)cacheList[j])
                     {
-                        Debugger.addError("Double resource - '" + (String)cacheList[i] + "'");
+                        Debugger.addError("Double resource - '" + cacheList[i] + "'");
                     }
                 }
             }
