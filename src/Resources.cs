@@ -658,8 +658,7 @@ public class ResourcesMgr : IAutoCalled
 
     static String getGuiName()
     {
-        int x = (int)guiScreenSize.x;
-        return x.ToString() + "x" + ((int)guiScreenSize.y).ToString();
+        return ((int)guiScreenSize.x).ToString() + "x" + ((int)guiScreenSize.y).ToString();
     }
 
     static String getCommonName()
