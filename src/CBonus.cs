@@ -156,7 +156,7 @@ public class CBonus : CQuadSprite, ILevelObject
 
 	public int getLayer()
 	{
-		return 10;
+		return ResConfig.LAYER_OBJECTS;
 	}
 
 	public int getId()

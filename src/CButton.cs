@@ -220,7 +220,7 @@ public class CButton: CSwitcher, ILevelObject
 
 	public int getLayer()
 	{
-		return 10;
+		return ResConfig.LAYER_OBJECTS;
 	}
 
 	public int getId()

@@ -246,7 +246,7 @@ public class CCobweb : CQuadSprite, ILevelObject
 
 	public int getLayer()
 	{
-		return 6;
+		return ResConfig.LAYER_COBWEB;
 	}
 
 	public int getId()

@@ -193,7 +193,7 @@ public class CDoor : CJoint, ILevelObject
 	
 	public int getLayer()
 	{
-		return 10;
+		return ResConfig.LAYER_OBJECTS;
 	}
 	
 	public int getId()

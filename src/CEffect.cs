@@ -186,7 +186,7 @@ public class CEffect : CParticles, ILevelObject
 	
 	public int getLayer()
 	{
-		return 10;
+		return ResConfig.LAYER_OBJECTS;
 	}
 	
 	public int getId()

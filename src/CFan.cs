@@ -246,7 +246,7 @@ public class CFan : CJoint, ILevelObject
 	
 	public int getLayer()
 	{
-		return 10;
+		return ResConfig.LAYER_OBJECTS;
 	}
 	
 	public int getId()

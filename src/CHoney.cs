@@ -167,7 +167,7 @@ public class CHoney : CQuadSprite, ILevelObject
 
 	public int getLayer()
 	{
-		return 10;
+		return ResConfig.LAYER_OBJECTS;
 	}
 
 	public int getId()

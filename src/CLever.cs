@@ -144,7 +144,7 @@ public class CLever : CSwitcher, ILevelObject
 
 	public int getLayer()
 	{
-		return 10;
+		return ResConfig.LAYER_OBJECTS;
 	}
 
 	public int getId()

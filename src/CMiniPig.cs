@@ -219,7 +219,7 @@ public class CMiniPig : CQuadSprite, ILevelObject
 
     public int getLayer() //! vars
     {
-        return 5;
+        return ResConfig.LAYER_PIG;
     }
 
     public int getId() //! vars

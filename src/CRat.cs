@@ -194,7 +194,7 @@ public class CRat : CQuadSprite, ILevelObject
 
     public int getLayer() //! vars
     {
-        return 10;
+        return ResConfig.LAYER_OBJECTS;
     }
 
     public int getId() //! vars

@@ -173,7 +173,7 @@ public class CRotater : CJoint, ILevelObject
 
     public int getLayer() //! vars
     {
-        return 10;
+        return ResConfig.LAYER_OBJECTS;
     }
 
     public int getId() //! vars

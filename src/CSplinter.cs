@@ -182,7 +182,7 @@ public class CSplinter : CQuadSprite, ILevelObject
 
     public int getLayer() //! vars
     {
-        return 2;
+        return ResConfig.LAYER_SPLINTERS;
     }
 
     public int getId() //! vars

@@ -149,7 +149,7 @@ public class CSpring : CQuadSprite, ILevelObject {
 	}
 
 	public int getLayer() {
-		return 10;
+		return ResConfig.LAYER_OBJECTS;
 	}
 
 	public int getId() {

@@ -140,7 +140,7 @@ public class CStar : CQuadSprite, ILevelObject {
 	}
 
 	public int getLayer() {
-		return 10;
+		return ResConfig.LAYER_OBJECTS;
 	}
 
 	public int getId() {

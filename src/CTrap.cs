@@ -113,7 +113,7 @@ public class CTrap : CQuadSprite, ILevelObject
 
 	public int getLayer()
 	{
-		return 10;
+		return ResConfig.LAYER_OBJECTS;
 	}
 
 	public int getId()

@@ -95,7 +95,7 @@ public class CVelcro : CQuadSprite, ILevelObject
 		}
 	}
 
-	public int getLayer() { return 10; }
+	public int getLayer() { return ResConfig.LAYER_OBJECTS; }
 	public int getId() { return id; }
 	public bool isEditing() { return editMode; }
 	public CObject2D getObject() { return this; }
