@@ -279,7 +279,7 @@ public class CWall : CQuadSprite, ILevelObject
 			addBoxCollider(new Vector2(getCenterX(), getCenterY() + getFrameCenter().y / 4.0f),
 				new Vector2(getWidth(), getHeight() + getFrameCenter().y / 2));
 			setPosite(posite.x, posite.y);
-			layerIndex = 20;
+			layerIndex = ResConfig.LAYER_WALLS;
 			// getCollider must return the box added just above, so the material is set after
 			// addBoxCollider.
 			getCollider().material = ResourcesMgr.getResource("wall_mat.material").physicMaterial;
