@@ -24,10 +24,6 @@ public class CButton: CSwitcher, ILevelObject
 		RIGHT,
 	}
 	
-	/// <summary>
-	/// process() does not read WAIT_TIME; it uses the literal 0.5 both when entering WAIT and
-	/// between re-checks.
-	/// </summary>
 	private const float WAIT_TIME = 0.5f;
 	private const float COLLIS_AREA = 0.75f;
 	
@@ -284,7 +280,7 @@ public class CButton: CSwitcher, ILevelObject
 			{
 				state = E_STATE.WAIT;
 				onBeginSwitch();
-				leftTime = 0.5f;
+				leftTime = WAIT_TIME;
 				
 				SoundsMgr.playSound("sounds/button_ingame.wav", getPosite()+getCenter());
 			}
@@ -350,7 +346,7 @@ public class CButton: CSwitcher, ILevelObject
 				}
 				else
 				{
-					leftTime = 0.5f;
+					leftTime = WAIT_TIME;
 				}
 			}
 		}
