@@ -236,12 +236,12 @@ public class CButton: CSwitcher, ILevelObject
 
 	public CTouch getTouch()
 	{
-		return this;;
+		return this;
 	}
 
 	public CSwitcher getSwitcher()
 	{
-		return this;;
+		return this;
 	}
 
 	public CJoint getJoint()
