@@ -235,7 +235,7 @@ public class CHoneyBee : CQuadSprite, ILevelObject
 				Vector2 delta = (pig.getTouch().getPosite() + pig.getTouch().getCenter()) - (getPosite() + getCenter());
 				if (delta.magnitude < CHoneyBee.globalRadius + pig.getRadius())
 				{
-					if (colTime > 0.5f)
+					if (colTime > COLLIS_TIME_LIMIT)
 					{
 						colTime = 0f;
 						Achievements.onBeeCollis();
