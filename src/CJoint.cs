@@ -189,7 +189,7 @@ public abstract class CJoint : CQuadSprite
 		{
 			if (timer.alphaColor < 1f)
 			{
-				timer.alphaColor += 1f * Time.deltaTime;
+				timer.alphaColor += TIMER_DELTA_ALPHA * Time.deltaTime;
 				if (timer.alphaColor > 1f)
 				{
 					timer.alphaColor = 1f;
@@ -211,7 +211,7 @@ public abstract class CJoint : CQuadSprite
 		}
 		else if (timer.alphaColor > 0f)
 		{
-			timer.alphaColor -= 1f * Time.deltaTime;
+			timer.alphaColor -= TIMER_DELTA_ALPHA * Time.deltaTime;
 			if (timer.alphaColor < 0f)
 			{
 				timer.alphaColor = 0f;
