@@ -234,7 +234,7 @@ public class CStar : CQuadSprite, ILevelObject {
 					centerPosite.x += ResConfig.starMaxRadius -  ResConfig.starMaxRadius * 0.5f;
 				}
 			}  else if(moveState == E_MOVE_STATE.MIN1) {
-				rotAngle -= 1.0f * Time.deltaTime;
+				rotAngle -= MAX_ANGLE_SPEED * Time.deltaTime;
 				setPosite(
 					centerPosite.x + ResConfig.starMaxRadius * 0.5f * Mathf.Sin(rotAngle),
 					centerPosite.y + ResConfig.starMaxRadius * 0.5f * Mathf.Cos(rotAngle)
@@ -258,7 +258,7 @@ public class CStar : CQuadSprite, ILevelObject {
 					centerPosite.x += -ResConfig.starMaxRadius + ResConfig.starMaxRadius * 0.5f;
 				}
 			}  else if(moveState == E_MOVE_STATE.MIN2) {
-				rotAngle += 1.0f * Time.deltaTime;
+				rotAngle += MAX_ANGLE_SPEED * Time.deltaTime;
 				setPosite(
 					centerPosite.x + ResConfig.starMaxRadius * 0.5f * Mathf.Sin(rotAngle),
 					centerPosite.y + ResConfig.starMaxRadius * 0.5f * Mathf.Cos(rotAngle)
