@@ -314,7 +314,7 @@ public class CBrick : CQuadSprite, ILevelObject
 					}
 					if (play == true)
 					{
-						soundTime = 0.1f;
+						soundTime = ResConfig.SOUNDS_DELAY;
 						SoundsMgr.playSound("sounds/stone_fall.wav", getPosite() + getCenter());
 					}
 				}
