@@ -237,15 +237,15 @@ public class CSpring : CQuadSprite, ILevelObject {
 			}
 		}  else if(state == E_STATE.PUSH_DOWN3) {
 			if(leftTime > 0) {
-				setEnergy(1.5f - (1.5f - COLLIS_AREA) * (PUSH_DELTA_TIME - leftTime) / PUSH_DELTA_TIME);
+				setEnergy(1.5f - (1.5f - 0.75f) * (PUSH_DELTA_TIME - leftTime) / PUSH_DELTA_TIME);
 			}  else {
 				leftTime = PUSH_DELTA_TIME;
-				setEnergy(COLLIS_AREA);
+				setEnergy(0.75f);
 				state = E_STATE.PUSH_UP3;
 			}
 		}  else if(state == E_STATE.PUSH_UP3) {
 			if(leftTime > 0) {
-				setEnergy(COLLIS_AREA + (1.25f - COLLIS_AREA) * (PUSH_DELTA_TIME - leftTime) / PUSH_DELTA_TIME);
+				setEnergy(0.75f + (1.25f - 0.75f) * (PUSH_DELTA_TIME - leftTime) / PUSH_DELTA_TIME);
 			}  else {
 				leftTime = PUSH_DELTA_TIME;
 				setEnergy(1.25f);
