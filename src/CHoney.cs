@@ -60,8 +60,8 @@ public class CHoney : CQuadSprite, ILevelObject
 	{
 		Vector2 posite;
 		int _id = bin.ReadInt32();
-		posite.x = (float) (bin.ReadDouble() / ((double) ResConfig.getScaleKoef()));
-		posite.y = (float) (bin.ReadDouble() / ((double) ResConfig.getScaleKoef()));
+		posite.x = (float) (bin.ReadDouble() / ResConfig.getScaleKoef());
+		posite.y = (float) (bin.ReadDouble() / ResConfig.getScaleKoef());
 		create(_id, posite);
 		beesRadius.x = (float) bin.ReadDouble() / ResConfig.getScaleKoef();
 		beesRadius.y = (float) bin.ReadDouble() / ResConfig.getScaleKoef();
@@ -86,10 +86,10 @@ public class CHoney : CQuadSprite, ILevelObject
 	public void saveToWriter(BinaryWriter bin)
 	{
 		bin.Write(getId());
-		bin.Write((double) getPositeX() * (double) ResConfig.getScaleKoef());
-		bin.Write((double) getPositeY() * (double) ResConfig.getScaleKoef());
-		bin.Write((double) beesRadius.x * (double) ResConfig.getScaleKoef());
-		bin.Write((double) beesRadius.y * (double) ResConfig.getScaleKoef());
+		bin.Write((double) getPositeX() * ResConfig.getScaleKoef());
+		bin.Write((double) getPositeY() * ResConfig.getScaleKoef());
+		bin.Write((double) beesRadius.x * ResConfig.getScaleKoef());
+		bin.Write((double) beesRadius.y * ResConfig.getScaleKoef());
 		bin.Write((double) beesTime.x);
 		bin.Write((double) beesTime.y);
 		bin.Write((double) beesDeltaAngle);

@@ -82,18 +82,18 @@ public class CHoneyBee : CQuadSprite, ILevelObject
 	public void create(BinaryReader bin, int rmsVersion)
 	{
 		int _id = bin.ReadInt32();
-		this.centerPosite.x = (float) (bin.ReadDouble() / ((double) ResConfig.getScaleKoef()));
-		this.centerPosite.y = (float) (bin.ReadDouble() / ((double) ResConfig.getScaleKoef()));
-		this.rotateRadius.x = (float) (bin.ReadDouble() / ((double) ResConfig.getScaleKoef()));
-		this.rotateRadius.y = (float) (bin.ReadDouble() / ((double) ResConfig.getScaleKoef()));
+		this.centerPosite.x = (float) (bin.ReadDouble() / ResConfig.getScaleKoef());
+		this.centerPosite.y = (float) (bin.ReadDouble() / ResConfig.getScaleKoef());
+		this.rotateRadius.x = (float) (bin.ReadDouble() / ResConfig.getScaleKoef());
+		this.rotateRadius.y = (float) (bin.ReadDouble() / ResConfig.getScaleKoef());
 		this.rotateTime.x = (float) bin.ReadDouble();
 		this.rotateTime.y = (float) bin.ReadDouble();
 		this.rotateAngle.x = (float) bin.ReadDouble();
 		this.rotateAngle.y = (float) bin.ReadDouble();
 		shakeState = (CHoneyBee.E_SHAKE_STATE) bin.ReadInt32();
 		shakeDistance = (float) bin.ReadDouble() / ResConfig.getScaleKoef();
-		shakeDritection.x = (float) (bin.ReadDouble() / ((double) ResConfig.getScaleKoef()));
-		shakeDritection.y = (float) (bin.ReadDouble() / ((double) ResConfig.getScaleKoef()));
+		shakeDritection.x = (float) (bin.ReadDouble() / ResConfig.getScaleKoef());
+		shakeDritection.y = (float) (bin.ReadDouble() / ResConfig.getScaleKoef());
 		create(_id, this.centerPosite, this.rotateRadius, this.rotateTime, this.rotateAngle);
 
 	}
@@ -101,18 +101,18 @@ public class CHoneyBee : CQuadSprite, ILevelObject
 	public void saveToWriter(BinaryWriter bin)
 	{
 		bin.Write(id);
-		bin.Write((double) centerPosite.x * (double) ResConfig.getScaleKoef());
-		bin.Write((double) centerPosite.y * (double) ResConfig.getScaleKoef());
-		bin.Write((double) rotateRadius.x * (double) ResConfig.getScaleKoef());
-		bin.Write((double) rotateRadius.y * (double) ResConfig.getScaleKoef());
+		bin.Write((double) centerPosite.x * ResConfig.getScaleKoef());
+		bin.Write((double) centerPosite.y * ResConfig.getScaleKoef());
+		bin.Write((double) rotateRadius.x * ResConfig.getScaleKoef());
+		bin.Write((double) rotateRadius.y * ResConfig.getScaleKoef());
 		bin.Write((double) rotateTime.x);
 		bin.Write((double) rotateTime.y);
 		bin.Write((double) rotateAngle.x);
 		bin.Write((double) rotateAngle.y);
 		bin.Write((int) shakeState);
-		bin.Write((double) shakeDistance * (double) ResConfig.getScaleKoef());
-		bin.Write((double) shakeDritection.x * (double) ResConfig.getScaleKoef());
-		bin.Write((double) shakeDritection.y * (double) ResConfig.getScaleKoef());
+		bin.Write((double) shakeDistance * ResConfig.getScaleKoef());
+		bin.Write((double) shakeDritection.x * ResConfig.getScaleKoef());
+		bin.Write((double) shakeDritection.y * ResConfig.getScaleKoef());
 	}
 
 	/// <summary>

@@ -154,8 +154,8 @@ public class CMiniPig : CQuadSprite, ILevelObject
         bin.Write(id);
 
         // constructor
-        bin.Write((double)getPositeX() * (double)ResConfig.getScaleKoef());
-        bin.Write((double)getPositeY() * (double)ResConfig.getScaleKoef());
+        bin.Write((double)getPositeX() * ResConfig.getScaleKoef());
+        bin.Write((double)getPositeY() * ResConfig.getScaleKoef());
 
         // param
         bin.Write((int)state);
@@ -165,8 +165,8 @@ public class CMiniPig : CQuadSprite, ILevelObject
         // so both sides must test it the same way.
         if (getKinematic() == false)
         {
-            bin.Write((double)getVelocity().x * (double)ResConfig.getScaleKoef());
-            bin.Write((double)getVelocity().y * (double)ResConfig.getScaleKoef());
+            bin.Write((double)getVelocity().x * ResConfig.getScaleKoef());
+            bin.Write((double)getVelocity().y * ResConfig.getScaleKoef());
             bin.Write((double)getAngularVelocity());
         }
         bin.Write((double)getRotate());

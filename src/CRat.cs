@@ -158,8 +158,8 @@ public class CRat : CQuadSprite, ILevelObject
         bin.Write((int)ratType);
 
         // constructor
-        bin.Write((double)getPositeX() * (double)ResConfig.getScaleKoef());
-        bin.Write((double)getPositeY() * (double)ResConfig.getScaleKoef());
+        bin.Write((double)getPositeX() * ResConfig.getScaleKoef());
+        bin.Write((double)getPositeY() * ResConfig.getScaleKoef());
 
         // param
         bin.Write(ratSpr.getCurrentAnimateFrame());

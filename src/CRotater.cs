@@ -125,8 +125,8 @@ public class CRotater : CJoint, ILevelObject
         bin.Write(id);
 
         // constructor
-        bin.Write((double)getPositeX() * (double)ResConfig.getScaleKoef());
-        bin.Write((double)getPositeY() * (double)ResConfig.getScaleKoef());
+        bin.Write((double)getPositeX() * ResConfig.getScaleKoef());
+        bin.Write((double)getPositeY() * ResConfig.getScaleKoef());
         bin.Write((int)rotaterType);
 
         // param

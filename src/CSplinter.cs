@@ -122,8 +122,8 @@ public class CSplinter : CQuadSprite, ILevelObject
         bin.Write((int)splinterType);
 
         // constructor
-        bin.Write((double)getPositeX() * (double)ResConfig.getScaleKoef());
-        bin.Write((double)getPositeY() * (double)ResConfig.getScaleKoef());
+        bin.Write((double)getPositeX() * ResConfig.getScaleKoef());
+        bin.Write((double)getPositeY() * ResConfig.getScaleKoef());
 
         // param
         bin.Write((double)getRotate());
