@@ -31,7 +31,7 @@ public class CHoney : CQuadSprite, ILevelObject
 	{
 		id = _id;
 		editMode = false;
-		debugName = "Honey_id" + ((int) id).ToString();
+		debugName = "Honey_id" + id.ToString();
 		enableGameObject();
 		enableColliders();
 		createFromFiles("@x/objects.bin", "@x/objects.png");
@@ -154,7 +154,7 @@ public class CHoney : CQuadSprite, ILevelObject
 			{
 				// Bees are spread evenly: with beesCount 8, bee 3 starts at x angle 2*pi*3/8 =
 				// 2.356 rad, and its y angle adds beesDeltaAngle. A beesCount of 0 makes no bees.
-				bees[j] = LevelMgr.addHoneyBee(LevelMgr.genId(), getCenter() + getPosite(), beesRadius, beesTime, new Vector2((6.28318548f * ((float) j)) / beesCount, ((6.28318548f * ((float) j)) / beesCount) + beesDeltaAngle)).getId();
+				bees[j] = LevelMgr.addHoneyBee(LevelMgr.genId(), getCenter() + getPosite(), beesRadius, beesTime, new Vector2((6.28318548f * j) / beesCount, ((6.28318548f * j) / beesCount) + beesDeltaAngle)).getId();
 			}
 		}
 		// Stops any previous loop so calling this twice does not leave two sounds playing.

@@ -61,7 +61,7 @@ public class CHoneyBee : CQuadSprite, ILevelObject
 	{
 		id = _id;
 		editMode = false;
-		debugName = "HoneyBee_id" + ((int) id).ToString();
+		debugName = "HoneyBee_id" + id.ToString();
 		rotateAngle = _rotateAngle;
 		centerPosite = _centerPosite;
 		rotateRadius = _rotateRadius;
