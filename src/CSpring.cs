@@ -124,7 +124,7 @@ public class CSpring : CQuadSprite, ILevelObject {
 	}
 
 	public void saveToWriter(BinaryWriter bin) {
-		bin.Write((int)id);
+		bin.Write(id);
 		bin.Write((double)(getPositeX()) * ResConfig.getScaleKoef());
 		bin.Write((double)(getPositeY()) * ResConfig.getScaleKoef());
 

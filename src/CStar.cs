@@ -80,7 +80,7 @@ public class CStar : CQuadSprite, ILevelObject {
 	}
 
 	public void saveToWriter(BinaryWriter bin) {
-		bin.Write((int)id);
+		bin.Write(id);
 		bin.Write((double)(startPosite.x) * ResConfig.getScaleKoef());
 		bin.Write((double)(startPosite.y) * ResConfig.getScaleKoef());
 
