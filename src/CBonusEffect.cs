@@ -57,7 +57,7 @@ public class CBonusEffect : CQuadSprite, ILevelObject
             rays[i].sprite.createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear");
 			rays[i].sprite.transformType = E_TRANSFORM_TYPE.TFM_TRS;
 			rays[i].sprite.setFrame((int)ObjectTypes.E_ATLAS_SPRITE.EFFECT_LONG_RAY );
-			rays[i].sprite.setRotate(dAngle * (float)(i % 8) + Random.Range(-dAngle / 2, dAngle / 2));
+			rays[i].sprite.setRotate(dAngle * (i % 8) + Random.Range(-dAngle / 2, dAngle / 2));
 			rays[i].maxScale = Random.Range(MIN_SCALE, MAX_SCALE);
 			rays[i].sprite.setScale(0, 0);
 		}
