@@ -40,7 +40,7 @@ public class CHoneyBee : CQuadSprite, ILevelObject
 
 	private float shakeDistance;
 
-	private Vector2 shakeDritection;
+	private Vector2 shakeDirection;
 
 	/// <summary>
 	/// Shared by all bees and overwritten by each create, so every bee uses the size of the most
@@ -92,8 +92,8 @@ public class CHoneyBee : CQuadSprite, ILevelObject
 		this.rotateAngle.y = (float) bin.ReadDouble();
 		shakeState = (CHoneyBee.E_SHAKE_STATE) bin.ReadInt32();
 		shakeDistance = (float) bin.ReadDouble() / ResConfig.getScaleKoef();
-		shakeDritection.x = (float) (bin.ReadDouble() / ResConfig.getScaleKoef());
-		shakeDritection.y = (float) (bin.ReadDouble() / ResConfig.getScaleKoef());
+		shakeDirection.x = (float) (bin.ReadDouble() / ResConfig.getScaleKoef());
+		shakeDirection.y = (float) (bin.ReadDouble() / ResConfig.getScaleKoef());
 		create(_id, this.centerPosite, this.rotateRadius, this.rotateTime, this.rotateAngle);
 
 	}
@@ -111,8 +111,8 @@ public class CHoneyBee : CQuadSprite, ILevelObject
 		bin.Write((double) rotateAngle.y);
 		bin.Write((int) shakeState);
 		bin.Write((double) shakeDistance * ResConfig.getScaleKoef());
-		bin.Write((double) shakeDritection.x * ResConfig.getScaleKoef());
-		bin.Write((double) shakeDritection.y * ResConfig.getScaleKoef());
+		bin.Write((double) shakeDirection.x * ResConfig.getScaleKoef());
+		bin.Write((double) shakeDirection.y * ResConfig.getScaleKoef());
 	}
 
 	/// <summary>
@@ -251,8 +251,8 @@ public class CHoneyBee : CQuadSprite, ILevelObject
 						shakeDistance = 0f;
 						// The bee jolts opposite to the push it gave; a new jolt starts only after
 						// the previous one has fully returned to NONE.
-						shakeDritection = -delta;
-						shakeDritection.Normalize();
+						shakeDirection = -delta;
+						shakeDirection.Normalize();
 						SoundsMgr.playSound("sounds/bee_collis.wav", getPosite() + getCenter());
 					}
 				}
@@ -271,7 +271,7 @@ public class CHoneyBee : CQuadSprite, ILevelObject
 				}
 				// The offset is added after the orbit position is set this frame, so it never
 				// accumulates across frames.
-				setPosite(getPosite() + (shakeDritection * shakeDistance));
+				setPosite(getPosite() + (shakeDirection * shakeDistance));
 			}
 			else if (shakeState == CHoneyBee.E_SHAKE_STATE.TO_MIN)
 			{
@@ -285,7 +285,7 @@ public class CHoneyBee : CQuadSprite, ILevelObject
 				{
 					shakeDistance -= delta3;
 				}
-				setPosite(getPosite() + (shakeDritection * shakeDistance));
+				setPosite(getPosite() + (shakeDirection * shakeDistance));
 			}
 		}
 	}
