@@ -259,15 +259,15 @@ public class CHoneyBee : CQuadSprite, ILevelObject
 			}
 			if (shakeState == CHoneyBee.E_SHAKE_STATE.TO_MAX)
 			{
-				float delta2 = ResConfig.beeShakeVelos * Time.deltaTime;
-				if (shakeDistance + delta2 >= ResConfig.beeShakeDistance)
+				float shakeStep = ResConfig.beeShakeVelos * Time.deltaTime;
+				if (shakeDistance + shakeStep >= ResConfig.beeShakeDistance)
 				{
 					shakeDistance = ResConfig.beeShakeDistance;
 					shakeState = CHoneyBee.E_SHAKE_STATE.TO_MIN;
 				}
 				else
 				{
-					shakeDistance += delta2;
+					shakeDistance += shakeStep;
 				}
 				// The offset is added after the orbit position is set this frame, so it never
 				// accumulates across frames.
@@ -275,15 +275,15 @@ public class CHoneyBee : CQuadSprite, ILevelObject
 			}
 			else if (shakeState == CHoneyBee.E_SHAKE_STATE.TO_MIN)
 			{
-				float delta3 = ResConfig.beeShakeVelos * Time.deltaTime;
-				if (shakeDistance - delta3 <= 0f)
+				float shakeStep = ResConfig.beeShakeVelos * Time.deltaTime;
+				if (shakeDistance - shakeStep <= 0f)
 				{
 					shakeDistance = 0;
 					shakeState = CHoneyBee.E_SHAKE_STATE.NONE;
 				}
 				else
 				{
-					shakeDistance -= delta3;
+					shakeDistance -= shakeStep;
 				}
 				setPosite(getPosite() + (shakeDirection * shakeDistance));
 			}
