@@ -88,7 +88,7 @@ public class CRat : CQuadSprite, ILevelObject
 
         // param
         int frame;
-        bool looped, playinged, frontingr;
+        bool looped, playing, fronted;
 
         // The frame is always read to keep the stream aligned, but formats before 16 restart from
         // frame 2.
@@ -97,9 +97,9 @@ public class CRat : CQuadSprite, ILevelObject
         {
             frame = 2;
         }
-        playinged = bin.ReadBoolean();
+        playing = bin.ReadBoolean();
         looped = bin.ReadBoolean();
-        frontingr = bin.ReadBoolean();
+        fronted = bin.ReadBoolean();
 
         // minTime and maxTime from the save overwrite the values used for the first delay in
         // create().
@@ -135,9 +135,9 @@ public class CRat : CQuadSprite, ILevelObject
             LevelMgr.loseLevel(LevelMgr.E_LOSE_TYPE.RAT);
         }
 
-        if (playinged)
+        if (playing)
         {
-            ratSpr.playAnimate(frame, frontingr, looped);
+            ratSpr.playAnimate(frame, fronted, looped);
         }
         else
         {
