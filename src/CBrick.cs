@@ -404,18 +404,18 @@ public class CBrick : CQuadSprite, ILevelObject
 
 	void generateSplinters()
 	{
-		bool need = true;
+		bool allFound = true;
 		for (int i = 0; i < splintersIds.Count; i++)
 		{
 			if (LevelMgr.findObject(ObjectTypes.E_OBJECT_TYPE.SPLINTER, (int)splintersIds[i]) == null)
 			{
-				need = false;
+				allFound = false;
 				break;
 			}
 		}
 		// Splinters are made again if none were recorded or if any recorded one is missing, and
 		// the new ids replace the recorded ones. White bricks never get splinters.
-		if (splintersIds.Count == 0 || need == false)
+		if (splintersIds.Count == 0 || allFound == false)
 		{
 			if (isWhite == false)
 			{

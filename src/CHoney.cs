@@ -138,16 +138,16 @@ public class CHoney : CQuadSprite, ILevelObject
 	/// </summary>
 	public void onEndConstructLevel()
 	{
-		bool makeBees = true;
+		bool allFound = true;
 		for (int i = 0; i < bees.Length; i++)
 		{
 			if (LevelMgr.findObject(ObjectTypes.E_OBJECT_TYPE.HONEY_BEE, bees[i]) == null)
 			{
-				makeBees = false;
+				allFound = false;
 				break;
 			}
 		}
-		if (bees.Length == 0 || !makeBees)
+		if (bees.Length == 0 || !allFound)
 		{
 			bees = new int[beesCount];
 			for (int j = 0; j < beesCount; j++)
