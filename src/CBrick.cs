@@ -474,7 +474,7 @@ public class CBrick : CQuadSprite, ILevelObject
 			{
 				splinters[i] = (CSplinter)LevelMgr.findObject(ObjectTypes.E_OBJECT_TYPE.SPLINTER, (int)splintersIds[i]);
 			}
-			bool buf = Utils.randomBool();
+			bool toLeft = Utils.randomBool();
 			for (int i = 0; i < splinters.Length; i++)
 			{
 				if (splinters[i] == null)
@@ -492,13 +492,13 @@ public class CBrick : CQuadSprite, ILevelObject
 					// and 400 times the resolution factor.
 					velos.x = Mathf.Pow(1 - Mathf.Pow(velos.y, 2), 0.5f);
 					velos *= Random.Range(225 * ResConfig.getKoef(), 400 * ResConfig.getKoef());
-					if (buf == true)
+					if (toLeft == true)
 					{
 						velos.x = -velos.x;
 					}
 					// The x sign alternates from a random start, so the splinters fly out to both
 					// sides.
-					buf = !buf;
+					toLeft = !toLeft;
 					splinters[i].getRigidbody().velocity = new Vector3(velos.x, velos.y, 0);
 				}
 			}
