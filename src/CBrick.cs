@@ -284,13 +284,13 @@ public class CBrick : CQuadSprite, ILevelObject
 
 	public override void onCollisionEnter(Collision collision, CPhysicObject2D callObj)
 	{
-		ILevelObject ilO = (ILevelObject)callObj;
+		ILevelObject lvlObj = (ILevelObject)callObj;
 		if (state == E_STATE.ACTIVE)
 		{
 			// soundTime limits landing sounds to one every 0.1 s.
 			if (soundTime <= 0)
 			{
-				if (ilO.getType() == ObjectTypes.E_OBJECT_TYPE.WALL)
+				if (lvlObj.getType() == ObjectTypes.E_OBJECT_TYPE.WALL)
 				{
 					bool play = false;
 					foreach (ContactPoint point in collision.contacts)
@@ -344,7 +344,7 @@ public class CBrick : CQuadSprite, ILevelObject
 			// callbacks cannot crack and then break a red brick at once.
 			if (leftTime <= 0)
 			{
-				if (ilO.getType() == ObjectTypes.E_OBJECT_TYPE.PIG)
+				if (lvlObj.getType() == ObjectTypes.E_OBJECT_TYPE.PIG)
 				{
 					if (getRigidbody() != null && collision.rigidbody != null)
 					{
