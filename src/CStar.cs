@@ -68,10 +68,10 @@ public class CStar : CQuadSprite, ILevelObject {
 	public void create(BinaryReader bin, int rmsVersion) {
 		// Saved position is startPosite, the position before any orbiting, so a reload restarts
 		// the motion from the placed spot.
-		int posId = bin.ReadInt32();
+		int _id = bin.ReadInt32();
 		startPosite.x = (float)(bin.ReadDouble() / ResConfig.getScaleKoef());
 		startPosite.y = (float)(bin.ReadDouble() / ResConfig.getScaleKoef());
-		create(posId, startPosite);
+		create(_id, startPosite);
 		destroyed = bin.ReadBoolean();
 		// A star already taken is removed right after loading instead of being restored.
 		if(destroyed) {
