@@ -109,14 +109,14 @@ public class CBonus : CQuadSprite, ILevelObject
 
 	public void create(BinaryReader bin, int rmsVersion)
 	{
-		int id = bin.ReadInt32();
+		int _id = bin.ReadInt32();
 		bonusType = (ObjectTypes.E_BONUS_TYPE)bin.ReadInt32();
 		Vector2 posite;
 		// Saved positions are divided back by the scale factor that saveToWriter multiplied in, so
 		// the stored values do not depend on the current resolution.
 		posite.x = (float)(bin.ReadDouble() / ResConfig.getScaleKoef());
 		posite.y = (float)(bin.ReadDouble() / ResConfig.getScaleKoef());
-		create(id, bonusType, posite);
+		create(_id, bonusType, posite);
 		// The taken flag is read after create() because create() always resets it to false; a
 		// bonus already taken is dropped from the level straight after loading.
 		isTaked = bin.ReadBoolean();

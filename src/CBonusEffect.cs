@@ -103,13 +103,13 @@ public class CBonusEffect : CQuadSprite, ILevelObject
 
 	public void create(BinaryReader bin, int rmsVersion)
 	{
-		int id = bin.ReadInt32();
+		int _id = bin.ReadInt32();
 		Vector2 posite;
 		// Unlike the other loaders, this casts to float before dividing, so the division is done
 		// in float precision.
 		posite.x = (float)bin.ReadDouble() / ResConfig.getScaleKoef();
 		posite.y = (float)bin.ReadDouble() / ResConfig.getScaleKoef();
-		create(id, posite);
+		create(_id, posite);
 		// The effect is transient; a loaded one is created only to keep the stream read in order
 		// and is then removed at once.
 		LevelMgr.removeObject(this);

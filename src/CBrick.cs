@@ -103,12 +103,12 @@ public class CBrick : CQuadSprite, ILevelObject
 
 	public void create(BinaryReader bin, int rmsVersion)
 	{
-		int id = bin.ReadInt32();
+		int _id = bin.ReadInt32();
 		brickType = (ObjectTypes.E_BRICK_TYPE)bin.ReadInt32();
 		Vector2 posite;
 		posite.x = (float)(bin.ReadDouble() / ResConfig.getScaleKoef());
 		posite.y = (float)(bin.ReadDouble() / ResConfig.getScaleKoef());
-		create(id, brickType, posite);
+		create(_id, brickType, posite);
 		// The rotation fields exist only from format version 2 on. Versions up to 7 store an extra
 		// boolean that is read and thrown away. The downed flag is present from version 18 on;
 		// older saves leave it false, so the shift is applied again.
