@@ -99,7 +99,7 @@ public class ComPhysicCaller : MonoBehaviour
 		* Объекты в контакте
 		*/
 		
-		ComPhysicCaller b = col.gameObject.GetComponent<ComPhysicCaller>();
+		ComPhysicCaller other = col.gameObject.GetComponent<ComPhysicCaller>();
 			
 		// A contact counts as a hit only if some velocity axis reversed sign against the last
 		// Update sample, or spin exceeds 45 degrees per second.
@@ -123,21 +123,21 @@ public class ComPhysicCaller : MonoBehaviour
 					colEnter = true;
 			}
 		}
-		else if(col.rigidbody != null && !col.rigidbody.isKinematic && b != null)
+		else if(col.rigidbody != null && !col.rigidbody.isKinematic && other != null)
 		{
 			// Uses the other object's recorded velocity; an object without a ComPhysicCaller has
 			// none, and its contact is no hit.
-			Vector2 lastVelocity = b.getLastVelocity();
-			if(lastVelocity.x != 0)
+			Vector2 otherVelocity = other.getLastVelocity();
+			if(otherVelocity.x != 0)
 			{
-				if(col.rigidbody.velocity.x > 0 && lastVelocity.x < 0) colEnter = true;
-				if(col.rigidbody.velocity.x < 0 && lastVelocity.x > 0) colEnter = true;
+				if(col.rigidbody.velocity.x > 0 && otherVelocity.x < 0) colEnter = true;
+				if(col.rigidbody.velocity.x < 0 && otherVelocity.x > 0) colEnter = true;
 			}
 				
-			if(lastVelocity.y != 0)
+			if(otherVelocity.y != 0)
 			{
-				if(col.rigidbody.velocity.y > 0 && lastVelocity.y < 0) colEnter = true;
-				if(col.rigidbody.velocity.y < 0 && lastVelocity.y > 0) colEnter = true;
+				if(col.rigidbody.velocity.y > 0 && otherVelocity.y < 0) colEnter = true;
+				if(col.rigidbody.velocity.y < 0 && otherVelocity.y > 0) colEnter = true;
 			}
 			
 			if(!colEnter)
@@ -152,10 +152,10 @@ public class ComPhysicCaller : MonoBehaviour
 		* Если есть контакт передаем его объекту
 		*/
 
-		if(colEnter && b != null)
+		if(colEnter && other != null)
 		{
-			callObj.onCollisionEnter (col, b.callObj);
-			colObjects[col.collider] = b.callObj;
+			callObj.onCollisionEnter (col, other.callObj);
+			colObjects[col.collider] = other.callObj;
 		}
 	}
 	
