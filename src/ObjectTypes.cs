@@ -2,12 +2,12 @@
 public class ObjectTypes {
 
    /* Тип объекта - он же номер слоя в редакторе */
+   /// <summary>
+   /// Values are editor layer numbers, so the order matters. Add new types only just before
+   /// COUNT. TMP_PART is -1, outside the range. COUNT is 24, equal to the number of real types
+   /// from PIG (0) to MINI_PIG (23).
+   /// </summary>
    public enum E_OBJECT_TYPE {
-      /// <summary>
-      /// Values are editor layer numbers, so the order matters. Add new types only just before
-      /// COUNT. TMP_PART is -1, outside the range. COUNT is 24, equal to the number of real types
-      /// from PIG (0) to MINI_PIG (23).
-      /// </summary>
       TMP_PART = -1,
       PIG,       /* -- стартовая позиция свина -- */
       WALL,      /* -- стена -- */
@@ -37,11 +37,11 @@ public class ObjectTypes {
    };
 
    /* -- Тип трещины -- */
+   /// <summary>
+   /// Groups are spaced by hundreds: VERT_NUM1..VERT_NUM10 are 10..19, ICE is 100..116, TRAP is
+   /// 200..216. A group can grow only while it stays below the next base.
+   /// </summary>
    public enum E_SPLINTER_TYPE {
-      /// <summary>
-      /// Groups are spaced by hundreds: VERT_NUM1..VERT_NUM10 are 10..19, ICE is 100..116, TRAP is
-      /// 200..216. A group can grow only while it stays below the next base.
-      /// </summary>
       NUM1 = 0,  /* -- обычные осколки -- */
       NUM2,
       NUM3,
@@ -114,11 +114,11 @@ public class ObjectTypes {
    };
 
    /* Типы блоков для стен */
+   /// <summary>
+   /// Values are implicit: HORIZ2..HORIZ14 are 1..13, VERT2..VERT14 are 14..26, and ANGLE_UL is
+   /// 27. Inserting an entry shifts every later value.
+   /// </summary>
    public enum E_WALL_TYPE {
-      /// <summary>
-      /// Values are implicit: HORIZ2..HORIZ14 are 1..13, VERT2..VERT14 are 14..26, and ANGLE_UL is
-      /// 27. Inserting an entry shifts every later value.
-      /// </summary>
       SQUARE = 0,
       HORIZ2,
       HORIZ3,
@@ -254,10 +254,10 @@ public class ObjectTypes {
    }
 
    /* Тип бонуса */
+   /// <summary>
+   /// ICE, JELLY and BOLETUS use the same numbers as the matching entries in E_TUTORIAL_TYPE.
+   /// </summary>
    public enum E_BONUS_TYPE {
-      /// <summary>
-      /// ICE, JELLY and BOLETUS use the same numbers as the matching entries in E_TUTORIAL_TYPE.
-      /// </summary>
       NONE = 0,
       ICE = 1,
       JELLY = 2,
@@ -266,11 +266,11 @@ public class ObjectTypes {
    };
 
    /* -- Тип тутриала -- */
+   /// <summary>
+   /// Values 1 to 3 match E_BONUS_TYPE. MINI_PIG and TOUCH_PIG have no bonus with the same
+   /// number.
+   /// </summary>
    public enum E_TUTORIAL_TYPE {
-      /// <summary>
-      /// Values 1 to 3 match E_BONUS_TYPE. MINI_PIG and TOUCH_PIG have no bonus with the same
-      /// number.
-      /// </summary>
       NONE = 0,
       ICE = 1,
       JELLY = 2,
