@@ -154,7 +154,7 @@ public class CSplinter : CQuadSprite, ILevelObject
         getRigidbody().detectCollisions = true;
 
         state = E_STATE.LIFE;
-        leftTime = DESTROY_TIME;
+        leftTime = LIFE_TIME;
     }
 
     public void deactivate()
