@@ -57,7 +57,7 @@ public class CBonusEffect : CQuadSprite, ILevelObject
             rays[i].sprite.createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear");
 			rays[i].sprite.transformType = E_TRANSFORM_TYPE.TFM_TRS;
 			rays[i].sprite.setFrame((int)ObjectTypes.E_ATLAS_SPRITE.EFFECT_LONG_RAY );
-			rays[i].sprite.setRotate(dAngle * (float)(i % 8) + Random.Range(-dAngle / 2, dAngle / 2));
+			rays[i].sprite.setRotate(dAngle * (i % 8) + Random.Range(-dAngle / 2, dAngle / 2));
 			rays[i].maxScale = Random.Range(MIN_SCALE, MAX_SCALE);
 			rays[i].sprite.setScale(0, 0);
 		}
@@ -103,13 +103,13 @@ public class CBonusEffect : CQuadSprite, ILevelObject
 
 	public void create(BinaryReader bin, int rmsVersion)
 	{
-		int id = bin.ReadInt32();
+		int _id = bin.ReadInt32();
 		Vector2 posite;
 		// Unlike the other loaders, this casts to float before dividing, so the division is done
 		// in float precision.
 		posite.x = (float)bin.ReadDouble() / ResConfig.getScaleKoef();
 		posite.y = (float)bin.ReadDouble() / ResConfig.getScaleKoef();
-		create(id, posite);
+		create(_id, posite);
 		// The effect is transient; a loaded one is created only to keep the stream read in order
 		// and is then removed at once.
 		LevelMgr.removeObject(this);
@@ -143,7 +143,7 @@ public class CBonusEffect : CQuadSprite, ILevelObject
 
 	public int getLayer()
 	{
-		return 10;
+		return ResConfig.LAYER_OBJECTS;
 	}
 
 	public int getId()

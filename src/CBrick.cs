@@ -103,12 +103,12 @@ public class CBrick : CQuadSprite, ILevelObject
 
 	public void create(BinaryReader bin, int rmsVersion)
 	{
-		int id = bin.ReadInt32();
+		int _id = bin.ReadInt32();
 		brickType = (ObjectTypes.E_BRICK_TYPE)bin.ReadInt32();
 		Vector2 posite;
 		posite.x = (float)(bin.ReadDouble() / ResConfig.getScaleKoef());
 		posite.y = (float)(bin.ReadDouble() / ResConfig.getScaleKoef());
-		create(id, brickType, posite);
+		create(_id, brickType, posite);
 		// The rotation fields exist only from format version 2 on. Versions up to 7 store an extra
 		// boolean that is read and thrown away. The downed flag is present from version 18 on;
 		// older saves leave it false, so the shift is applied again.
@@ -228,7 +228,7 @@ public class CBrick : CQuadSprite, ILevelObject
 
 	public int getLayer()
 	{
-		return 10;
+		return ResConfig.LAYER_OBJECTS;
 	}
 
 	public int getId()
@@ -284,13 +284,13 @@ public class CBrick : CQuadSprite, ILevelObject
 
 	public override void onCollisionEnter(Collision collision, CPhysicObject2D callObj)
 	{
-		ILevelObject ilO = (ILevelObject)callObj;
+		ILevelObject lvlObj = (ILevelObject)callObj;
 		if (state == E_STATE.ACTIVE)
 		{
 			// soundTime limits landing sounds to one every 0.1 s.
 			if (soundTime <= 0)
 			{
-				if (ilO.getType() == ObjectTypes.E_OBJECT_TYPE.WALL)
+				if (lvlObj.getType() == ObjectTypes.E_OBJECT_TYPE.WALL)
 				{
 					bool play = false;
 					foreach (ContactPoint point in collision.contacts)
@@ -314,7 +314,7 @@ public class CBrick : CQuadSprite, ILevelObject
 					}
 					if (play == true)
 					{
-						soundTime = 0.1f;
+						soundTime = ResConfig.SOUNDS_DELAY;
 						SoundsMgr.playSound("sounds/stone_fall.wav", getPosite() + getCenter());
 					}
 				}
@@ -344,7 +344,7 @@ public class CBrick : CQuadSprite, ILevelObject
 			// callbacks cannot crack and then break a red brick at once.
 			if (leftTime <= 0)
 			{
-				if (ilO.getType() == ObjectTypes.E_OBJECT_TYPE.PIG)
+				if (lvlObj.getType() == ObjectTypes.E_OBJECT_TYPE.PIG)
 				{
 					if (getRigidbody() != null && collision.rigidbody != null)
 					{
@@ -404,18 +404,18 @@ public class CBrick : CQuadSprite, ILevelObject
 
 	void generateSplinters()
 	{
-		bool need = true;
+		bool allFound = true;
 		for (int i = 0; i < splintersIds.Count; i++)
 		{
 			if (LevelMgr.findObject(ObjectTypes.E_OBJECT_TYPE.SPLINTER, (int)splintersIds[i]) == null)
 			{
-				need = false;
+				allFound = false;
 				break;
 			}
 		}
 		// Splinters are made again if none were recorded or if any recorded one is missing, and
 		// the new ids replace the recorded ones. White bricks never get splinters.
-		if (splintersIds.Count == 0 || need == false)
+		if (splintersIds.Count == 0 || allFound == false)
 		{
 			if (isWhite == false)
 			{
@@ -474,7 +474,7 @@ public class CBrick : CQuadSprite, ILevelObject
 			{
 				splinters[i] = (CSplinter)LevelMgr.findObject(ObjectTypes.E_OBJECT_TYPE.SPLINTER, (int)splintersIds[i]);
 			}
-			bool buf = Utils.randomBool();
+			bool toLeft = Utils.randomBool();
 			for (int i = 0; i < splinters.Length; i++)
 			{
 				if (splinters[i] == null)
@@ -492,13 +492,13 @@ public class CBrick : CQuadSprite, ILevelObject
 					// and 400 times the resolution factor.
 					velos.x = Mathf.Pow(1 - Mathf.Pow(velos.y, 2), 0.5f);
 					velos *= Random.Range(225 * ResConfig.getKoef(), 400 * ResConfig.getKoef());
-					if (buf == true)
+					if (toLeft == true)
 					{
 						velos.x = -velos.x;
 					}
 					// The x sign alternates from a random start, so the splinters fly out to both
 					// sides.
-					buf = !buf;
+					toLeft = !toLeft;
 					splinters[i].getRigidbody().velocity = new Vector3(velos.x, velos.y, 0);
 				}
 			}

@@ -31,7 +31,7 @@ public class CHoney : CQuadSprite, ILevelObject
 	{
 		id = _id;
 		editMode = false;
-		debugName = "Honey_id" + ((int) id).ToString();
+		debugName = "Honey_id" + id.ToString();
 		enableGameObject();
 		enableColliders();
 		createFromFiles("@x/objects.bin", "@x/objects.png");
@@ -60,8 +60,8 @@ public class CHoney : CQuadSprite, ILevelObject
 	{
 		Vector2 posite;
 		int _id = bin.ReadInt32();
-		posite.x = (float) (bin.ReadDouble() / ((double) ResConfig.getScaleKoef()));
-		posite.y = (float) (bin.ReadDouble() / ((double) ResConfig.getScaleKoef()));
+		posite.x = (float) (bin.ReadDouble() / ResConfig.getScaleKoef());
+		posite.y = (float) (bin.ReadDouble() / ResConfig.getScaleKoef());
 		create(_id, posite);
 		beesRadius.x = (float) bin.ReadDouble() / ResConfig.getScaleKoef();
 		beesRadius.y = (float) bin.ReadDouble() / ResConfig.getScaleKoef();
@@ -86,10 +86,10 @@ public class CHoney : CQuadSprite, ILevelObject
 	public void saveToWriter(BinaryWriter bin)
 	{
 		bin.Write(getId());
-		bin.Write((double) getPositeX() * (double) ResConfig.getScaleKoef());
-		bin.Write((double) getPositeY() * (double) ResConfig.getScaleKoef());
-		bin.Write((double) beesRadius.x * (double) ResConfig.getScaleKoef());
-		bin.Write((double) beesRadius.y * (double) ResConfig.getScaleKoef());
+		bin.Write((double) getPositeX() * ResConfig.getScaleKoef());
+		bin.Write((double) getPositeY() * ResConfig.getScaleKoef());
+		bin.Write((double) beesRadius.x * ResConfig.getScaleKoef());
+		bin.Write((double) beesRadius.y * ResConfig.getScaleKoef());
 		bin.Write((double) beesTime.x);
 		bin.Write((double) beesTime.y);
 		bin.Write((double) beesDeltaAngle);
@@ -138,23 +138,23 @@ public class CHoney : CQuadSprite, ILevelObject
 	/// </summary>
 	public void onEndConstructLevel()
 	{
-		bool makeBees = true;
+		bool allFound = true;
 		for (int i = 0; i < bees.Length; i++)
 		{
 			if (LevelMgr.findObject(ObjectTypes.E_OBJECT_TYPE.HONEY_BEE, bees[i]) == null)
 			{
-				makeBees = false;
+				allFound = false;
 				break;
 			}
 		}
-		if (bees.Length == 0 || !makeBees)
+		if (bees.Length == 0 || !allFound)
 		{
 			bees = new int[beesCount];
 			for (int j = 0; j < beesCount; j++)
 			{
 				// Bees are spread evenly: with beesCount 8, bee 3 starts at x angle 2*pi*3/8 =
 				// 2.356 rad, and its y angle adds beesDeltaAngle. A beesCount of 0 makes no bees.
-				bees[j] = LevelMgr.addHoneyBee(LevelMgr.genId(), getCenter() + getPosite(), beesRadius, beesTime, new Vector2((6.28318548f * ((float) j)) / beesCount, ((6.28318548f * ((float) j)) / beesCount) + beesDeltaAngle)).getId();
+				bees[j] = LevelMgr.addHoneyBee(LevelMgr.genId(), getCenter() + getPosite(), beesRadius, beesTime, new Vector2((6.28318548f * j) / beesCount, ((6.28318548f * j) / beesCount) + beesDeltaAngle)).getId();
 			}
 		}
 		// Stops any previous loop so calling this twice does not leave two sounds playing.
@@ -167,7 +167,7 @@ public class CHoney : CQuadSprite, ILevelObject
 
 	public int getLayer()
 	{
-		return 10;
+		return ResConfig.LAYER_OBJECTS;
 	}
 
 	public int getId()

@@ -40,7 +40,7 @@ public class CHoneyBee : CQuadSprite, ILevelObject
 
 	private float shakeDistance;
 
-	private Vector2 shakeDritection;
+	private Vector2 shakeDirection;
 
 	/// <summary>
 	/// Shared by all bees and overwritten by each create, so every bee uses the size of the most
@@ -61,7 +61,7 @@ public class CHoneyBee : CQuadSprite, ILevelObject
 	{
 		id = _id;
 		editMode = false;
-		debugName = "HoneyBee_id" + ((int) id).ToString();
+		debugName = "HoneyBee_id" + id.ToString();
 		rotateAngle = _rotateAngle;
 		centerPosite = _centerPosite;
 		rotateRadius = _rotateRadius;
@@ -82,18 +82,18 @@ public class CHoneyBee : CQuadSprite, ILevelObject
 	public void create(BinaryReader bin, int rmsVersion)
 	{
 		int _id = bin.ReadInt32();
-		this.centerPosite.x = (float) (bin.ReadDouble() / ((double) ResConfig.getScaleKoef()));
-		this.centerPosite.y = (float) (bin.ReadDouble() / ((double) ResConfig.getScaleKoef()));
-		this.rotateRadius.x = (float) (bin.ReadDouble() / ((double) ResConfig.getScaleKoef()));
-		this.rotateRadius.y = (float) (bin.ReadDouble() / ((double) ResConfig.getScaleKoef()));
+		this.centerPosite.x = (float) (bin.ReadDouble() / ResConfig.getScaleKoef());
+		this.centerPosite.y = (float) (bin.ReadDouble() / ResConfig.getScaleKoef());
+		this.rotateRadius.x = (float) (bin.ReadDouble() / ResConfig.getScaleKoef());
+		this.rotateRadius.y = (float) (bin.ReadDouble() / ResConfig.getScaleKoef());
 		this.rotateTime.x = (float) bin.ReadDouble();
 		this.rotateTime.y = (float) bin.ReadDouble();
 		this.rotateAngle.x = (float) bin.ReadDouble();
 		this.rotateAngle.y = (float) bin.ReadDouble();
 		shakeState = (CHoneyBee.E_SHAKE_STATE) bin.ReadInt32();
 		shakeDistance = (float) bin.ReadDouble() / ResConfig.getScaleKoef();
-		shakeDritection.x = (float) (bin.ReadDouble() / ((double) ResConfig.getScaleKoef()));
-		shakeDritection.y = (float) (bin.ReadDouble() / ((double) ResConfig.getScaleKoef()));
+		shakeDirection.x = (float) (bin.ReadDouble() / ResConfig.getScaleKoef());
+		shakeDirection.y = (float) (bin.ReadDouble() / ResConfig.getScaleKoef());
 		create(_id, this.centerPosite, this.rotateRadius, this.rotateTime, this.rotateAngle);
 
 	}
@@ -101,18 +101,18 @@ public class CHoneyBee : CQuadSprite, ILevelObject
 	public void saveToWriter(BinaryWriter bin)
 	{
 		bin.Write(id);
-		bin.Write((double) centerPosite.x * (double) ResConfig.getScaleKoef());
-		bin.Write((double) centerPosite.y * (double) ResConfig.getScaleKoef());
-		bin.Write((double) rotateRadius.x * (double) ResConfig.getScaleKoef());
-		bin.Write((double) rotateRadius.y * (double) ResConfig.getScaleKoef());
+		bin.Write((double) centerPosite.x * ResConfig.getScaleKoef());
+		bin.Write((double) centerPosite.y * ResConfig.getScaleKoef());
+		bin.Write((double) rotateRadius.x * ResConfig.getScaleKoef());
+		bin.Write((double) rotateRadius.y * ResConfig.getScaleKoef());
 		bin.Write((double) rotateTime.x);
 		bin.Write((double) rotateTime.y);
 		bin.Write((double) rotateAngle.x);
 		bin.Write((double) rotateAngle.y);
 		bin.Write((int) shakeState);
-		bin.Write((double) shakeDistance * (double) ResConfig.getScaleKoef());
-		bin.Write((double) shakeDritection.x * (double) ResConfig.getScaleKoef());
-		bin.Write((double) shakeDritection.y * (double) ResConfig.getScaleKoef());
+		bin.Write((double) shakeDistance * ResConfig.getScaleKoef());
+		bin.Write((double) shakeDirection.x * ResConfig.getScaleKoef());
+		bin.Write((double) shakeDirection.y * ResConfig.getScaleKoef());
 	}
 
 	/// <summary>
@@ -139,7 +139,7 @@ public class CHoneyBee : CQuadSprite, ILevelObject
 
 	public int getLayer()
 	{
-		return 10;
+		return ResConfig.LAYER_OBJECTS;
 	}
 
 	public int getId()
@@ -235,7 +235,7 @@ public class CHoneyBee : CQuadSprite, ILevelObject
 				Vector2 delta = (pig.getTouch().getPosite() + pig.getTouch().getCenter()) - (getPosite() + getCenter());
 				if (delta.magnitude < CHoneyBee.globalRadius + pig.getRadius())
 				{
-					if (colTime > 0.5f)
+					if (colTime > COLLIS_TIME_LIMIT)
 					{
 						colTime = 0f;
 						Achievements.onBeeCollis();
@@ -251,41 +251,41 @@ public class CHoneyBee : CQuadSprite, ILevelObject
 						shakeDistance = 0f;
 						// The bee jolts opposite to the push it gave; a new jolt starts only after
 						// the previous one has fully returned to NONE.
-						shakeDritection = -delta;
-						shakeDritection.Normalize();
+						shakeDirection = -delta;
+						shakeDirection.Normalize();
 						SoundsMgr.playSound("sounds/bee_collis.wav", getPosite() + getCenter());
 					}
 				}
 			}
 			if (shakeState == CHoneyBee.E_SHAKE_STATE.TO_MAX)
 			{
-				float delta2 = ResConfig.beeShakeVelos * Time.deltaTime;
-				if (shakeDistance + delta2 >= ResConfig.beeShakeDistance)
+				float shakeStep = ResConfig.beeShakeVelos * Time.deltaTime;
+				if (shakeDistance + shakeStep >= ResConfig.beeShakeDistance)
 				{
 					shakeDistance = ResConfig.beeShakeDistance;
 					shakeState = CHoneyBee.E_SHAKE_STATE.TO_MIN;
 				}
 				else
 				{
-					shakeDistance += delta2;
+					shakeDistance += shakeStep;
 				}
 				// The offset is added after the orbit position is set this frame, so it never
 				// accumulates across frames.
-				setPosite(getPosite() + (shakeDritection * shakeDistance));
+				setPosite(getPosite() + (shakeDirection * shakeDistance));
 			}
 			else if (shakeState == CHoneyBee.E_SHAKE_STATE.TO_MIN)
 			{
-				float delta3 = ResConfig.beeShakeVelos * Time.deltaTime;
-				if (shakeDistance - delta3 <= 0f)
+				float shakeStep = ResConfig.beeShakeVelos * Time.deltaTime;
+				if (shakeDistance - shakeStep <= 0f)
 				{
 					shakeDistance = 0;
 					shakeState = CHoneyBee.E_SHAKE_STATE.NONE;
 				}
 				else
 				{
-					shakeDistance -= delta3;
+					shakeDistance -= shakeStep;
 				}
-				setPosite(getPosite() + (shakeDritection * shakeDistance));
+				setPosite(getPosite() + (shakeDirection * shakeDistance));
 			}
 		}
 	}

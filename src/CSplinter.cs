@@ -122,8 +122,8 @@ public class CSplinter : CQuadSprite, ILevelObject
         bin.Write((int)splinterType);
 
         // constructor
-        bin.Write((double)getPositeX() * (double)ResConfig.getScaleKoef());
-        bin.Write((double)getPositeY() * (double)ResConfig.getScaleKoef());
+        bin.Write((double)getPositeX() * ResConfig.getScaleKoef());
+        bin.Write((double)getPositeY() * ResConfig.getScaleKoef());
 
         // param
         bin.Write((double)getRotate());
@@ -154,7 +154,7 @@ public class CSplinter : CQuadSprite, ILevelObject
         getRigidbody().detectCollisions = true;
 
         state = E_STATE.LIFE;
-        leftTime = DESTROY_TIME;
+        leftTime = LIFE_TIME;
     }
 
     public void deactivate()
@@ -182,7 +182,7 @@ public class CSplinter : CQuadSprite, ILevelObject
 
     public int getLayer() //! vars
     {
-        return 2;
+        return ResConfig.LAYER_SPLINTERS;
     }
 
     public int getId() //! vars

@@ -68,10 +68,10 @@ public class CStar : CQuadSprite, ILevelObject {
 	public void create(BinaryReader bin, int rmsVersion) {
 		// Saved position is startPosite, the position before any orbiting, so a reload restarts
 		// the motion from the placed spot.
-		int posId = bin.ReadInt32();
+		int _id = bin.ReadInt32();
 		startPosite.x = (float)(bin.ReadDouble() / ResConfig.getScaleKoef());
 		startPosite.y = (float)(bin.ReadDouble() / ResConfig.getScaleKoef());
-		create(posId, startPosite);
+		create(_id, startPosite);
 		destroyed = bin.ReadBoolean();
 		// A star already taken is removed right after loading instead of being restored.
 		if(destroyed) {
@@ -80,7 +80,7 @@ public class CStar : CQuadSprite, ILevelObject {
 	}
 
 	public void saveToWriter(BinaryWriter bin) {
-		bin.Write((int)id);
+		bin.Write(id);
 		bin.Write((double)(startPosite.x) * ResConfig.getScaleKoef());
 		bin.Write((double)(startPosite.y) * ResConfig.getScaleKoef());
 
@@ -140,7 +140,7 @@ public class CStar : CQuadSprite, ILevelObject {
 	}
 
 	public int getLayer() {
-		return 10;
+		return ResConfig.LAYER_OBJECTS;
 	}
 
 	public int getId() {
@@ -234,7 +234,7 @@ public class CStar : CQuadSprite, ILevelObject {
 					centerPosite.x += ResConfig.starMaxRadius -  ResConfig.starMaxRadius * 0.5f;
 				}
 			}  else if(moveState == E_MOVE_STATE.MIN1) {
-				rotAngle -= 1.0f * Time.deltaTime;
+				rotAngle -= MAX_ANGLE_SPEED * Time.deltaTime;
 				setPosite(
 					centerPosite.x + ResConfig.starMaxRadius * 0.5f * Mathf.Sin(rotAngle),
 					centerPosite.y + ResConfig.starMaxRadius * 0.5f * Mathf.Cos(rotAngle)
@@ -258,7 +258,7 @@ public class CStar : CQuadSprite, ILevelObject {
 					centerPosite.x += -ResConfig.starMaxRadius + ResConfig.starMaxRadius * 0.5f;
 				}
 			}  else if(moveState == E_MOVE_STATE.MIN2) {
-				rotAngle += 1.0f * Time.deltaTime;
+				rotAngle += MAX_ANGLE_SPEED * Time.deltaTime;
 				setPosite(
 					centerPosite.x + ResConfig.starMaxRadius * 0.5f * Mathf.Sin(rotAngle),
 					centerPosite.y + ResConfig.starMaxRadius * 0.5f * Mathf.Cos(rotAngle)
