@@ -247,31 +247,31 @@ public class CLevelCamera : CObject
 			CPig pig = LevelMgr.getPig();
 			if (pig != null)
 			{
-				Vector2 delta2 = new Vector2(pig.getPositeX() - Camera2D.getPositeX(), pig.getPositeY() - Camera2D.getPositeY());
+				Vector2 delta = new Vector2(pig.getPositeX() - Camera2D.getPositeX(), pig.getPositeY() - Camera2D.getPositeY());
 				// Exponential follow: each frame closes 4*koef*deltaTime of the gap, so the camera
 				// eases toward the pig.
-				delta2 *= 4f * ResConfig.getKoef() * Time.deltaTime;
-				Camera2D.setPosite(limitedPosite(Camera2D.getPosite() + delta2));
+				delta *= 4f * ResConfig.getKoef() * Time.deltaTime;
+				Camera2D.setPosite(limitedPosite(Camera2D.getPosite() + delta));
 			}
 		}
 		else if (state == CLevelCamera.E_STATE.TO_MOVE)
 		{
-			CPig pig2 = LevelMgr.getPig();
-			if (pig2 != null)
+			CPig pig = LevelMgr.getPig();
+			if (pig != null)
 			{
-				Vector2 delta3 = pig2.getPosite() - targetPosite;
+				Vector2 delta = pig.getPosite() - targetPosite;
 				// Switches to plain follow once the moving target is within one frame of 600*koef
 				// travel of the pig; the smoothing below still runs this frame.
-				if (delta3.magnitude < 600f * ResConfig.getKoef() * Time.deltaTime)
+				if (delta.magnitude < 600f * ResConfig.getKoef() * Time.deltaTime)
 				{
 					modeMove();
 				}
-				delta3 = new Vector2(pig2.getPositeX() - targetPosite.x, pig2.getPositeY() - targetPosite.y);
-				delta3 *= 4f * ResConfig.getKoef() * Time.deltaTime;
-				targetPosite += delta3;
-				delta3 = new Vector2(targetPosite.x - Camera2D.getPositeX(), targetPosite.y - Camera2D.getPositeY());
-				delta3 *= 4f * ResConfig.getKoef() * Time.deltaTime;
-				Camera2D.setPosite(limitedPosite(Camera2D.getPosite() + delta3));
+				delta = new Vector2(pig.getPositeX() - targetPosite.x, pig.getPositeY() - targetPosite.y);
+				delta *= 4f * ResConfig.getKoef() * Time.deltaTime;
+				targetPosite += delta;
+				delta = new Vector2(targetPosite.x - Camera2D.getPositeX(), targetPosite.y - Camera2D.getPositeY());
+				delta *= 4f * ResConfig.getKoef() * Time.deltaTime;
+				Camera2D.setPosite(limitedPosite(Camera2D.getPosite() + delta));
 			}
 		}
 		else if (state == CLevelCamera.E_STATE.MINI_FOCUS)
@@ -294,9 +294,9 @@ public class CLevelCamera : CObject
 				y = num > 0 ? y / (float) num : Camera2D.getPositeY();
 				targetPosite.x = pig.getPositeX();
 				targetPosite.y = y;
-				Vector2 delta4 = new Vector2(targetPosite.x - Camera2D.getPositeX(), targetPosite.y - Camera2D.getPositeY());
-				delta4 *= 4f * ResConfig.getKoef() * Time.deltaTime;
-				Camera2D.setPosite(limitedPosite(Camera2D.getPosite() + delta4));
+				Vector2 delta = new Vector2(targetPosite.x - Camera2D.getPositeX(), targetPosite.y - Camera2D.getPositeY());
+				delta *= 4f * ResConfig.getKoef() * Time.deltaTime;
+				Camera2D.setPosite(limitedPosite(Camera2D.getPosite() + delta));
 			}
 		}
 		else if (state == CLevelCamera.E_STATE.SHAKE)
@@ -324,13 +324,13 @@ public class CLevelCamera : CObject
 			}
 			if (leftTime <= 0f)
 			{
-				Vector2 delta5 = new Vector2(targetPosite.x - Camera2D.getPositeX(), targetPosite.y - Camera2D.getPositeY());
-				delta5.Normalize();
-				delta5 *= 400f * ResConfig.getKoef() * Time.deltaTime;
-				Vector2 d = (Camera2D.getPosite() + delta5) - targetPosite;
+				Vector2 delta = new Vector2(targetPosite.x - Camera2D.getPositeX(), targetPosite.y - Camera2D.getPositeY());
+				delta.Normalize();
+				delta *= 400f * ResConfig.getKoef() * Time.deltaTime;
+				Vector2 d = (Camera2D.getPosite() + delta) - targetPosite;
 				// Snaps when the next step would reach or overshoot the target, avoiding jitter
 				// around it; reaching it ends the intro and resets the level time.
-				if (d.magnitude <= delta5.magnitude)
+				if (d.magnitude <= delta.magnitude)
 				{
 					Camera2D.setPosite(targetPosite);
 					state = CLevelCamera.E_STATE.MOVE;
@@ -338,7 +338,7 @@ public class CLevelCamera : CObject
 				}
 				else
 				{
-					Camera2D.setPosite(Camera2D.getPosite() + delta5);
+					Camera2D.setPosite(Camera2D.getPosite() + delta);
 				}
 			}
 			// A touch during the intro switches to a pan four times faster.
@@ -349,10 +349,10 @@ public class CLevelCamera : CObject
 		}
 		else if (state == CLevelCamera.E_STATE.FAST_DEMO)
 		{
-			Vector2 delta5 = new Vector2(targetPosite.x - Camera2D.getPositeX(), targetPosite.y - Camera2D.getPositeY());
-			delta5.Normalize();
-			delta5 *= 1600f * ResConfig.getKoef() * Time.deltaTime;
-			if ((Camera2D.getPosite() + delta5 - targetPosite).magnitude <= delta5.magnitude)
+			Vector2 delta = new Vector2(targetPosite.x - Camera2D.getPositeX(), targetPosite.y - Camera2D.getPositeY());
+			delta.Normalize();
+			delta *= 1600f * ResConfig.getKoef() * Time.deltaTime;
+			if ((Camera2D.getPosite() + delta - targetPosite).magnitude <= delta.magnitude)
 			{
 				Camera2D.setPosite(targetPosite);
 				state = CLevelCamera.E_STATE.MOVE;
@@ -360,7 +360,7 @@ public class CLevelCamera : CObject
 			}
 			else
 			{
-				Camera2D.setPosite(Camera2D.getPosite() + delta5);
+				Camera2D.setPosite(Camera2D.getPosite() + delta);
 			}
 		}
 	}
