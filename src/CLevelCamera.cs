@@ -95,7 +95,7 @@ public class CLevelCamera : CObject
 		scrolled = true;
 		moveVelocity = Vector2.zero;
 		lastCameraPosites.Clear();
-		leftTime = 0.1f;
+		leftTime = SCAN_POSITE_TIME;
 		lastCameraPosites.Add(Camera2D.getPosite());
 	}
 
@@ -126,7 +126,7 @@ public class CLevelCamera : CObject
 			{
 				targetPosite = limitedPosite(pig.getPosite());
 			}
-			leftTime = 1f;
+			leftTime = DEMO_PAUSE;
 		}
 		else
 		{
@@ -216,7 +216,7 @@ public class CLevelCamera : CObject
 					}
 					// Average velocity over the sample spacing: 3 samples with total movement 60
 					// units give 60 / (2 * 0.1) = 300 units per second.
-					moveVelocity = fullMove * (1f / (((float) (lastCameraPosites.Count - 1)) * 0.1f));
+					moveVelocity = fullMove * (1f / ((lastCameraPosites.Count - 1) * SCAN_POSITE_TIME));
 				}
 				else
 				{
@@ -301,12 +301,12 @@ public class CLevelCamera : CObject
 		}
 		else if (state == CLevelCamera.E_STATE.SHAKE)
 		{
-			if (Time.time - startTime < 1f)
+			if (Time.time - startTime < SHAKE_TIME)
 			{
 				// Amplitude falls linearly to zero over the one-second shake while the sine phase
 				// advances 25 rad per second.
-				float dist = ResConfig.cameraShakeAmplitude * (1f - ((Time.time - startTime) / 1f));
-				shakeAngle += 25f * Time.deltaTime;
+				float dist = ResConfig.cameraShakeAmplitude * (1f - ((Time.time - startTime) / SHAKE_TIME));
+				shakeAngle += SHAKE_VELOCITY * Time.deltaTime;
 				Camera2D.setPositeY(camPositeY + Mathf.Sin(shakeAngle) * dist);
 			}
 			else
@@ -381,11 +381,11 @@ public class CLevelCamera : CObject
 		cur -= last;
 		float len = cur.magnitude;
 		cur.Normalize();
-		cur *= len * (0.1f - leftTime) / 0.1f;
+		cur *= len * (SCAN_POSITE_TIME - leftTime) / SCAN_POSITE_TIME;
 		cur += last;
 		lastCameraPosites.Add(cur);
-		leftTime = 0.1f;
-		if (((float) lastCameraPosites.Count) > 3f)
+		leftTime = SCAN_POSITE_TIME;
+		if (lastCameraPosites.Count > SCAN_POSITES_COUNT)
 		{
 			lastCameraPosites.RemoveAt(0);
 		}
