@@ -78,7 +78,7 @@ public class CLevelCamera : CObject
 			float delta = camPositeY + ResConfig.cameraShakeAmplitude;
 			// Shakes only when the camera stays inside the zone with one amplitude of margin on
 			// both sides; otherwise the call is ignored.
-			if (delta - (float) RenderMgr.getHeight() / 2f > zone.y + ResConfig.cameraShakeAmplitude && delta < (zone.y - ResConfig.cameraShakeAmplitude) + zone.height - (float) RenderMgr.getHeight() / 2f)
+			if (delta - RenderMgr.getHeight() / 2f > zone.y + ResConfig.cameraShakeAmplitude && delta < (zone.y - ResConfig.cameraShakeAmplitude) + zone.height - RenderMgr.getHeight() / 2f)
 			{
 				state = CLevelCamera.E_STATE.SHAKE;
 				startTime = Time.time;
@@ -291,7 +291,7 @@ public class CLevelCamera : CObject
 					}
 				}
 				// With no active mini pig the camera keeps its height.
-				y = num > 0 ? y / (float) num : Camera2D.getPositeY();
+				y = num > 0 ? y / num : Camera2D.getPositeY();
 				targetPosite.x = pig.getPositeX();
 				targetPosite.y = y;
 				Vector2 delta = new Vector2(targetPosite.x - Camera2D.getPositeX(), targetPosite.y - Camera2D.getPositeY());
@@ -397,21 +397,21 @@ public class CLevelCamera : CObject
 	/// </summary>
 	private Vector2 limitedPosite(Vector2 posite)
 	{
-		if (posite.x - (float) RenderMgr.getWidth() / 2f < zone.x)
+		if (posite.x - RenderMgr.getWidth() / 2f < zone.x)
 		{
-			posite.x = zone.x + (float) RenderMgr.getWidth() / 2f;
+			posite.x = zone.x + RenderMgr.getWidth() / 2f;
 		}
-		if (posite.x > (zone.x + zone.width) - (float) RenderMgr.getWidth() / 2f)
+		if (posite.x > (zone.x + zone.width) - RenderMgr.getWidth() / 2f)
 		{
-			posite.x = (zone.x + zone.width) - (float) RenderMgr.getWidth() / 2f;
+			posite.x = (zone.x + zone.width) - RenderMgr.getWidth() / 2f;
 		}
-		if (posite.y - (float) RenderMgr.getHeight() / 2f < zone.y)
+		if (posite.y - RenderMgr.getHeight() / 2f < zone.y)
 		{
-			posite.y = zone.y + (float) RenderMgr.getHeight() / 2f;
+			posite.y = zone.y + RenderMgr.getHeight() / 2f;
 		}
-		if (posite.y > (zone.y + zone.height) - (float) RenderMgr.getHeight() / 2f)
+		if (posite.y > (zone.y + zone.height) - RenderMgr.getHeight() / 2f)
 		{
-			posite.y = (zone.y + zone.height) - (float) RenderMgr.getHeight() / 2f;
+			posite.y = (zone.y + zone.height) - RenderMgr.getHeight() / 2f;
 		}
 		return posite;
 	}
