@@ -23,16 +23,16 @@ public class CLevelBackgr : CQuadSprite
 		backgrScale = 1.26f;
 		levelStartPosite = new Vector2(0f, 0f);
 		RszTexture texture = ResourcesMgr.getResource(LevelMgr.getTheme().backgrTextureName).texture;
-		createOneSource(texture, new Rect(0f, 0f, (float) texture.orignWidth, (float) texture.orignHeight));
+		createOneSource(texture, new Rect(0f, 0f, texture.orignWidth, texture.orignHeight));
 		setFrame(0);
 		ignoreCamera = true;
 		transformType = CDrawedMesh.E_TRANSFORM_TYPE.TFM_TRS;
 		bool setBackgrYet = false;
 		// Scale grows from 1.26 until the image covers the screen width and the screen height plus
 		// the bricks strip.
-		if (getWidth() * backgrScale < (float) RenderMgr.getWidth())
+		if (getWidth() * backgrScale < RenderMgr.getWidth())
 		{
-			backgrScale = Mathf.Max(backgrScale, ((float) RenderMgr.getWidth()) / getWidth());
+			backgrScale = Mathf.Max(backgrScale, RenderMgr.getWidth() / getWidth());
 		}
 		if (getHeight() * backgrScale < RenderMgr.getHeight() + tmHeight)
 		{
@@ -44,11 +44,11 @@ public class CLevelBackgr : CQuadSprite
 		{
 			// moveKoef spreads the image slack over a camera travel assumed to span three screens,
 			// so the image edge is not passed.
-			moveKoef = ((getHeight() * backgrScale) - ((float) RenderMgr.getHeight())) / ((((float) RenderMgr.getHeight()) * 3f) - ((float) RenderMgr.getHeight()));
+			moveKoef = ((getHeight() * backgrScale) - RenderMgr.getHeight()) / ((RenderMgr.getHeight() * 3f) - RenderMgr.getHeight());
 		}
 		else
 		{
-			moveKoef = ((getWidth() * backgrScale) - ((((float) RenderMgr.getWidth()) * 1.05f))) / ((((((float) RenderMgr.getWidth()) * 3f) * 1.05f)) - ((float) RenderMgr.getWidth()));
+			moveKoef = ((getWidth() * backgrScale) - (RenderMgr.getWidth() * 1.05f)) / ((RenderMgr.getWidth() * 3f * 1.05f) - RenderMgr.getWidth());
 		}
 	}
 
@@ -62,6 +62,6 @@ public class CLevelBackgr : CQuadSprite
 		base.process();
 		// ignoreCamera is set, so the offset is computed here from the camera position relative to
 		// the level start.
-		setPosite((levelStartPosite.x + ((float) RenderMgr.getHalfWidth()) - Camera2D.getPositeX()) * moveKoef, (levelStartPosite.y + ((float) RenderMgr.getHalfHeight()) - Camera2D.getPositeY()) * moveKoef);
+		setPosite((levelStartPosite.x + RenderMgr.getHalfWidth() - Camera2D.getPositeX()) * moveKoef, (levelStartPosite.y + RenderMgr.getHalfHeight() - Camera2D.getPositeY()) * moveKoef);
 	}
 }
