@@ -15,11 +15,11 @@ public class CLevelBackgr : CQuadSprite
 	{
 		// Temporary sprite loaded only to measure the bricks height, which is added to the screen
 		// height when sizing the background.
-		CQuadSprite tm = new CQuadSprite();
-		tm.createFromFiles("gui common @/front_decor/bricks.bin", "gui common @/front_decor/bricks.jpg", Spriter.E_TRANSFORM.MIRROR);
-		tm.setFrame(0);
-		float tmHeight = tm.getHeight();
-		tm.release();
+		CQuadSprite bricks = new CQuadSprite();
+		bricks.createFromFiles("gui common @/front_decor/bricks.bin", "gui common @/front_decor/bricks.jpg", Spriter.E_TRANSFORM.MIRROR);
+		bricks.setFrame(0);
+		float bricksHeight = bricks.getHeight();
+		bricks.release();
 		backgrScale = 1.26f;
 		levelStartPosite = new Vector2(0f, 0f);
 		RszTexture texture = ResourcesMgr.getResource(LevelMgr.getTheme().backgrTextureName).texture;
@@ -34,9 +34,9 @@ public class CLevelBackgr : CQuadSprite
 		{
 			backgrScale = Mathf.Max(backgrScale, RenderMgr.getWidth() / getWidth());
 		}
-		if (getHeight() * backgrScale < RenderMgr.getHeight() + tmHeight)
+		if (getHeight() * backgrScale < RenderMgr.getHeight() + bricksHeight)
 		{
-			backgrScale = Mathf.Max(backgrScale, (RenderMgr.getHeight() + tmHeight) / getHeight());
+			backgrScale = Mathf.Max(backgrScale, (RenderMgr.getHeight() + bricksHeight) / getHeight());
 			setBackgrYet = true;
 		}
 		setScale(backgrScale, backgrScale);
