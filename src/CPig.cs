@@ -331,7 +331,7 @@ public class CPig : CPigContainer, ILevelObject
 
     public int getLayer()
     {
-        return 5;
+        return ResConfig.LAYER_PIG;
     }
 
     public int getId()
@@ -729,7 +729,7 @@ public class CPig : CPigContainer, ILevelObject
 
         // Impact sound is limited to once per 0.1 s, and only when the speed along the contact's
         // dominant axis exceeds ResConfig.minSoundVelosProject.
-        if (soundTime > 0.1f)
+        if (soundTime > ResConfig.SOUNDS_DELAY)
         {
             foreach (ContactPoint cp in collision.contacts)
             {
