@@ -137,9 +137,7 @@ public class CPig : CPigContainer, ILevelObject
             curBonus = (ObjectTypes.E_BONUS_TYPE)bin.ReadInt32();
             bonusesGui.updateBonus();
             bonusesGui.loadFromReader(bin, rmsVersion);
-            // The state is read as the CPigContainer.E_STATE value and compared by name, while
-            // saveToWriter writes fixed integers (14, 13, 3, 8, 1); both sides must agree with the
-            // enum order or a saved state restores as a different one.
+            // The state is read as the CPigContainer.E_STATE value that saveToWriter wrote.
             E_STATE state = (CPigContainer.E_STATE)bin.ReadInt32();
 
             if (state == E_STATE.BOLETUS)
@@ -196,28 +194,27 @@ public class CPig : CPigContainer, ILevelObject
 
         bonusesGui.saveToWriter(bin);
 
-        // These integers are the E_STATE ordinals (BOLETUS 14, ICED 13, FLY 3, VELCRO 8, IDLE 1);
-        // any other state is saved as idle.
+        // Boletus, iced, fly and velcro are saved as they are; any other state as idle.
         if (getState() == E_STATE.BOLETUS)
         {
-            bin.Write(14);
+            bin.Write((int)E_STATE.BOLETUS);
         }
         else if (getState() == E_STATE.ICED)
         {
-            bin.Write(13);
+            bin.Write((int)E_STATE.ICED);
         }
         else if (getState() == E_STATE.FLY)
         {
-            bin.Write(3);
+            bin.Write((int)E_STATE.FLY);
         }
         else if (getState() == E_STATE.VELCRO)
         {
-            bin.Write(8);
+            bin.Write((int)E_STATE.VELCRO);
             bin.Write(lastVelcroId);
         }
         else
         {
-            bin.Write(1);
+            bin.Write((int)E_STATE.IDLE);
         }
     }
 
