@@ -645,10 +645,10 @@ public class CSceneLevel : CObject, IScene, IActionReceiver, IStoreActionReceive
 
 		if (loadState == E_LOAD_STATE.WAIT)
 		{
-			TimeSpan a = DateTime.Now - startTime;
+			TimeSpan elapsed = DateTime.Now - startTime;
 			// Elapsed time is rebuilt from the Milliseconds and Seconds parts; for example, 1 s
 			// 200 ms gives 1.2, which is under 1.5, so isFast is true.
-			Device.isFast = a.Milliseconds / 1000.0f + (DateTime.Now - startTime).Seconds < 1.5f;
+			Device.isFast = elapsed.Milliseconds / 1000.0f + (DateTime.Now - startTime).Seconds < 1.5f;
 			buttonsPanel.enableButtons();
 			startGame(LevelsData.getLastLevelData().tutorial, LevelsData.getLastLevelData().tutorialDescr, true);
 		}
