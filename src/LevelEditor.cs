@@ -1751,7 +1751,7 @@ public class LevelEditor : MonoBehaviour
 					v = float.Parse(tmpString[5]);
 					// The angle is entered in degrees and stored in radians: 90 becomes about
 					// 1.5708.
-					t.beesDeltaAngle = 0.017453292f * v;
+					t.beesDeltaAngle = Mathf.Deg2Rad * v;
 
 					clearState();
 				} 
@@ -2059,7 +2059,7 @@ public class LevelEditor : MonoBehaviour
 						tmpString[4] = sh.beesTime.y.ToString();
 						// Stored radians are shown in degrees, the inverse of the conversion used
 						// on OK.
-						tmpString[5] = (57.29578f * sh.beesDeltaAngle).ToString();
+						tmpString[5] = (Mathf.Rad2Deg * sh.beesDeltaAngle).ToString();
 					}
 					else if (selObject.getType() == ObjectTypes.E_OBJECT_TYPE.RAT)
 					{
