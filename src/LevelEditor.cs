@@ -226,8 +226,7 @@ public class LevelEditor : MonoBehaviour
 		lvlSet.frontDecorImageName = "gui common @/front_decor/front_decor.png -bilinear";
 		// Default border size starts at the minimum allowed level size, so "Create" succeeds
 		// without edits if the cell size divides it.
-		int w=ResConfig.getMinLevelWidth();
-		bordersWidth = w.ToString();
+		bordersWidth = ResConfig.getMinLevelWidth().ToString();
 		bordersHeight = ResConfig.getMinLevelHeight().ToString();
 		sceneScale = 1;
 		// Negative start time keeps the zoom indicator hidden at startup, since Time.time - (-1)
