@@ -1561,7 +1561,7 @@ public class LevelEditor : MonoBehaviour
 	{
 		Utils.setDefaultGUI();
 		// Zoom is truncated to one decimal for display: 1.37 shows as 1.3.
-		GUI.Label (new Rect(10, 30, 65, 30), " х " + ((int)(sceneScale * 10) / 10f).ToString());
+		GUI.Label (new Rect(B_START_X, B_START_Y, 65, B_HEIGHT), " х " + ((int)(sceneScale * 10) / 10f).ToString());
 	}
 	
 	void		windowMessage(int winID)
