@@ -78,7 +78,7 @@ public class CLevelCamera : CObject
 			float delta = camPositeY + ResConfig.cameraShakeAmplitude;
 			// Shakes only when the camera stays inside the zone with one amplitude of margin on
 			// both sides; otherwise the call is ignored.
-			if (delta - (float) RenderMgr.getHeight() / 2f > zone.y + ResConfig.cameraShakeAmplitude && delta < (zone.y - ResConfig.cameraShakeAmplitude) + zone.height - (float) RenderMgr.getHeight() / 2f)
+			if (delta - RenderMgr.getHeight() / 2f > zone.y + ResConfig.cameraShakeAmplitude && delta < (zone.y - ResConfig.cameraShakeAmplitude) + zone.height - RenderMgr.getHeight() / 2f)
 			{
 				state = CLevelCamera.E_STATE.SHAKE;
 				startTime = Time.time;
@@ -95,7 +95,7 @@ public class CLevelCamera : CObject
 		scrolled = true;
 		moveVelocity = Vector2.zero;
 		lastCameraPosites.Clear();
-		leftTime = 0.1f;
+		leftTime = SCAN_POSITE_TIME;
 		lastCameraPosites.Add(Camera2D.getPosite());
 	}
 
@@ -126,7 +126,7 @@ public class CLevelCamera : CObject
 			{
 				targetPosite = limitedPosite(pig.getPosite());
 			}
-			leftTime = 1f;
+			leftTime = DEMO_PAUSE;
 		}
 		else
 		{
@@ -216,7 +216,7 @@ public class CLevelCamera : CObject
 					}
 					// Average velocity over the sample spacing: 3 samples with total movement 60
 					// units give 60 / (2 * 0.1) = 300 units per second.
-					moveVelocity = fullMove * (1f / (((float) (lastCameraPosites.Count - 1)) * 0.1f));
+					moveVelocity = fullMove * (1f / ((lastCameraPosites.Count - 1) * SCAN_POSITE_TIME));
 				}
 				else
 				{
@@ -247,31 +247,31 @@ public class CLevelCamera : CObject
 			CPig pig = LevelMgr.getPig();
 			if (pig != null)
 			{
-				Vector2 delta2 = new Vector2(pig.getPositeX() - Camera2D.getPositeX(), pig.getPositeY() - Camera2D.getPositeY());
+				Vector2 delta = new Vector2(pig.getPositeX() - Camera2D.getPositeX(), pig.getPositeY() - Camera2D.getPositeY());
 				// Exponential follow: each frame closes 4*koef*deltaTime of the gap, so the camera
 				// eases toward the pig.
-				delta2 *= 4f * ResConfig.getKoef() * Time.deltaTime;
-				Camera2D.setPosite(limitedPosite(Camera2D.getPosite() + delta2));
+				delta *= 4f * ResConfig.getKoef() * Time.deltaTime;
+				Camera2D.setPosite(limitedPosite(Camera2D.getPosite() + delta));
 			}
 		}
 		else if (state == CLevelCamera.E_STATE.TO_MOVE)
 		{
-			CPig pig2 = LevelMgr.getPig();
-			if (pig2 != null)
+			CPig pig = LevelMgr.getPig();
+			if (pig != null)
 			{
-				Vector2 delta3 = pig2.getPosite() - targetPosite;
+				Vector2 delta = pig.getPosite() - targetPosite;
 				// Switches to plain follow once the moving target is within one frame of 600*koef
 				// travel of the pig; the smoothing below still runs this frame.
-				if (delta3.magnitude < 600f * ResConfig.getKoef() * Time.deltaTime)
+				if (delta.magnitude < 600f * ResConfig.getKoef() * Time.deltaTime)
 				{
 					modeMove();
 				}
-				delta3 = new Vector2(pig2.getPositeX() - targetPosite.x, pig2.getPositeY() - targetPosite.y);
-				delta3 *= 4f * ResConfig.getKoef() * Time.deltaTime;
-				targetPosite += delta3;
-				delta3 = new Vector2(targetPosite.x - Camera2D.getPositeX(), targetPosite.y - Camera2D.getPositeY());
-				delta3 *= 4f * ResConfig.getKoef() * Time.deltaTime;
-				Camera2D.setPosite(limitedPosite(Camera2D.getPosite() + delta3));
+				delta = new Vector2(pig.getPositeX() - targetPosite.x, pig.getPositeY() - targetPosite.y);
+				delta *= 4f * ResConfig.getKoef() * Time.deltaTime;
+				targetPosite += delta;
+				delta = new Vector2(targetPosite.x - Camera2D.getPositeX(), targetPosite.y - Camera2D.getPositeY());
+				delta *= 4f * ResConfig.getKoef() * Time.deltaTime;
+				Camera2D.setPosite(limitedPosite(Camera2D.getPosite() + delta));
 			}
 		}
 		else if (state == CLevelCamera.E_STATE.MINI_FOCUS)
@@ -291,22 +291,22 @@ public class CLevelCamera : CObject
 					}
 				}
 				// With no active mini pig the camera keeps its height.
-				y = num > 0 ? y / (float) num : Camera2D.getPositeY();
+				y = num > 0 ? y / num : Camera2D.getPositeY();
 				targetPosite.x = pig.getPositeX();
 				targetPosite.y = y;
-				Vector2 delta4 = new Vector2(targetPosite.x - Camera2D.getPositeX(), targetPosite.y - Camera2D.getPositeY());
-				delta4 *= 4f * ResConfig.getKoef() * Time.deltaTime;
-				Camera2D.setPosite(limitedPosite(Camera2D.getPosite() + delta4));
+				Vector2 delta = new Vector2(targetPosite.x - Camera2D.getPositeX(), targetPosite.y - Camera2D.getPositeY());
+				delta *= 4f * ResConfig.getKoef() * Time.deltaTime;
+				Camera2D.setPosite(limitedPosite(Camera2D.getPosite() + delta));
 			}
 		}
 		else if (state == CLevelCamera.E_STATE.SHAKE)
 		{
-			if (Time.time - startTime < 1f)
+			if (Time.time - startTime < SHAKE_TIME)
 			{
 				// Amplitude falls linearly to zero over the one-second shake while the sine phase
 				// advances 25 rad per second.
-				float dist = ResConfig.cameraShakeAmplitude * (1f - ((Time.time - startTime) / 1f));
-				shakeAngle += 25f * Time.deltaTime;
+				float dist = ResConfig.cameraShakeAmplitude * (1f - ((Time.time - startTime) / SHAKE_TIME));
+				shakeAngle += SHAKE_VELOCITY * Time.deltaTime;
 				Camera2D.setPositeY(camPositeY + Mathf.Sin(shakeAngle) * dist);
 			}
 			else
@@ -324,13 +324,13 @@ public class CLevelCamera : CObject
 			}
 			if (leftTime <= 0f)
 			{
-				Vector2 delta5 = new Vector2(targetPosite.x - Camera2D.getPositeX(), targetPosite.y - Camera2D.getPositeY());
-				delta5.Normalize();
-				delta5 *= 400f * ResConfig.getKoef() * Time.deltaTime;
-				Vector2 d = (Camera2D.getPosite() + delta5) - targetPosite;
+				Vector2 delta = new Vector2(targetPosite.x - Camera2D.getPositeX(), targetPosite.y - Camera2D.getPositeY());
+				delta.Normalize();
+				delta *= 400f * ResConfig.getKoef() * Time.deltaTime;
+				Vector2 d = (Camera2D.getPosite() + delta) - targetPosite;
 				// Snaps when the next step would reach or overshoot the target, avoiding jitter
 				// around it; reaching it ends the intro and resets the level time.
-				if (d.magnitude <= delta5.magnitude)
+				if (d.magnitude <= delta.magnitude)
 				{
 					Camera2D.setPosite(targetPosite);
 					state = CLevelCamera.E_STATE.MOVE;
@@ -338,7 +338,7 @@ public class CLevelCamera : CObject
 				}
 				else
 				{
-					Camera2D.setPosite(Camera2D.getPosite() + delta5);
+					Camera2D.setPosite(Camera2D.getPosite() + delta);
 				}
 			}
 			// A touch during the intro switches to a pan four times faster.
@@ -349,10 +349,10 @@ public class CLevelCamera : CObject
 		}
 		else if (state == CLevelCamera.E_STATE.FAST_DEMO)
 		{
-			Vector2 delta5 = new Vector2(targetPosite.x - Camera2D.getPositeX(), targetPosite.y - Camera2D.getPositeY());
-			delta5.Normalize();
-			delta5 *= 1600f * ResConfig.getKoef() * Time.deltaTime;
-			if ((Camera2D.getPosite() + delta5 - targetPosite).magnitude <= delta5.magnitude)
+			Vector2 delta = new Vector2(targetPosite.x - Camera2D.getPositeX(), targetPosite.y - Camera2D.getPositeY());
+			delta.Normalize();
+			delta *= 1600f * ResConfig.getKoef() * Time.deltaTime;
+			if ((Camera2D.getPosite() + delta - targetPosite).magnitude <= delta.magnitude)
 			{
 				Camera2D.setPosite(targetPosite);
 				state = CLevelCamera.E_STATE.MOVE;
@@ -360,7 +360,7 @@ public class CLevelCamera : CObject
 			}
 			else
 			{
-				Camera2D.setPosite(Camera2D.getPosite() + delta5);
+				Camera2D.setPosite(Camera2D.getPosite() + delta);
 			}
 		}
 	}
@@ -381,11 +381,11 @@ public class CLevelCamera : CObject
 		cur -= last;
 		float len = cur.magnitude;
 		cur.Normalize();
-		cur *= len * (0.1f - leftTime) / 0.1f;
+		cur *= len * (SCAN_POSITE_TIME - leftTime) / SCAN_POSITE_TIME;
 		cur += last;
 		lastCameraPosites.Add(cur);
-		leftTime = 0.1f;
-		if (((float) lastCameraPosites.Count) > 3f)
+		leftTime = SCAN_POSITE_TIME;
+		if (lastCameraPosites.Count > SCAN_POSITES_COUNT)
 		{
 			lastCameraPosites.RemoveAt(0);
 		}
@@ -397,21 +397,21 @@ public class CLevelCamera : CObject
 	/// </summary>
 	private Vector2 limitedPosite(Vector2 posite)
 	{
-		if (posite.x - (float) RenderMgr.getWidth() / 2f < zone.x)
+		if (posite.x - RenderMgr.getWidth() / 2f < zone.x)
 		{
-			posite.x = zone.x + (float) RenderMgr.getWidth() / 2f;
+			posite.x = zone.x + RenderMgr.getWidth() / 2f;
 		}
-		if (posite.x > (zone.x + zone.width) - (float) RenderMgr.getWidth() / 2f)
+		if (posite.x > (zone.x + zone.width) - RenderMgr.getWidth() / 2f)
 		{
-			posite.x = (zone.x + zone.width) - (float) RenderMgr.getWidth() / 2f;
+			posite.x = (zone.x + zone.width) - RenderMgr.getWidth() / 2f;
 		}
-		if (posite.y - (float) RenderMgr.getHeight() / 2f < zone.y)
+		if (posite.y - RenderMgr.getHeight() / 2f < zone.y)
 		{
-			posite.y = zone.y + (float) RenderMgr.getHeight() / 2f;
+			posite.y = zone.y + RenderMgr.getHeight() / 2f;
 		}
-		if (posite.y > (zone.y + zone.height) - (float) RenderMgr.getHeight() / 2f)
+		if (posite.y > (zone.y + zone.height) - RenderMgr.getHeight() / 2f)
 		{
-			posite.y = (zone.y + zone.height) - (float) RenderMgr.getHeight() / 2f;
+			posite.y = (zone.y + zone.height) - RenderMgr.getHeight() / 2f;
 		}
 		return posite;
 	}

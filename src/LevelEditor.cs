@@ -226,8 +226,7 @@ public class LevelEditor : MonoBehaviour
 		lvlSet.frontDecorImageName = "gui common @/front_decor/front_decor.png -bilinear";
 		// Default border size starts at the minimum allowed level size, so "Create" succeeds
 		// without edits if the cell size divides it.
-		int w=ResConfig.getMinLevelWidth();
-		bordersWidth = w.ToString();
+		bordersWidth = ResConfig.getMinLevelWidth().ToString();
 		bordersHeight = ResConfig.getMinLevelHeight().ToString();
 		sceneScale = 1;
 		// Negative start time keeps the zoom indicator hidden at startup, since Time.time - (-1)
@@ -1562,7 +1561,7 @@ public class LevelEditor : MonoBehaviour
 	{
 		Utils.setDefaultGUI();
 		// Zoom is truncated to one decimal for display: 1.37 shows as 1.3.
-		GUI.Label (new Rect(10, 30, 65, 30), " х " + ((int)(sceneScale * 10) / 10f).ToString());
+		GUI.Label (new Rect(B_START_X, B_START_Y, 65, B_HEIGHT), " х " + ((int)(sceneScale * 10) / 10f).ToString());
 	}
 	
 	void		windowMessage(int winID)
@@ -1751,7 +1750,7 @@ public class LevelEditor : MonoBehaviour
 					v = float.Parse(tmpString[5]);
 					// The angle is entered in degrees and stored in radians: 90 becomes about
 					// 1.5708.
-					t.beesDeltaAngle = 0.017453292f * v;
+					t.beesDeltaAngle = Mathf.Deg2Rad * v;
 
 					clearState();
 				} 
@@ -2059,7 +2058,7 @@ public class LevelEditor : MonoBehaviour
 						tmpString[4] = sh.beesTime.y.ToString();
 						// Stored radians are shown in degrees, the inverse of the conversion used
 						// on OK.
-						tmpString[5] = (57.29578f * sh.beesDeltaAngle).ToString();
+						tmpString[5] = (Mathf.Rad2Deg * sh.beesDeltaAngle).ToString();
 					}
 					else if (selObject.getType() == ObjectTypes.E_OBJECT_TYPE.RAT)
 					{
