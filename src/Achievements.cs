@@ -375,14 +375,14 @@ public class Achievements
         {
             // Progress is 18000 divided by the total time, so it rises as the total falls. For
             // example, a total of 36000 gives 0.5.
-            float maxTime = LevelsData.getSumTime();
-            if (maxTime <= 18000.0f)
+            float sumTime = LevelsData.getSumTime();
+            if (sumTime <= 18000.0f)
             {
                 achis[(int)E_ACHIS.MINIMAL_TIME].percent = 1.0f;
             }
             else
             {
-                achis[(int)E_ACHIS.MINIMAL_TIME].percent = 18000.0f / maxTime;
+                achis[(int)E_ACHIS.MINIMAL_TIME].percent = 18000.0f / sumTime;
             }
             if (achis[(int)E_ACHIS.MINIMAL_TIME].percent >= 1.0f)
             {
@@ -795,20 +795,20 @@ public class Achievements
             }
             if (achis[(int)E_ACHIS.FLY_MINUTE].percent < 1.0f)
             {
-                float _el;
+                float flyPercent;
                 if (flyTime >= 60.0f)
                 {
-                    _el = 1.0f;
+                    flyPercent = 1.0f;
                 }
                 else
                 {
-                    _el = flyTime / 60.0f;
+                    flyPercent = flyTime / 60.0f;
                 }
                 // Progress only rises. A later reset of flyTime after a landing never lowers the
                 // stored value.
-                if (_el > achis[(int)E_ACHIS.FLY_MINUTE].percent)
+                if (flyPercent > achis[(int)E_ACHIS.FLY_MINUTE].percent)
                 {
-                    achis[(int)E_ACHIS.FLY_MINUTE].percent = _el;
+                    achis[(int)E_ACHIS.FLY_MINUTE].percent = flyPercent;
                     if (achis[(int)E_ACHIS.FLY_MINUTE].percent >= 1.0f)
                     {
                         LevelMgr.makeAchievement(Localization.getLocText("achi7 descr"), 22);
