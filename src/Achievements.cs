@@ -425,8 +425,7 @@ public class Achievements
         {
             // Uses only the level just won. This overwrites the previous value, so progress can go
             // down as well as up until it reaches 1. For example, 6 touches gives 3 / 6 = 0.5.
-            LevelsData.SLevelData ld = LevelsData.getLevelData(LevelsData.getPrevZone(), LevelsData.getPrevLevel());
-            int touchesCount = ld.touchesCount;
+            int touchesCount = LevelsData.getLevelData(LevelsData.getPrevZone(), LevelsData.getPrevLevel()).touchesCount;
             if (touchesCount <= 3)
             {
                 achis[(int)E_ACHIS.LEVEL3].percent = 1.0f;
