@@ -160,11 +160,11 @@ public class Achievements
             boards[LevelsData.getZonesCount()] = "Pick_a_Piggy_AllBoxes";
         }
         // The reads below must follow the exact order of the writes in saveData.
-        if (File.Exists(Platform.getSavePath() + "/achievements.dat"))
+        if (File.Exists(Platform.getSavePath() + "/" + ResConfig.SAVE_ACHIEVEMENTS_FILENAME))
         {
             try
             {
-                using FileStream f = File.Open(Platform.getSavePath() + "/achievements.dat", FileMode.Open, FileAccess.Read);
+                using FileStream f = File.Open(Platform.getSavePath() + "/" + ResConfig.SAVE_ACHIEVEMENTS_FILENAME, FileMode.Open, FileAccess.Read);
                 BinaryReader reader = new BinaryReader(f);
                 int levelOfSave = reader.ReadInt32();
                 // The count comes from the file and indexes achis directly. A file holding more
@@ -239,7 +239,7 @@ public class Achievements
             return;
         try
         {
-            using FileStream f = File.Open(Platform.getSavePath() + "/achievements.dat", FileMode.Create);
+            using FileStream f = File.Open(Platform.getSavePath() + "/" + ResConfig.SAVE_ACHIEVEMENTS_FILENAME, FileMode.Create);
             BinaryWriter writer = new BinaryWriter(f);
             writer.Write(FORMAT_VERSION);
             writer.Write(achis.Length);
