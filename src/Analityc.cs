@@ -300,11 +300,11 @@ public class Analityc
                     data.skip.commited = true;
                 }
             }
-            if (File.Exists(Platform.getSavePath() + "/analitycs.dat"))
+            if (File.Exists(Platform.getSavePath() + "/" + ResConfig.SAVE_ANALITYC_FILENAME))
             {
                 try
                 {
-                    using FileStream file = File.Open(Platform.getSavePath() + "/analitycs.dat", FileMode.Open, FileAccess.Read);
+                    using FileStream file = File.Open(Platform.getSavePath() + "/" + ResConfig.SAVE_ANALITYC_FILENAME, FileMode.Open, FileAccess.Read);
                     BinaryReader br = new BinaryReader(file);
                     int format = br.ReadInt32();
                     installCommited = br.ReadBoolean();
@@ -422,7 +422,7 @@ public class Analityc
             {
                 // OpenOrCreate does not truncate, so bytes past the new end of a longer older file
                 // remain.
-                using FileStream file = File.Open(Platform.getSavePath() + "/analitycs.dat", FileMode.OpenOrCreate);
+                using FileStream file = File.Open(Platform.getSavePath() + "/" + ResConfig.SAVE_ANALITYC_FILENAME, FileMode.OpenOrCreate);
                 BinaryWriter bw = new BinaryWriter(file);
                 bw.Write(FORMAT_VERSION);
                 bw.Write(installCommited);
