@@ -30,11 +30,11 @@ public class LevelsRate
 		{
 			canSave	= true;
 			rates = new ArrayList();
-			if(File.Exists(Platform.getSavePath()+"/levelsrate.dat"))
+			if(File.Exists(Platform.getSavePath()+"/"+ResConfig.SAVE_LEVELSRATE_FILENAME))
 			{
 				try
 				{
-                    using FileStream file = File.Open(Platform.getSavePath()+"/levelsrate.dat", FileMode.Open, FileAccess.Read);
+                    using FileStream file = File.Open(Platform.getSavePath()+"/"+ResConfig.SAVE_LEVELSRATE_FILENAME, FileMode.Open, FileAccess.Read);
 					BinaryReader reader = new BinaryReader(file);
 					// The format version is read and discarded, so a file of another version is
 					// parsed with this same layout.
@@ -67,7 +67,7 @@ public class LevelsRate
 		{
 			try
 			{
-				using FileStream file	= File.Open(Platform.getSavePath()+"/levelsrate.dat", FileMode.Create);
+				using FileStream file	= File.Open(Platform.getSavePath()+"/"+ResConfig.SAVE_LEVELSRATE_FILENAME, FileMode.Create);
 				BinaryWriter writer	= new BinaryWriter(file);
 				writer.Write(FORMAT_VERSION);
 				writer.Write(rates.Count);
