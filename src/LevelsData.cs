@@ -327,7 +327,7 @@ public class LevelsData
       if (canSaveData) {
          try {
             /* записываем в файл, состояние игры */
-            using FileStream levelsStream = File.Open(Platform.getSavePath() + "/levels.dat", FileMode.Create);
+            using FileStream levelsStream = File.Open(Platform.getSavePath() + "/" + ResConfig.SAVE_LEVELSDATA_FILENAME, FileMode.Create);
             BinaryWriter levelsWriter = new BinaryWriter(levelsStream);
             // The layout is: int version, int lastZone, int lastLevel, bool resume flag, then for
             // each level int stars, int score, double time and int touches, then five tutorial
@@ -369,7 +369,7 @@ public class LevelsData
 
             // -- записываем уровень, если это возможно --
             if (LevelMgr.isCanSave()) {
-               LevelMgr.saveToFile(Platform.getSavePath() + "/last_level.dat", false);
+               LevelMgr.saveToFile(Platform.getSavePath() + "/" + ResConfig.SAVE_LEVEL_FILENAME, false);
             }
          } catch {
             Debugger.addError("Error save levels data");
@@ -500,7 +500,7 @@ public class LevelsData
 
    // Возвращает имя лежаще го файла со значениями восстанавливаемого уровня
    public static string getSaveLevelFileName() {
-      return Platform.getSavePath() + "/last_level.dat";
+      return Platform.getSavePath() + "/" + ResConfig.SAVE_LEVEL_FILENAME;
    }
 
    // Открытие данных лежащих в постоянной памяти
@@ -509,9 +509,9 @@ public class LevelsData
       // unreadable.
       canSaveData = true;
       try {
-         if (File.Exists(Platform.getSavePath() + "/levels.dat")) {
+         if (File.Exists(Platform.getSavePath() + "/" + ResConfig.SAVE_LEVELSDATA_FILENAME)) {
             /* считываем в файла, состояние игры */
-            using FileStream levelsStream = File.Open(Platform.getSavePath() + "/levels.dat", FileMode.Open, FileAccess.Read);
+            using FileStream levelsStream = File.Open(Platform.getSavePath() + "/" + ResConfig.SAVE_LEVELSDATA_FILENAME, FileMode.Open, FileAccess.Read);
             BinaryReader levelsReader = new BinaryReader(levelsStream);
             // The version chooses which layout branches below are read.
             int ver = levelsReader.ReadInt32();                        /* читаем версию */
