@@ -332,7 +332,7 @@ public class LevelsData
             // The layout is: int version, int lastZone, int lastLevel, bool resume flag, then for
             // each level int stars, int score, double time and int touches, then five tutorial
             // bools. loadData reads in the same order, so any change here must be mirrored there.
-            levelsWriter.Write((int)6); /* пишем версию мета данных */
+            levelsWriter.Write(FORMAT_VERSION); /* пишем версию мета данных */
             /* пишем состояние уровней */
             levelsWriter.Write((int)lastZone); /* пишем номер обрабатываемой зоны */
             levelsWriter.Write((int)lastLevel); /* пишем номер обрабатываемого уровня */
