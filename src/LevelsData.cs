@@ -334,14 +334,14 @@ public class LevelsData
             // bools. loadData reads in the same order, so any change here must be mirrored there.
             levelsWriter.Write(FORMAT_VERSION); /* пишем версию мета данных */
             /* пишем состояние уровней */
-            levelsWriter.Write((int)lastZone); /* пишем номер обрабатываемой зоны */
-            levelsWriter.Write((int)lastLevel); /* пишем номер обрабатываемого уровня */
+            levelsWriter.Write(lastZone); /* пишем номер обрабатываемой зоны */
+            levelsWriter.Write(lastLevel); /* пишем номер обрабатываемого уровня */
             canLoadLevel = LevelMgr.isCanSave();
-            levelsWriter.Write((bool)canLoadLevel); /* записываем возможность возобновления игры */
+            levelsWriter.Write(canLoadLevel); /* записываем возможность возобновления игры */
             for (int i = 0; i < zonesCount; i++) {
                for (int j = 0; j < levelsPerZone; j++) {
-                  levelsWriter.Write((int)levelData[i][j].starsCount);
-                  levelsWriter.Write((int)levelData[i][j].score);
+                  levelsWriter.Write(levelData[i][j].starsCount);
+                  levelsWriter.Write(levelData[i][j].score);
                   levelsWriter.Write((double)levelData[i][j].time);
                   // Clamps the position before it is used as an index, so an out-of-range lastZone
                   // or lastLevel is reset to 0.
@@ -351,14 +351,14 @@ public class LevelsData
                   if (lastLevel >= levelsPerZone) {
                      lastLevel = 0;
                   }
-                  levelsWriter.Write((int)levelData[i][j].touchesCount);
+                  levelsWriter.Write(levelData[i][j].touchesCount);
                } 
             }
-            levelsWriter.Write((bool)tutorialBoletus);
-            levelsWriter.Write((bool)tutorialJelly);
-            levelsWriter.Write((bool)tutorialIce);
-            levelsWriter.Write((bool)tutorialMiniPig);
-            levelsWriter.Write((bool)tutorialTouchPig);
+            levelsWriter.Write(tutorialBoletus);
+            levelsWriter.Write(tutorialJelly);
+            levelsWriter.Write(tutorialIce);
+            levelsWriter.Write(tutorialMiniPig);
+            levelsWriter.Write(tutorialTouchPig);
             levelsStream.Dispose();
             levelsStream.Close();
 
