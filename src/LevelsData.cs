@@ -127,29 +127,28 @@ public class LevelsData
          }  
       }
 
-      // File numbers are 1-based: index 0 gives "e1_1.lvs" and index 19 gives "e1_20.lvs". These
-      // loops use a fixed 20, which matches levelsPerZone.
-      for (int i=0; i<20; i++) {
+      // File numbers are 1-based: index 0 gives "e1_1.lvs" and index 19 gives "e1_20.lvs".
+      for (int i=0; i<levelsPerZone; i++) {
          levelData[0][i].fileName = "levels/ep1/e1_" + (i+1) + ".lvs"; 
       }
 
-      for (int i=0; i<20; i++) {
+      for (int i=0; i<levelsPerZone; i++) {
          levelData[1][i].fileName = "levels/ep2/e2_" + (i+1) + ".lvs"; 
       }
 
-      for (int i=0; i<20; i++) {
+      for (int i=0; i<levelsPerZone; i++) {
          levelData[2][i].fileName = "levels/ep3/e3_" + (i+1) + ".lvs"; 
       }
 
-      for (int i=0; i<20; i++) {
+      for (int i=0; i<levelsPerZone; i++) {
          levelData[3][i].fileName = "levels/ep4/e4_" + (i+1) + ".lvs"; 
       }
 
-      for (int i=0; i<20; i++) {
+      for (int i=0; i<levelsPerZone; i++) {
          levelData[4][i].fileName = "levels/ep5/e5_" + (i+1) + ".lvs"; 
       }
 
-      for (int i=0; i<20; i++) {
+      for (int i=0; i<levelsPerZone; i++) {
          levelData[5][i].fileName = "levels/ep6/e6_" + (i+1) + ".lvs"; 
       }
 
