@@ -131,8 +131,7 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 			// The game-center pair is centred vertically between the lower edge of the settings
 			// button and the bottom margin. The pair sits either side of play's X with a gap of
 			// half a button width.
-			CGuiMenuButton cGuiMenuButton = this.settings;
-			float num5 = cGuiMenuButton.getPositeY() + cGuiMenuButton.getMinY();
+			float num5 = this.settings.getPositeY() + this.settings.getMinY();
 			float num6 = this.gamecenter.getWidth() / 2f;
 			this.gamecenter.setPosite(this.play.getPositeX() - this.gamecenter.getWidth() / 2f - num6 / 2f, (num5 - num2) / 2f + num2);
 			this.gamecenter2.setPosite(this.play.getPositeX() + this.gamecenter.getWidth() / 2f + num6 / 2f, (num5 - num2) / 2f + num2);
@@ -183,16 +182,15 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 			this.gift.setSelect(sRectangle);
 			// Gift positions are fixed per GUI screen width. They are measured from the bottom of
 			// the render height, and the 720 width also branches on the render height.
-			float num8 = 0f;
 			if (ResourcesMgr.getGuiScreenWidth() == 768f)
 			{
-				this.gift.setPosite(674f, (float)RenderMgr.getHeight() - 293f - num8);
+				this.gift.setPosite(674f, (float)RenderMgr.getHeight() - 293f);
 			}
 			else
 			{
 				if (ResourcesMgr.getGuiScreenWidth() == 320f)
 				{
-					this.gift.setPosite(288f, (float)RenderMgr.getHeight() - 124f - num8);
+					this.gift.setPosite(288f, (float)RenderMgr.getHeight() - 124f);
 				}
 				else
 				{
@@ -200,24 +198,24 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 					{
 						if (ResourcesMgr.getGuiScreenHeight() == 800f)
 						{
-							this.gift.setPosite(428f, (float)RenderMgr.getHeight() - 193f - num8);
+							this.gift.setPosite(428f, (float)RenderMgr.getHeight() - 193f);
 						}
 						else
 						{
-							this.gift.setPosite(425f, (float)RenderMgr.getHeight() - 193f - num8);
+							this.gift.setPosite(425f, (float)RenderMgr.getHeight() - 193f);
 						}
 					}
 					else
 					{
 						if (ResourcesMgr.getGuiScreenWidth() == 540f)
 						{
-							this.gift.setPosite(488f, (float)RenderMgr.getHeight() - 285f - num8);
+							this.gift.setPosite(488f, (float)RenderMgr.getHeight() - 285f);
 						}
 						else
 						{
 							if (ResourcesMgr.getGuiScreenWidth() == 600f)
 							{
-								this.gift.setPosite(540f, (float)RenderMgr.getHeight() - 283f - num8);
+								this.gift.setPosite(540f, (float)RenderMgr.getHeight() - 283f);
 							}
 							else
 							{
@@ -225,22 +223,22 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 								{
 									if ((float)RenderMgr.getHeight() >= 1200f)
 									{
-										this.gift.setPosite(640f, (float)RenderMgr.getHeight() - 382f - num8);
+										this.gift.setPosite(640f, (float)RenderMgr.getHeight() - 382f);
 									}
 									else
 									{
-										this.gift.setPosite(640f, (float)RenderMgr.getHeight() - 281f - num8);
+										this.gift.setPosite(640f, (float)RenderMgr.getHeight() - 281f);
 									}
 								}
 								else
 								{
 									if (ResourcesMgr.getGuiScreenWidth() == 800f)
 									{
-										this.gift.setPosite(692f, (float)RenderMgr.getHeight() - 289f - num8);
+										this.gift.setPosite(692f, (float)RenderMgr.getHeight() - 289f);
 									}
 									else
 									{
-										this.gift.setPosite(560f, (float)RenderMgr.getHeight() - 242f - num8);
+										this.gift.setPosite(560f, (float)RenderMgr.getHeight() - 242f);
 									}
 								}
 							}
