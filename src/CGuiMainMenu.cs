@@ -47,65 +47,65 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 		this.backgr = new CGuiBackgr();
 		this.backgr.create();
 		this.backgr.getSplash().showed = true;
-		float num;
+		float topY;
 		// Vertical space left outside the board, split evenly above and below. The social buttons
 		// and the game-center pair are centred in the lower margin.
-		float num2 = ((float)RenderMgr.getHeight() - this.backgr.getBoardHeight()) / 2f;
+		float margin = ((float)RenderMgr.getHeight() - this.backgr.getBoardHeight()) / 2f;
 		// Top button height for known GUI screen heights. Other heights scale 320 per 480, so a
 		// height of 720 gives 480.
 		if (ResourcesMgr.getGuiScreenHeight() == 854f)
 		{
-			num = 600f;
+			topY = 600f;
 		}
 		else
 		{
 			if (ResourcesMgr.getGuiScreenHeight() == 800f)
 			{
-				num = 544f;
+				topY = 544f;
 			}
 			else
 			{
 				if (ResourcesMgr.getGuiScreenHeight() == 960f)
 				{
-					num = 610f;
+					topY = 610f;
 				}
 				else
 				{
 					if (ResourcesMgr.getGuiScreenHeight() == 1024f)
 					{
-						num = 621f;
+						topY = 621f;
 					}
 					else
 					{
-						num = 320f * ResourcesMgr.getGuiScreenHeight() / 480f;
+						topY = 320f * ResourcesMgr.getGuiScreenHeight() / 480f;
 					}
 				}
 			}
 		}
-		float num3;
+		float rowStep;
 		// Spacing between button rows. There are five slots when the game-center row exists and
-		// four otherwise. For example, num 600 and margin 100 give 100 or 125.
+		// four otherwise. For example, topY 600 and margin 100 give 100 or 125.
 		if (PublicRelations.isGameCenterSupport())
 		{
-			num3 = (num - num2) / 5f;
+			rowStep = (topY - margin) / 5f;
 		}
 		else
 		{
-			num3 = (num - num2) / 4f;
+			rowStep = (topY - margin) / 4f;
 		}
 		// With no social or promotion row along the bottom, the stack moves down by 0.45 of a row.
 		if (!PublicRelations.isSocialSupport() && !Reklama.ENABLED)
 		{
-			num -= num3 * 0.45f;
+			topY -= rowStep * 0.45f;
 		}
-		// The play button sits half a row below num. Rating goes one row above it, and select and
+		// The play button sits half a row below topY. Rating goes one row above it, and select and
 		// settings go one and two rows below it.
-		float num4 = num - 0.5f * num3;
+		float buttonY = topY - 0.5f * rowStep;
 		if (PublicRelations.isLevelsRateSupport())
 		{
 			this.rating = new CGuiMenuButton();
 			this.rating.create(this, 5);
-			this.rating.setPosite((float)RenderMgr.getWidth() / 2f, num4 + num3);
+			this.rating.setPosite((float)RenderMgr.getWidth() / 2f, buttonY + rowStep);
 		}
 		else
 		{
@@ -113,15 +113,15 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 		}
 		this.play = new CGuiMenuButton();
 		this.play.create(this, 1);
-		this.play.setPosite((float)RenderMgr.getWidth() / 2f, num4);
+		this.play.setPosite((float)RenderMgr.getWidth() / 2f, buttonY);
 		this.select = new CGuiMenuButton();
 		this.select.create(this, 2);
-		num4 -= num3;
-		this.select.setPosite((float)RenderMgr.getWidth() / 2f, num4);
+		buttonY -= rowStep;
+		this.select.setPosite((float)RenderMgr.getWidth() / 2f, buttonY);
 		this.settings = new CGuiMenuButton();
 		this.settings.create(this, 3);
-		num4 -= num3;
-		this.settings.setPosite((float)RenderMgr.getWidth() / 2f, num4);
+		buttonY -= rowStep;
+		this.settings.setPosite((float)RenderMgr.getWidth() / 2f, buttonY);
 		if (PublicRelations.isGameCenterSupport())
 		{
 			this.gamecenter = new CGuiButton();
@@ -131,10 +131,10 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 			// The game-center pair is centred vertically between the lower edge of the settings
 			// button and the bottom margin. The pair sits either side of play's X with a gap of
 			// half a button width.
-			float num5 = this.settings.getPositeY() + this.settings.getMinY();
-			float num6 = this.gamecenter.getWidth() / 2f;
-			this.gamecenter.setPosite(this.play.getPositeX() - this.gamecenter.getWidth() / 2f - num6 / 2f, (num5 - num2) / 2f + num2);
-			this.gamecenter2.setPosite(this.play.getPositeX() + this.gamecenter.getWidth() / 2f + num6 / 2f, (num5 - num2) / 2f + num2);
+			float settingsBottom = this.settings.getPositeY() + this.settings.getMinY();
+			float gap = this.gamecenter.getWidth() / 2f;
+			this.gamecenter.setPosite(this.play.getPositeX() - this.gamecenter.getWidth() / 2f - gap / 2f, (settingsBottom - margin) / 2f + margin);
+			this.gamecenter2.setPosite(this.play.getPositeX() + this.gamecenter.getWidth() / 2f + gap / 2f, (settingsBottom - margin) / 2f + margin);
 		}
 		else
 		{
@@ -149,9 +149,9 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 			this.twitter.create(this, 9, "gui common @/buttons.bin", "gui common @/buttons.png -bilinear", 8, 9, false);
 			// The inset from the right edge equals the vertical padding of the button inside the
 			// bottom margin, and twitter sits one inset and one width to the left of facebook.
-			float num7 = (num2 - this.facebook.getHeight()) / 2f;
-			this.facebook.setPosite((float)RenderMgr.getWidth() - num7 - this.facebook.getWidth() * 0.5f, num2 / 2f);
-			this.twitter.setPosite((float)RenderMgr.getWidth() - num7 * 2f - this.facebook.getWidth() * 1.5f, num2 / 2f);
+			float inset = (margin - this.facebook.getHeight()) / 2f;
+			this.facebook.setPosite((float)RenderMgr.getWidth() - inset - this.facebook.getWidth() * 0.5f, margin / 2f);
+			this.twitter.setPosite((float)RenderMgr.getWidth() - inset * 2f - this.facebook.getWidth() * 1.5f, margin / 2f);
 		}
 		if (Reklama.is_now && Reklama.ENABLED)
 		{
