@@ -50,7 +50,7 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 		float topY;
 		// Vertical space left outside the board, split evenly above and below. The social buttons
 		// and the game-center pair are centred in the lower margin.
-		float margin = ((float)RenderMgr.getHeight() - this.backgr.getBoardHeight()) / 2f;
+		float margin = (RenderMgr.getHeight() - this.backgr.getBoardHeight()) / 2f;
 		// Top button height for known GUI screen heights. Other heights scale 320 per 480, so a
 		// height of 720 gives 480.
 		if (ResourcesMgr.getGuiScreenHeight() == 854f)
@@ -105,7 +105,7 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 		{
 			this.rating = new CGuiMenuButton();
 			this.rating.create(this, 5);
-			this.rating.setPosite((float)RenderMgr.getWidth() / 2f, buttonY + rowStep);
+			this.rating.setPosite(RenderMgr.getWidth() / 2f, buttonY + rowStep);
 		}
 		else
 		{
@@ -113,15 +113,15 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 		}
 		this.play = new CGuiMenuButton();
 		this.play.create(this, 1);
-		this.play.setPosite((float)RenderMgr.getWidth() / 2f, buttonY);
+		this.play.setPosite(RenderMgr.getWidth() / 2f, buttonY);
 		this.select = new CGuiMenuButton();
 		this.select.create(this, 2);
 		buttonY -= rowStep;
-		this.select.setPosite((float)RenderMgr.getWidth() / 2f, buttonY);
+		this.select.setPosite(RenderMgr.getWidth() / 2f, buttonY);
 		this.settings = new CGuiMenuButton();
 		this.settings.create(this, 3);
 		buttonY -= rowStep;
-		this.settings.setPosite((float)RenderMgr.getWidth() / 2f, buttonY);
+		this.settings.setPosite(RenderMgr.getWidth() / 2f, buttonY);
 		if (PublicRelations.isGameCenterSupport())
 		{
 			this.gamecenter = new CGuiButton();
@@ -150,8 +150,8 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 			// The inset from the right edge equals the vertical padding of the button inside the
 			// bottom margin, and twitter sits one inset and one width to the left of facebook.
 			float inset = (margin - this.facebook.getHeight()) / 2f;
-			this.facebook.setPosite((float)RenderMgr.getWidth() - inset - this.facebook.getWidth() * 0.5f, margin / 2f);
-			this.twitter.setPosite((float)RenderMgr.getWidth() - inset * 2f - this.facebook.getWidth() * 1.5f, margin / 2f);
+			this.facebook.setPosite(RenderMgr.getWidth() - inset - this.facebook.getWidth() * 0.5f, margin / 2f);
+			this.twitter.setPosite(RenderMgr.getWidth() - inset * 2f - this.facebook.getWidth() * 1.5f, margin / 2f);
 		}
 		if (Reklama.is_now && Reklama.ENABLED)
 		{
@@ -165,7 +165,7 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 			{
 				this.gd_icon.create(this, 11, "gui common @/gd_icon.bin", "gui common @/gd_icon.png", 0, 1, false);
 			}
-			this.gd_icon.setPosite((float)RenderMgr.getWidth() / 2f, (float)RenderMgr.getHeight() / 12f);
+			this.gd_icon.setPosite(RenderMgr.getWidth() / 2f, RenderMgr.getHeight() / 12f);
 		}
 		this.giftDialog = null;
 		this.gift = null;
@@ -184,13 +184,13 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 			// the render height, and the 720 width also branches on the render height.
 			if (ResourcesMgr.getGuiScreenWidth() == 768f)
 			{
-				this.gift.setPosite(674f, (float)RenderMgr.getHeight() - 293f);
+				this.gift.setPosite(674f, RenderMgr.getHeight() - 293f);
 			}
 			else
 			{
 				if (ResourcesMgr.getGuiScreenWidth() == 320f)
 				{
-					this.gift.setPosite(288f, (float)RenderMgr.getHeight() - 124f);
+					this.gift.setPosite(288f, RenderMgr.getHeight() - 124f);
 				}
 				else
 				{
@@ -198,47 +198,47 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 					{
 						if (ResourcesMgr.getGuiScreenHeight() == 800f)
 						{
-							this.gift.setPosite(428f, (float)RenderMgr.getHeight() - 193f);
+							this.gift.setPosite(428f, RenderMgr.getHeight() - 193f);
 						}
 						else
 						{
-							this.gift.setPosite(425f, (float)RenderMgr.getHeight() - 193f);
+							this.gift.setPosite(425f, RenderMgr.getHeight() - 193f);
 						}
 					}
 					else
 					{
 						if (ResourcesMgr.getGuiScreenWidth() == 540f)
 						{
-							this.gift.setPosite(488f, (float)RenderMgr.getHeight() - 285f);
+							this.gift.setPosite(488f, RenderMgr.getHeight() - 285f);
 						}
 						else
 						{
 							if (ResourcesMgr.getGuiScreenWidth() == 600f)
 							{
-								this.gift.setPosite(540f, (float)RenderMgr.getHeight() - 283f);
+								this.gift.setPosite(540f, RenderMgr.getHeight() - 283f);
 							}
 							else
 							{
 								if (ResourcesMgr.getGuiScreenWidth() == 720f)
 								{
-									if ((float)RenderMgr.getHeight() >= 1200f)
+									if (RenderMgr.getHeight() >= 1200f)
 									{
-										this.gift.setPosite(640f, (float)RenderMgr.getHeight() - 382f);
+										this.gift.setPosite(640f, RenderMgr.getHeight() - 382f);
 									}
 									else
 									{
-										this.gift.setPosite(640f, (float)RenderMgr.getHeight() - 281f);
+										this.gift.setPosite(640f, RenderMgr.getHeight() - 281f);
 									}
 								}
 								else
 								{
 									if (ResourcesMgr.getGuiScreenWidth() == 800f)
 									{
-										this.gift.setPosite(692f, (float)RenderMgr.getHeight() - 289f);
+										this.gift.setPosite(692f, RenderMgr.getHeight() - 289f);
 									}
 									else
 									{
-										this.gift.setPosite(560f, (float)RenderMgr.getHeight() - 242f);
+										this.gift.setPosite(560f, RenderMgr.getHeight() - 242f);
 									}
 								}
 							}
@@ -326,7 +326,7 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 						{
 							// Half-transparent overlay that dims the menu behind the download
 							// dialog.
-							RenderMgr.drawFillRect(new UnityEngine.Rect(0f, 0f, (float)RenderMgr.getWidth(), (float)RenderMgr.getHeight()), new UnityEngine.Color(-2f, -2f, -2f, 0.5f), true);
+							RenderMgr.drawFillRect(new UnityEngine.Rect(0f, 0f, RenderMgr.getWidth(), RenderMgr.getHeight()), new UnityEngine.Color(-2f, -2f, -2f, 0.5f), true);
 							this.gd_pics.draw();
 							this.urlDialog.draw();
 						}
@@ -657,7 +657,7 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 													this.gd_pics.createFromFiles("gui common @/rekl_gd.bin", "gui common @/rekl_gd.png");
 													this.gd_pics.setFrame(0);
 													this.gd_pics.ignoreCamera = true;
-													this.gd_pics.setPosite((float)RenderMgr.getWidth() / 4f, (float)RenderMgr.getHeight() * 0.6f);
+													this.gd_pics.setPosite(RenderMgr.getWidth() / 4f, RenderMgr.getHeight() * 0.6f);
 												}
 												string[] options = new string[]{
 													Localization.getLocText("gd_download"),
@@ -666,14 +666,14 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 												};
 												this.urlDialog = new CGuiDialog();
 												this.urlDialog.create(CGuiDialog.E_TYPE.YES_NO, options);
-												this.urlDialog.setPositeY((float)RenderMgr.getHeight() * 0.5f);
+												this.urlDialog.setPositeY(RenderMgr.getHeight() * 0.5f);
 												this.deactivate();
 												this.urlDialog.show();
 												if (this.gd_pics != null)
 												{
 													// The picture is moved after show so it lines up
 													// with the dialog's final Y position.
-													this.gd_pics.setPosite((float)RenderMgr.getWidth() / 2f - Reklama.wide / 2, this.urlDialog.getPositeY());
+													this.gd_pics.setPosite(RenderMgr.getWidth() / 2f - Reklama.wide / 2, this.urlDialog.getPositeY());
 												}
 											}
 											else
