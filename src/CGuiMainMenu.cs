@@ -104,7 +104,7 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 		if (PublicRelations.isLevelsRateSupport())
 		{
 			this.rating = new CGuiMenuButton();
-			this.rating.create(this, 5);
+			this.rating.create(this, ACTION_SEND_RATE);
 			this.rating.setPosite(RenderMgr.getWidth() / 2f, buttonY + rowStep);
 		}
 		else
@@ -112,22 +112,22 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 			this.rating = null;
 		}
 		this.play = new CGuiMenuButton();
-		this.play.create(this, 1);
+		this.play.create(this, ACTION_PLAY);
 		this.play.setPosite(RenderMgr.getWidth() / 2f, buttonY);
 		this.select = new CGuiMenuButton();
-		this.select.create(this, 2);
+		this.select.create(this, ACTION_SELECT);
 		buttonY -= rowStep;
 		this.select.setPosite(RenderMgr.getWidth() / 2f, buttonY);
 		this.settings = new CGuiMenuButton();
-		this.settings.create(this, 3);
+		this.settings.create(this, ACTION_OPTIONS);
 		buttonY -= rowStep;
 		this.settings.setPosite(RenderMgr.getWidth() / 2f, buttonY);
 		if (PublicRelations.isGameCenterSupport())
 		{
 			this.gamecenter = new CGuiButton();
-			this.gamecenter.create(this, 7, "gui common @/buttons.bin", "gui common @/buttons.png -bilinear", 6, 7, false);
+			this.gamecenter.create(this, ACTION_GAMECANTER_ACHIS, "gui common @/buttons.bin", "gui common @/buttons.png -bilinear", 6, 7, false);
 			this.gamecenter2 = new CGuiButton();
-			this.gamecenter2.create(this, 4, "gui common @/buttons.bin", "gui common @/buttons.png -bilinear", 10, 11, false);
+			this.gamecenter2.create(this, ACTION_GAMECANTER_BOARDS, "gui common @/buttons.bin", "gui common @/buttons.png -bilinear", 10, 11, false);
 			// The game-center pair is centred vertically between the lower edge of the settings
 			// button and the bottom margin. The pair sits either side of play's X with a gap of
 			// half a button width.
@@ -144,9 +144,9 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 		if (PublicRelations.isSocialSupport())
 		{
 			this.facebook = new CGuiButton();
-			this.facebook.create(this, 8, "gui common @/buttons.bin", "gui common @/buttons.png -bilinear", 4, 5, false);
+			this.facebook.create(this, ACTION_FACEBOOK, "gui common @/buttons.bin", "gui common @/buttons.png -bilinear", 4, 5, false);
 			this.twitter = new CGuiButton();
-			this.twitter.create(this, 9, "gui common @/buttons.bin", "gui common @/buttons.png -bilinear", 8, 9, false);
+			this.twitter.create(this, ACTION_TWITTER, "gui common @/buttons.bin", "gui common @/buttons.png -bilinear", 8, 9, false);
 			// The inset from the right edge equals the vertical padding of the button inside the
 			// bottom margin, and twitter sits one inset and one width to the left of facebook.
 			float inset = (margin - this.facebook.getHeight()) / 2f;
@@ -159,11 +159,11 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 			// Sprite frames depend on whether the promotion has already been followed.
 			if (!Settings.pr_go)
 			{
-				this.gd_icon.create(this, 11, "gui common @/gd_icon.bin", "gui common @/gd_icon.png", 2, 3, false);
+				this.gd_icon.create(this, ACTION_GD_URL, "gui common @/gd_icon.bin", "gui common @/gd_icon.png", 2, 3, false);
 			}
 			else
 			{
-				this.gd_icon.create(this, 11, "gui common @/gd_icon.bin", "gui common @/gd_icon.png", 0, 1, false);
+				this.gd_icon.create(this, ACTION_GD_URL, "gui common @/gd_icon.bin", "gui common @/gd_icon.png", 0, 1, false);
 			}
 			this.gd_icon.setPosite(RenderMgr.getWidth() / 2f, RenderMgr.getHeight() / 12f);
 		}
@@ -172,7 +172,7 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 		if (PublicRelations.isGiftSupport())
 		{
 			this.gift = new CGuiButton();
-			this.gift.create(this, 10, "gui common @/gift.bin", "gui common @/gift.png -bilinear", 0, 0, true);
+			this.gift.create(this, ACTION_GIFT, "gui common @/gift.bin", "gui common @/gift.png -bilinear", 0, 0, true);
 			// The hit area is a square as wide as the gift sprite, starting at its top edge.
 			CTouch.SRectangle sRectangle;
 			sRectangle.selMinX = this.gift.getCenterX() - this.gift.getWidth() / 2f;
@@ -584,7 +584,7 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 
 	public void  onAction( int action  )
 	{
-		if (action == 1)
+		if (action == ACTION_PLAY)
 		{
 			// A new player with no save and no progress sees the opening comic first.
 			if (!LevelsData.isSaveLevelExist() && LevelsData.getLastLevel() == 0 && LevelsData.getLastZone() == 0)
@@ -598,55 +598,55 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 		}
 		else
 		{
-			if (action == 2)
+			if (action == ACTION_SELECT)
 			{
 				this.scene.modeSelectZone(LevelsData.getLastZone());
 			}
 			else
 			{
-				if (action == 3)
+				if (action == ACTION_OPTIONS)
 				{
 					this.scene.modeOptions();
 				}
 				else
 				{
-					if (action == 7)
+					if (action == ACTION_GAMECANTER_ACHIS)
 					{
 						this.scene.modeGamecenter(true);
 					}
 					else
 					{
-						if (action == 4)
+						if (action == ACTION_GAMECANTER_BOARDS)
 						{
 							this.scene.modeGamecenter(false);
 						}
 						else
 						{
-							if (action == 5)
+							if (action == ACTION_SEND_RATE)
 							{
 								LevelsRate.sendRates();
 							}
 							else
 							{
-								if (action == 6)
+								if (action == ACTION_FULL)
 								{
 									PublicRelations.fullVersion();
 								}
 								else
 								{
-									if (action == 8)
+									if (action == ACTION_FACEBOOK)
 									{
 										PublicRelations.facebook();
 									}
 									else
 									{
-										if (action == 9)
+										if (action == ACTION_TWITTER)
 										{
 											PublicRelations.twitter();
 										}
 										else
 										{
-											if (action == 11)
+											if (action == ACTION_GD_URL)
 											{
 												// The picture is created only when the promotion is
 												// ready. Without it, the dialog is still created,
@@ -678,7 +678,7 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 											}
 											else
 											{
-												if (action == 10)
+												if (action == ACTION_GIFT)
 												{
 													Analityc.onGiftPush();
 													this.giftDialog = new CGuiDialog();
