@@ -125,9 +125,9 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 		if (PublicRelations.isGameCenterSupport())
 		{
 			this.gamecenter = new CGuiButton();
-			this.gamecenter.create(this, ACTION_GAMECANTER_ACHIS, "gui common @/buttons.bin", "gui common @/buttons.png -bilinear", 6, 7, false);
+			this.gamecenter.create(this, ACTION_GAMECANTER_ACHIS, ResConfig.BUTTONS_SPRITE_FILENAME, ResConfig.BUTTONS_IMAGE_FILENAME, 6, 7, false);
 			this.gamecenter2 = new CGuiButton();
-			this.gamecenter2.create(this, ACTION_GAMECANTER_BOARDS, "gui common @/buttons.bin", "gui common @/buttons.png -bilinear", 10, 11, false);
+			this.gamecenter2.create(this, ACTION_GAMECANTER_BOARDS, ResConfig.BUTTONS_SPRITE_FILENAME, ResConfig.BUTTONS_IMAGE_FILENAME, 10, 11, false);
 			// The game-center pair is centred vertically between the lower edge of the settings
 			// button and the bottom margin. The pair sits either side of play's X with a gap of
 			// half a button width.
@@ -144,9 +144,9 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 		if (PublicRelations.isSocialSupport())
 		{
 			this.facebook = new CGuiButton();
-			this.facebook.create(this, ACTION_FACEBOOK, "gui common @/buttons.bin", "gui common @/buttons.png -bilinear", 4, 5, false);
+			this.facebook.create(this, ACTION_FACEBOOK, ResConfig.BUTTONS_SPRITE_FILENAME, ResConfig.BUTTONS_IMAGE_FILENAME, 4, 5, false);
 			this.twitter = new CGuiButton();
-			this.twitter.create(this, ACTION_TWITTER, "gui common @/buttons.bin", "gui common @/buttons.png -bilinear", 8, 9, false);
+			this.twitter.create(this, ACTION_TWITTER, ResConfig.BUTTONS_SPRITE_FILENAME, ResConfig.BUTTONS_IMAGE_FILENAME, 8, 9, false);
 			// The inset from the right edge equals the vertical padding of the button inside the
 			// bottom margin, and twitter sits one inset and one width to the left of facebook.
 			float inset = (margin - this.facebook.getHeight()) / 2f;
@@ -159,11 +159,11 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 			// Sprite frames depend on whether the promotion has already been followed.
 			if (!Settings.pr_go)
 			{
-				this.gd_icon.create(this, ACTION_GD_URL, "gui common @/gd_icon.bin", "gui common @/gd_icon.png", 2, 3, false);
+				this.gd_icon.create(this, ACTION_GD_URL, ResConfig.GDICON_SPRITE_FILENAME, ResConfig.GDICON_IMAGE_FILENAME, 2, 3, false);
 			}
 			else
 			{
-				this.gd_icon.create(this, ACTION_GD_URL, "gui common @/gd_icon.bin", "gui common @/gd_icon.png", 0, 1, false);
+				this.gd_icon.create(this, ACTION_GD_URL, ResConfig.GDICON_SPRITE_FILENAME, ResConfig.GDICON_IMAGE_FILENAME, 0, 1, false);
 			}
 			this.gd_icon.setPosite(RenderMgr.getWidth() / 2f, RenderMgr.getHeight() / 12f);
 		}
@@ -172,7 +172,7 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 		if (PublicRelations.isGiftSupport())
 		{
 			this.gift = new CGuiButton();
-			this.gift.create(this, ACTION_GIFT, "gui common @/gift.bin", "gui common @/gift.png -bilinear", 0, 0, true);
+			this.gift.create(this, ACTION_GIFT, ResConfig.GIFT_SPRITE_FILENAME, ResConfig.GIFT_IMAGE_FILENAME, 0, 0, true);
 			// The hit area is a square as wide as the gift sprite, starting at its top edge.
 			CTouch.SRectangle sRectangle;
 			sRectangle.selMinX = this.gift.getCenterX() - this.gift.getWidth() / 2f;
@@ -654,7 +654,7 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 												if (Reklama.is_done)
 												{
 													this.gd_pics = new CQuadSprite();
-													this.gd_pics.createFromFiles("gui common @/rekl_gd.bin", "gui common @/rekl_gd.png");
+													this.gd_pics.createFromFiles(ResConfig.GD_SPRITE_FILENAME, ResConfig.GD_IMAGE_FILENAME);
 													this.gd_pics.setFrame(0);
 													this.gd_pics.ignoreCamera = true;
 													this.gd_pics.setPosite(RenderMgr.getWidth() / 4f, RenderMgr.getHeight() * 0.6f);
