@@ -60,8 +60,8 @@ public class CGuiOptions: CObject, IActionReceiver {
         reset.create(this, ACTION_RESET);
         backButton = new CGuiButton();
         backButton.create(this, ACTION_BACK,
-            "gui common @/buttons.bin", 
-            "gui common @/buttons.png -bilinear", 0, 1, false);
+            ResConfig.BUTTONS_SPRITE_FILENAME, 
+            ResConfig.BUTTONS_IMAGE_FILENAME, 0, 1, false);
         // With more than one language a fifth button is added, so the column starts higher (0.74
         // of the height down to 0.26, step 0.12); otherwise four buttons span 0.68 down to 0.32.
         if (Localization.LANGUAGES.Length > 1) {
@@ -99,8 +99,8 @@ public class CGuiOptions: CObject, IActionReceiver {
         // The info table exists only for this partner and is drawn only in the ABOUT state.
         if (Config.PARTNER == Config.E_PARTNER.KOREA) {
             infoTable = new CQuadSprite();
-            infoTable.createFromFiles("gui common @/table_ko.bin",
-                                "gui common @/table_ko.png");
+            infoTable.createFromFiles(ResConfig.GUI_TABLE_KO_SPRITE_FILENAME,
+                                ResConfig.GUI_TABLE_KO_IMAGE_FILENAME);
         } else {
             infoTable = null;
         }
@@ -394,7 +394,7 @@ public class CGuiOptions: CObject, IActionReceiver {
             // activate() runs after the toggle so the label shows the new on/off value, and menu
             // music restarts only when it is switched on.
             if (MusicMgr.isEnabled()) {
-                MusicMgr.loopMusic("music/menu_music.mp3");
+                MusicMgr.loopMusic(ResConfig.MUSIC_MENU);
             }
         } else if (action == ACTION_ABOUT) {
             // create dialog from shell
