@@ -405,12 +405,12 @@ public class CGuiOptions: CObject, IActionReceiver {
             dialog.show();
             if (infoTable != null) {
                 // correct positions on real screen
-                float dx = (RenderMgr.getHeight() -
+                float dy = (RenderMgr.getHeight() -
                     infoTable.getHeight() - dialog.getHeight()*1.6f) / 2.0f;
                 dialog.setPosite(RenderMgr.getHalfWidth(),
-                    RenderMgr.getHeight() - dx);
+                    RenderMgr.getHeight() - dy);
                 infoTable.setPosite(RenderMgr.getHalfWidth(),
-                    infoTable.getHeight() + dx);
+                    infoTable.getHeight() + dy);
             }
             deactivate();
             state = E_STATE.ABOUT;
