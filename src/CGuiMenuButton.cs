@@ -18,7 +18,7 @@ public class CGuiMenuButton : CGuiButton {
 
 	public void  create( IActionReceiver scene, int action, int upFrame, int downFrame  )
 	{
-		this.create(scene, action, "gui common @/buttons.bin", "gui common @/buttons.png -bilinear", upFrame, downFrame, false);
+		this.create(scene, action, ResConfig.BUTTONS_SPRITE_FILENAME, ResConfig.BUTTONS_IMAGE_FILENAME, upFrame, downFrame, false);
 		this.maxScale = 1.025f;
 		this.minScale = 0.95f;
 		this.scaleSpeed = 0.6f;
