@@ -18,7 +18,7 @@ public class CGuiSpriteLabel : CQuadSprite
 	{
 		ignoreCamera = true;
 
-		createFromFiles("gui common @/buttons.bin", "gui common @/buttons.png -bilinear");
+		createFromFiles(ResConfig.BUTTONS_SPRITE_FILENAME, ResConfig.BUTTONS_IMAGE_FILENAME);
 
 		enableGameObject();
 		enableGui();
