@@ -15,7 +15,7 @@ public class CGuiStarsCount : CGuiLabel
 		setAlign( CText.E_ALIGN.LEFT );
 
 		star = new CQuadSprite();
-		star.createFromFiles("gui common @/interface.bin", "gui common @/interface.png");
+		star.createFromFiles(ResConfig.GUI_SPRITE_FILENAME, ResConfig.GUI_IMAGE_FILENAME);
 		yellowStar();
 		star.ignoreCamera = true;
 
