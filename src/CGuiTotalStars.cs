@@ -13,7 +13,7 @@ public class CGuiTotalStars : CObject
 	public void create( )
 	{
 		star = new CQuadSprite();
-		star.createFromFiles("gui common @/interface.bin", "gui common @/interface.png");
+		star.createFromFiles(ResConfig.GUI_SPRITE_FILENAME, ResConfig.GUI_IMAGE_FILENAME);
 		star.setFrame( 6 );
 		star.ignoreCamera = true;
 
