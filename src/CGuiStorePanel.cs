@@ -12,11 +12,11 @@ public class CGuiStorePanel : CGuiPanel, IActionReceiver
 
 	public void create( )
 	{
-		createFromFiles("gui common @/tutorial.bin", "gui common @/tutorial.png");
+		createFromFiles(ResConfig.TUTORIAL_SPRITE_FILENAME, ResConfig.TUTORIAL_IMAGE_FILENAME);
 		setFrame( 7 );
 
 		play = new CGuiButton();
-		play.create( this, 0, "gui common @/level_buttons.bin", "gui common @/level_buttons.png -bilinear", 16, 17, true );
+		play.create( this, 0, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 16, 17, true );
 
 		description = new CGuiLabel();
 		description.create( );
