@@ -148,21 +148,21 @@ public class CBonusesGui : CQuadSprite
    /* Создание */
    public void create() {
       /* подгружаем спрайты */
-      createFromFiles("gui common @/level_buttons.bin", "gui common @/level_buttons.png -bilinear");
+      createFromFiles(ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME);
       // Frame numbers refer to the level_buttons sheet. The background and progress sprites follow
       // this sprite's position and scale through the change handlers.
       setFrame(12);
       ignoreCamera = true;
       transformType = CDrawedMesh.E_TRANSFORM_TYPE.TFM_TSR;
       backgr = new CQuadSprite();
-      backgr.createFromFiles("gui common @/level_buttons.bin", "gui common @/level_buttons.png -bilinear");
+      backgr.createFromFiles(ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME);
       backgr.setFrame(14);
       // A translucent background is drawn behind the filling progress.
       backgr.alphaColor = 0.35f;
       backgr.ignoreCamera = true;
       backgr.transformType = CDrawedMesh.E_TRANSFORM_TYPE.TFM_TSR;
       progress = new CBonusGuiSprite();
-      progress.createFromFiles("gui common @/level_buttons.bin", "gui common @/level_buttons.png -bilinear");
+      progress.createFromFiles(ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME);
       progress.setFrame(14);
       progress.ignoreCamera = true;
       progress.transformType = CDrawedMesh.E_TRANSFORM_TYPE.TFM_TSR;
