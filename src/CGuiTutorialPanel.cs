@@ -15,10 +15,10 @@ public class CGuiTutorialPanel : CGuiPanel, IActionReceiver
 	{
 		scene = _scene;
 		
-		createFromFiles("gui common @/tutorial.bin", "gui common @/tutorial.png");		
+		createFromFiles(ResConfig.TUTORIAL_SPRITE_FILENAME, ResConfig.TUTORIAL_IMAGE_FILENAME);		
 
 		play = new CGuiButton();
-		play.create( this, 8, "gui common @/level_buttons.bin", "gui common @/level_buttons.png -bilinear", 16, 17, true );
+		play.create( this, 8, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 16, 17, true );
 
 		setFrame( 0 );
 
