@@ -18,7 +18,7 @@ public class CGuiTutorialPanel : CGuiPanel, IActionReceiver
 		createFromFiles(ResConfig.TUTORIAL_SPRITE_FILENAME, ResConfig.TUTORIAL_IMAGE_FILENAME);		
 
 		play = new CGuiButton();
-		play.create( this, 8, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 16, 17, true );
+		play.create( this, CSceneLevel.ACTION_CONTINUE, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 16, 17, true );
 
 		setFrame( 0 );
 
@@ -86,8 +86,8 @@ public class CGuiTutorialPanel : CGuiPanel, IActionReceiver
 
 	public void onAction( int action ) 
 	{
-		if ( action == 8 ) {
-			scene.onAction( 8 );
+		if ( action == CSceneLevel.ACTION_CONTINUE ) {
+			scene.onAction( CSceneLevel.ACTION_CONTINUE );
 		}
 	}
 
