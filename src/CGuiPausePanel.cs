@@ -17,22 +17,22 @@ public class CGuiPausePanel: CGuiPanel, IActionReceiver {
     public CGuiPausePanel() {}
     public void create(IActionReceiver _scene) {
         scene = _scene;
-        createFromFiles("gui common @/level_interface.bin", 
-            "gui common @/level_interface.png");
+        createFromFiles(ResConfig.GUI_LEVEL_SPRITE_FILENAME, 
+            ResConfig.GUI_LEVEL_IMAGE_FILENAME);
         // ignoreCamera keeps the panel in screen space, independent of the level camera.
         setFrame(1); ignoreCamera = true;
         skip = new CGuiButton();
-        skip.create(this, 3, "gui common @/level_buttons.bin", 
-            "gui common @/level_buttons.png -bilinear", 2, 3, true);
+        skip.create(this, 3, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, 
+            ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 2, 3, true);
         menu = new CGuiButton();
-        menu.create(scene, 4, "gui common @/level_buttons.bin", 
-            "gui common @/level_buttons.png -bilinear", 6, 7, true);
+        menu.create(scene, 4, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, 
+            ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 6, 7, true);
         refresh = new CGuiButton();
-        refresh.create(this, 2, "gui common @/level_buttons.bin", 
-            "gui common @/level_buttons.png -bilinear", 4, 5, true);
+        refresh.create(this, 2, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, 
+            ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 4, 5, true);
         resume = new CGuiButton();
-        resume.create(scene, 8, "gui common @/level_buttons.bin", 
-            "gui common @/level_buttons.png -bilinear", 8, 9, true);
+        resume.create(scene, 8, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, 
+            ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 8, 9, true);
         pauseText = new CGuiLabel();
         pauseText.create();
         state = E_STATE.NONE;
