@@ -22,16 +22,16 @@ public class CGuiPausePanel: CGuiPanel, IActionReceiver {
         // ignoreCamera keeps the panel in screen space, independent of the level camera.
         setFrame(1); ignoreCamera = true;
         skip = new CGuiButton();
-        skip.create(this, 3, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, 
+        skip.create(this, CSceneLevel.ACTION_SKIP, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, 
             ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 2, 3, true);
         menu = new CGuiButton();
-        menu.create(scene, 4, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, 
+        menu.create(scene, CSceneLevel.ACTION_MENU, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, 
             ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 6, 7, true);
         refresh = new CGuiButton();
-        refresh.create(this, 2, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, 
+        refresh.create(this, CSceneLevel.ACTION_REFRESH, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, 
             ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 4, 5, true);
         resume = new CGuiButton();
-        resume.create(scene, 8, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, 
+        resume.create(scene, CSceneLevel.ACTION_CONTINUE, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, 
             ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 8, 9, true);
         pauseText = new CGuiLabel();
         pauseText.create();
@@ -54,12 +54,12 @@ public class CGuiPausePanel: CGuiPanel, IActionReceiver {
             state = E_STATE.WAIT_SKIP2;
         } else if (state == E_STATE.WAIT_SKIP2) {
             state = E_STATE.NONE;
-            scene.onAction(3);
+            scene.onAction(CSceneLevel.ACTION_SKIP);
         } else if (state == E_STATE.WAIT_REFRESH) {
             state = E_STATE.WAIT_REFRESH2;
         } else if (state == E_STATE.WAIT_REFRESH2) {
             state = E_STATE.NONE;
-            scene.onAction(2);
+            scene.onAction(CSceneLevel.ACTION_REFRESH);
         }
     }
     public override void draw() {
@@ -86,12 +86,12 @@ public class CGuiPausePanel: CGuiPanel, IActionReceiver {
         pauseText.showText = false;
     }
     public void onAction(int action) {
-        if (action == 3) {
+        if (action == CSceneLevel.ACTION_SKIP) {
             if (!Device.isFast) {
                 pauseText.setText(Localization.getLocText("loading"));
             }
             state = E_STATE.WAIT_SKIP;
-        } else if (action == 2) {
+        } else if (action == CSceneLevel.ACTION_REFRESH) {
             if (!Device.isFast) {
                 pauseText.setText(Localization.getLocText("loading"));
             }
