@@ -70,33 +70,33 @@ public class CGuiWinPanel : CGuiPanel, IActionReceiver
 	{
 		scene = _scene;
 		
-		createFromFiles("gui common @/level_interface.bin", "gui common @/level_interface.png");		
+		createFromFiles(ResConfig.GUI_LEVEL_SPRITE_FILENAME, ResConfig.GUI_LEVEL_IMAGE_FILENAME);		
 		setFrame( 0 );
 
 		ignoreCamera = true;
 
 		skip = new CGuiButton();
-		skip.create( this, 5, "gui common @/level_buttons.bin", "gui common @/level_buttons.png -bilinear", 2, 3, true );
+		skip.create( this, 5, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 2, 3, true );
 
 		menu = new CGuiButton();
 		// Menu goes straight to the scene; next and replay go through this panel first so it can
 		// show loading text.
-		menu.create( scene, 6, "gui common @/level_buttons.bin", "gui common @/level_buttons.png -bilinear", 10, 11, true );
+		menu.create( scene, 6, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 10, 11, true );
 
 		refresh = new CGuiButton();
-		refresh.create( this, 7, "gui common @/level_buttons.bin", "gui common @/level_buttons.png -bilinear", 4, 5, true );
+		refresh.create( this, 7, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 4, 5, true );
 
 		stars = new CQuadSprite[ 3 ];
 		for ( int i =0; i < stars.Length; i++ ) {
 			stars[ i ] = new CQuadSprite();
-			stars[ i ].createFromFiles("gui common @/level_interface.bin", "gui common @/level_interface.png");		
+			stars[ i ].createFromFiles(ResConfig.GUI_LEVEL_SPRITE_FILENAME, ResConfig.GUI_LEVEL_IMAGE_FILENAME);		
 			// Frames 30 to 32 are the three stars, 29 their backing, 33 the high-score stamp.
 			stars[ i ].setFrame( 30 + i );
 			stars[ i ].ignoreCamera = true;
 		}
 
 		starsBack = new CQuadSprite();
-		starsBack.createFromFiles("gui common @/level_interface.bin", "gui common @/level_interface.png");		
+		starsBack.createFromFiles(ResConfig.GUI_LEVEL_SPRITE_FILENAME, ResConfig.GUI_LEVEL_IMAGE_FILENAME);		
 		starsBack.setFrame( 29 );
 		starsBack.ignoreCamera = true;
 		
@@ -112,7 +112,7 @@ public class CGuiWinPanel : CGuiPanel, IActionReceiver
 
 		high = new CQuadSprite();
 		high.transformType = CDrawedMesh.E_TRANSFORM_TYPE.TFM_TRS;		
-		high.createFromFiles("gui common @/level_interface.bin", "gui common @/level_interface.png");		
+		high.createFromFiles(ResConfig.GUI_LEVEL_SPRITE_FILENAME, ResConfig.GUI_LEVEL_IMAGE_FILENAME);		
 		high.setFrame( 33 );
 		high.ignoreCamera = true;
 
@@ -178,7 +178,7 @@ public class CGuiWinPanel : CGuiPanel, IActionReceiver
 						scoreState = E_SCORE_STATE.HIGHT_MAX;
 						high.setScale( 0, 0 );
 						high.showed = true;
-						SoundsMgr.playSound("sounds/win_stamp.wav");
+						SoundsMgr.playSound(ResConfig.SOUND_SCORE_STAMP);
 					}
 					else
 						scoreState = E_SCORE_STATE.NONE;
@@ -188,7 +188,7 @@ public class CGuiWinPanel : CGuiPanel, IActionReceiver
 					// drawn.
 					if ( curStar < stars.Length ) {
 						stars[ curStar ].showed = true;
-						SoundsMgr.playSound("sounds/win_star.wav");
+						SoundsMgr.playSound(ResConfig.SOUND_SCORE_STAR);
 					}
 					curStar++;
 				}
