@@ -76,15 +76,15 @@ public class CGuiWinPanel : CGuiPanel, IActionReceiver
 		ignoreCamera = true;
 
 		skip = new CGuiButton();
-		skip.create( this, 5, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 2, 3, true );
+		skip.create( this, CSceneLevel.ACTION_NEXT, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 2, 3, true );
 
 		menu = new CGuiButton();
 		// Menu goes straight to the scene; next and replay go through this panel first so it can
 		// show loading text.
-		menu.create( scene, 6, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 10, 11, true );
+		menu.create( scene, CSceneLevel.ACTION_SELECT, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 10, 11, true );
 
 		refresh = new CGuiButton();
-		refresh.create( this, 7, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 4, 5, true );
+		refresh.create( this, CSceneLevel.ACTION_REPLAY, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 4, 5, true );
 
 		stars = new CQuadSprite[ 3 ];
 		for ( int i =0; i < stars.Length; i++ ) {
@@ -157,14 +157,14 @@ public class CGuiWinPanel : CGuiPanel, IActionReceiver
 		}
 		else if ( state == E_STATE.WAIT_NEXT2 ) {
 			state = E_STATE.NONE;
-			scene.onAction( 5 );
+			scene.onAction( CSceneLevel.ACTION_NEXT );
 		}
 		else if ( state == E_STATE.WAIT_REPLAY ) {
 			state = E_STATE.WAIT_REPLAY2;
 		}
 		else if ( state ==  E_STATE.WAIT_REPLAY2 ) {
 			state = E_STATE.NONE;
-			scene.onAction( 7 );
+			scene.onAction( CSceneLevel.ACTION_REPLAY );
 		}
 
 		if ( scoreState == E_SCORE_STATE.SHOW_STARS ) {
@@ -319,7 +319,7 @@ public class CGuiWinPanel : CGuiPanel, IActionReceiver
 		// Any button press first skips the reveal animation to its final state.
 		showScoreAndStars();
 		
-		if ( action == 5 || action == 7 ) {
+		if ( action == CSceneLevel.ACTION_NEXT || action == CSceneLevel.ACTION_REPLAY ) {
 			
 			// On slower devices the loading text replaces the score while the next level loads.
 			if ( !Device.isFast )
@@ -329,9 +329,9 @@ public class CGuiWinPanel : CGuiPanel, IActionReceiver
 				scoreText.showText = false;
 				completeText.showText = false;
 			}
-			if ( action == 5 ) 
+			if ( action == CSceneLevel.ACTION_NEXT ) 
 				state = E_STATE.WAIT_NEXT;
-			else if ( action == 7 ) 
+			else if ( action == CSceneLevel.ACTION_REPLAY ) 
 				state = E_STATE.WAIT_REPLAY;
 		}
 	}
