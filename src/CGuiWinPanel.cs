@@ -13,13 +13,13 @@ public class CGuiWinPanel : CGuiPanel, IActionReceiver
 
 	private const float SCALE_SPEED = 8;
 
+	/// <summary>
+	/// The two-step waits let a frame pass, so the loading text is drawn before the scene
+	/// starts a heavy action.
+	/// </summary>
 	private enum E_STATE
 	{
 		NONE,
-		/// <summary>
-		/// The two-step waits let a frame pass, so the loading text is drawn before the scene
-		/// starts a heavy action.
-		/// </summary>
 		WAIT_NEXT,
 		WAIT_NEXT2,
 		WAIT_REPLAY,
