@@ -45,22 +45,22 @@ public class CGuiSelectZone : CQuadSprite, IActionReceiver
 
 		// Frame 0 of the interface atlas is the panel itself; frame 1 is reused below as the
 		// locked-zone cover.
-		createFromFiles("gui common @/interface.bin", "gui common @/interface.png");
+		createFromFiles(ResConfig.GUI_SPRITE_FILENAME, ResConfig.GUI_IMAGE_FILENAME);
 		setFrame(0);
 
 		setSelect(getRectSelectData(1f));
 
 		leftButton = new CGuiButton();
-		leftButton.create( this, ACTION_PREV_ZONE, "gui common @/buttons.bin", "gui common @/buttons.png -bilinear", 2, 3, false );
+		leftButton.create( this, ACTION_PREV_ZONE, ResConfig.BUTTONS_SPRITE_FILENAME, ResConfig.BUTTONS_IMAGE_FILENAME, 2, 3, false );
 
 		rightButton = new CGuiButton();
 		// Same frames as the left button, mirrored, so both arrows come from one sprite.
-		rightButton.create( this, ACTION_NEXT_ZONE, "gui common @/buttons.bin", "gui common @/buttons.png -bilinear", Spriter.E_TRANSFORM.MIRROR, 2, 3, false );
+		rightButton.create( this, ACTION_NEXT_ZONE, ResConfig.BUTTONS_SPRITE_FILENAME, ResConfig.BUTTONS_IMAGE_FILENAME, Spriter.E_TRANSFORM.MIRROR, 2, 3, false );
 
 		enableTouch();
 
 		zone = new CQuadSprite();
-		zone.createFromFiles("gui common @/view_back.bin", "gui common @/view_back.jpg -bilinear");
+		zone.createFromFiles(ResConfig.GUI_ZONE_BACKGR_SPRITE_FILENAME, ResConfig.GUI_ZONE_BACKGR_IMAGE_FILENAME);
 		zone.showed = false;
 		zone.transformType = CDrawedMesh.E_TRANSFORM_TYPE.TFM_TRS;
 		// Scaled above 1 so the picture is larger than the window and can drift inside it without
@@ -71,19 +71,19 @@ public class CGuiSelectZone : CQuadSprite, IActionReceiver
 		total.create();
 		
 		lockedZone = new CQuadSprite();
-		lockedZone.createFromFiles("gui common @/interface.bin", "gui common @/interface.png");
+		lockedZone.createFromFiles(ResConfig.GUI_SPRITE_FILENAME, ResConfig.GUI_IMAGE_FILENAME);
 		lockedZone.setFrame(1);
 		lockedZone.showed = false;
 
 		backButton = new CGuiButton();
-		backButton.create( this, ACTION_BACK, "gui common @/buttons.bin", "gui common @/buttons.png -bilinear", 0, 1, false );
+		backButton.create( this, ACTION_BACK, ResConfig.BUTTONS_SPRITE_FILENAME, ResConfig.BUTTONS_IMAGE_FILENAME, 0, 1, false );
 		backButton.setPosite( backButton.getWidth() * 0.58f, backButton.getHeight() * 0.58f );
 
 		zoneName = new CGuiSpriteLabel();
 		zoneName.create(14);
 
 		zoneStats = new CQuadSprite();
-		zoneStats.createFromFiles("gui common @/buttons.bin", "gui common @/buttons.png -bilinear");
+		zoneStats.createFromFiles(ResConfig.BUTTONS_SPRITE_FILENAME, ResConfig.BUTTONS_IMAGE_FILENAME);
 		zoneStats.setFrame(16);
 
 		backgr = new CGuiBackgr();
