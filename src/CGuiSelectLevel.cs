@@ -17,8 +17,8 @@ public class CGuiSelectLevel: CObject, IActionReceiver {
         scene = _scene;
         backButton = new CGuiButton();
         backButton.create(this, ACTION_BACK,
-            "gui common @/buttons.bin", 
-            "gui common @/buttons.png -bilinear", 0, 1, false);
+            ResConfig.BUTTONS_SPRITE_FILENAME, 
+            ResConfig.BUTTONS_IMAGE_FILENAME, 0, 1, false);
         backButton.setPosite(backButton.getWidth() * 0.58f,
             backButton.getHeight() * 0.58f);
         backgr = new CGuiBackgr();
