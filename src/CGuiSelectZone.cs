@@ -164,10 +164,10 @@ public class CGuiSelectZone : CQuadSprite, IActionReceiver
 			zoneDeltaPosite += delta;
 			zone.setPosite( zoneTranslate.x + zoneDeltaPosite.x, zoneTranslate.y + zoneDeltaPosite.y );
 
-			Vector2 ost = zoneTargetPosite - zoneDeltaPosite;
+			Vector2 rest = zoneTargetPosite - zoneDeltaPosite;
 			// This threshold is compared in units, not units per frame, so the picture usually
 			// stops short of the target by up to viewZoneVelos.
-			if ( ost.magnitude < ResConfig.viewZoneVelos ) {
+			if ( rest.magnitude < ResConfig.viewZoneVelos ) {
 				randomZoneDelta();
 			}
 
