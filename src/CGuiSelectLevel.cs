@@ -39,8 +39,8 @@ public class CGuiSelectLevel: CObject, IActionReceiver {
             ResourcesMgr.getGuiScreenHeight() - (ResourcesMgr.getGuiScreenHeight() - 
             boardHeight) / 4.0f + (RenderMgr.getHeight() - ResourcesMgr.getGuiScreenHeight()));
         // creating levels
-        float skx = -1.0f;
-        float sky = -1.0f;
+        float gapX = -1.0f;
+        float gapY = -1.0f;
         float lpw = LevelsData.getLevelsPerWidth();
         float lph = LevelsData.getLevelsPerHeight();
         levels = new CGuiLevel[LevelsData.getLevelsPerZone()];
@@ -49,23 +49,23 @@ public class CGuiSelectLevel: CObject, IActionReceiver {
             levels[i].create(this, i);
             levels[i].hide();
             // set positions
-            if (skx < 0.0f) {
+            if (gapX < 0.0f) {
                 // The spacing is computed from the first tile only, so all tiles are assumed to be
                 // the same size. For example, board 600, 5 tiles of 100 per row: (600-500)/6 ≈
                 // 16.7 gap.
-                skx = (boardWidth - lpw*levels[i].getWidth()) /
+                gapX = (boardWidth - lpw*levels[i].getWidth()) /
                     (lpw+1.0f);
             }
-            if (sky < 0.0f) {
-                sky = (boardHeight - lph*levels[i].getHeight()) /
+            if (gapY < 0.0f) {
+                gapY = (boardHeight - lph*levels[i].getHeight()) /
                     (lph+1.0f);
             }
             // Fills the grid row by row from the top-left: the column is i % lpw and the row is i
             // / lpw truncated to an integer.
             levels[i].setPosite(boardX +
-                levels[i].getWidth()/2.0f + skx + (skx+levels[i].getWidth()) * (i % lpw),
-                boardY + boardHeight - levels[i].getHeight()/2.0f - sky -
-                (sky+levels[i].getHeight()) * (int)(i/lpw));
+                levels[i].getWidth()/2.0f + gapX + (gapX+levels[i].getWidth()) * (i % lpw),
+                boardY + boardHeight - levels[i].getHeight()/2.0f - gapY -
+                (gapY+levels[i].getHeight()) * (int)(i/lpw));
             
         }
     }
