@@ -49,12 +49,12 @@ public class CSceneBeginComix : CComix, IScene
     public void create()
     {
         backgr = new CQuadSprite();
-        backgr.createFromFiles("gui common @/comics/comics_back.bin", "gui common @/comics/comics_back.jpg -bilinear");
+        backgr.createFromFiles(ResConfig.COMIX_BACK_SPRITE_FILENAME, ResConfig.COMIX_BACK_IMAGE_FILENAME);
         backgr.setFrame(0);
         // Everything is placed at the background height on Y, so all parts share one origin.
         backgr.setPositeY(backgr.getHeight());
         sun = new CQuadSprite();
-        sun.createFromFiles("gui common @/comics/comics_sun.bin", "gui common @/comics/comics_sun.png -bilinear");
+        sun.createFromFiles(ResConfig.COMIX_SUN_SPRITE_FILENAME, ResConfig.COMIX_SUN_IMAGE_FILENAME);
         sun.setFrame(0);
         sun.setPositeY(backgr.getHeight());
         sun.showed = false;
@@ -62,7 +62,7 @@ public class CSceneBeginComix : CComix, IScene
         for (int i = 0; i < sprites.Length; i++)
         {
             sprites[i] = new CQuadSprite();
-            sprites[i].createFromFiles("gui common @/comics/comics_objects.bin", "gui common @/comics/comics_objects.png -bilinear");
+            sprites[i].createFromFiles(ResConfig.COMIX_OBJECTS_SPRITE_FILENAME, ResConfig.COMIX_OBJECTS_IMAGE_FILENAME);
             sprites[i].setFrame(i);
             sprites[i].setPositeY(backgr.getHeight());
         }
@@ -79,7 +79,7 @@ public class CSceneBeginComix : CComix, IScene
         // from limitePosite.
         RenderMgr.setScale((RenderMgr.getHeight() + 2) / (backgr.getHeight() * 0.75f));
         Camera2D.setPosite(limitePosite(sprites[OBJ_SMILE_PIG].getPosite(), RenderMgr.getScale(), backgr));
-        MusicMgr.loopMusic("music/ipig_r1.mp3");
+        MusicMgr.loopMusic(ResConfig.MUSIC_VIDEO1);
     }
 
     public override void release()
@@ -259,12 +259,12 @@ public class CSceneBeginComix : CComix, IScene
     public string[] getCacheList()
     {
         string[] list = new string[6];
-        list[0] = "gui common @/comics/comics_back.bin";
-        list[1] = "gui common @/comics/comics_back.jpg -bilinear";
-        list[2] = "gui common @/comics/comics_objects.bin";
-        list[3] = "gui common @/comics/comics_objects.png -bilinear";
-        list[4] = "gui common @/comics/comics_sun.bin";
-        list[5] = "gui common @/comics/comics_sun.png -bilinear";
+        list[0] = ResConfig.COMIX_BACK_SPRITE_FILENAME;
+        list[1] = ResConfig.COMIX_BACK_IMAGE_FILENAME;
+        list[2] = ResConfig.COMIX_OBJECTS_SPRITE_FILENAME;
+        list[3] = ResConfig.COMIX_OBJECTS_IMAGE_FILENAME;
+        list[4] = ResConfig.COMIX_SUN_SPRITE_FILENAME;
+        list[5] = ResConfig.COMIX_SUN_IMAGE_FILENAME;
         return list;
     }
 }
