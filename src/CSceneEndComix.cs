@@ -60,19 +60,19 @@ public class CSceneEndComix : CComix, IScene {
 
     public void create() {
         backgr = new CQuadSprite();
-        backgr.createFromFiles("gui common @/comics/final_comics_back.bin", "gui common @/comics/final_comics_back.jpg -bilinear");
+        backgr.createFromFiles(ResConfig.FINAL_COMIX_BACK_SPRITE_FILENAME, ResConfig.FINAL_COMIX_BACK_IMAGE_FILENAME);
         backgr.setFrame(0);
         backgr.setPositeY(backgr.getHeight());
 
         backgr2 = new CQuadSprite();
-        backgr2.createFromFiles("gui common @/comics/final_comics_back_2.bin", "gui common @/comics/final_comics_back_2.png -bilinear");
+        backgr2.createFromFiles(ResConfig.FINAL_COMIX_BACK2_SPRITE_FILENAME, ResConfig.FINAL_COMIX_BACK2_IMAGE_FILENAME);
         backgr2.setFrame(0);
         backgr2.setPositeY(backgr.getHeight());
 
         sprites = new CQuadSprite[14];
         for (int i = 0; i < 14; i++) {
             sprites[i] = new CQuadSprite();
-            sprites[i].createFromFiles("gui common @/comics/final_comics_objects.bin", "gui common @/comics/final_comics_objects.png -bilinear");
+            sprites[i].createFromFiles(ResConfig.FINAL_COMIX_OBJECTS_SPRITE_FILENAME, ResConfig.FINAL_COMIX_OBJECTS_IMAGE_FILENAME);
             sprites[i].setFrame(i);
             sprites[i].setPositeY(backgr.getHeight());
         }
@@ -113,7 +113,7 @@ public class CSceneEndComix : CComix, IScene {
         // picture is shown.
         Camera2D.setPosite(limitePosite(sprites[OBJ_PIG].getPosite(), RenderMgr.getScale(), backgr));
 
-        MusicMgr.loopMusic("music/ipig_r2.mp3");
+        MusicMgr.loopMusic(ResConfig.MUSIC_VIDEO2);
     }
 
     public override void release() {
@@ -314,12 +314,12 @@ public class CSceneEndComix : CComix, IScene {
     /// </summary>
     public string[] getCacheList() {
         string[] res = new string[6];
-        res[0] = "gui common @/comics/final_comics_back.bin";
-        res[1] = "gui common @/comics/final_comics_back.jpg -bilinear";
-        res[2] = "gui common @/comics/final_comics_objects.bin";
-        res[3] = "gui common @/comics/final_comics_objects.png -bilinear";
-        res[4] = "gui common @/comics/final_comics_back_2.bin";
-        res[5] = "gui common @/comics/final_comics_back_2.png -bilinear";
+        res[0] = ResConfig.FINAL_COMIX_BACK_SPRITE_FILENAME;
+        res[1] = ResConfig.FINAL_COMIX_BACK_IMAGE_FILENAME;
+        res[2] = ResConfig.FINAL_COMIX_OBJECTS_SPRITE_FILENAME;
+        res[3] = ResConfig.FINAL_COMIX_OBJECTS_IMAGE_FILENAME;
+        res[4] = ResConfig.FINAL_COMIX_BACK2_SPRITE_FILENAME;
+        res[5] = ResConfig.FINAL_COMIX_BACK2_IMAGE_FILENAME;
         return res;
     }
 }
