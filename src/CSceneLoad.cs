@@ -49,14 +49,14 @@ public class CSceneLoad : CQuadSprite, IScene
 
 		for (int i = 0; i < balls.Length; i++)
 		{
-			balls[i].sprite.createFromFiles("gui common @/ball.bin", "gui common @/ball.png -bilinear");
+			balls[i].sprite.createFromFiles(ResConfig.GUI_BALL_SPRITE_FILENAME, ResConfig.GUI_BALL_IMAGE_FILENAME);
 			balls[i].sprite.setFrame(0);
 			// The balls are spread evenly around the circle, 60 degrees apart for six balls.
 			balls[i].angl = Mathf.PI * 2.0f * i / balls.Length;
 			balls[i].sprite.transformType = E_TRANSFORM_TYPE.TFM_TRS;
 		}
 
-		createFromFiles("gui common @/progress.bin", "gui common @/progress.png -bilinear");
+		createFromFiles(ResConfig.GUI_LOAD_SPRITE_FILENAME, ResConfig.GUI_LOAD_IMAGE_FILENAME);
 
 		setAnimate(0);
 		setAnimateFrame(0);
@@ -186,14 +186,14 @@ public class CSceneLoad : CQuadSprite, IScene
 	{
 		string[] a = new string[] 
 		{
-			"gui @x@/back.png",
-			"gui @x@/back.bin",
+			ResConfig.GUI_BACKGR_IMAGE_FILENAME,
+			ResConfig.GUI_BACKGR_SPRITE_FILENAME,
 
-			"gui common @/progress.bin",
-			"gui common @/progress.png -bilinear",
+			ResConfig.GUI_LOAD_SPRITE_FILENAME,
+			ResConfig.GUI_LOAD_IMAGE_FILENAME,
 
-			"gui common @/ball.png -bilinear",
-			"gui common @/ball.bin",
+			ResConfig.GUI_BALL_IMAGE_FILENAME,
+			ResConfig.GUI_BALL_SPRITE_FILENAME,
 		};
 		return a;
 	}
