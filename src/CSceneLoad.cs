@@ -184,7 +184,7 @@ public class CSceneLoad : CQuadSprite, IScene
 
 	public string[] getCacheList()
 	{
-		string[] a = new string[] 
+		return new string[] 
 		{
 			ResConfig.GUI_BACKGR_IMAGE_FILENAME,
 			ResConfig.GUI_BACKGR_SPRITE_FILENAME,
@@ -195,7 +195,6 @@ public class CSceneLoad : CQuadSprite, IScene
 			ResConfig.GUI_BALL_IMAGE_FILENAME,
 			ResConfig.GUI_BALL_SPRITE_FILENAME,
 		};
-		return a;
 	}
 
 	protected override	void onChangePosite()
