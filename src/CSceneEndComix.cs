@@ -24,7 +24,7 @@ public class CSceneEndComix : CComix, IScene {
     private float pigY;
 
     private struct SLeaf {
-        public float posY;
+        public float posX;
         public float tm;
     }
 
@@ -99,8 +99,8 @@ public class CSceneEndComix : CComix, IScene {
         // shadow, hero, saucer and beam and must stay above this bound.
         leafs = new SLeaf[OBJ_SHADOW];
         for (int i = 0; i < leafs.Length; i++) {
-            // posY actually holds the rest X position; the sway writes X around it.
-            leafs[i].posY = sprites[i].getPositeX();
+            // The sway writes X around this rest position.
+            leafs[i].posX = sprites[i].getPositeX();
             leafs[i].tm = UnityEngine.Random.Range(0f, 1.0f);
         }
         leftTime = WAIT_TIME;
@@ -283,9 +283,9 @@ public class CSceneEndComix : CComix, IScene {
             // rest+windSize/2 at tm=0.5 and back, so with windSize 10 a leaf moves 10 units per
             // half second.
             if (leafs[i].tm < 0.5f) {
-                sprites[i].setPositeX(leafs[i].posY - windSize / 2 + leafs[i].tm * windSize);
+                sprites[i].setPositeX(leafs[i].posX - windSize / 2 + leafs[i].tm * windSize);
             } else {
-                sprites[i].setPositeX(leafs[i].posY - windSize / 2 + (1 - leafs[i].tm) * windSize);
+                sprites[i].setPositeX(leafs[i].posX - windSize / 2 + (1 - leafs[i].tm) * windSize);
             }
         }
         // Skipping is checked after all state updates, so a tap in the same frame still leaves for
