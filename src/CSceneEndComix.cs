@@ -183,7 +183,7 @@ public class CSceneEndComix : CComix, IScene {
                 // Grows the saucer from 0 toward 1.5 over all path segments: with 4 points (3
                 // segments), mid-way through segment 1 (leftTime 0.5) gives 1.5*(0.5+1)/3 = 0.75.
                 // The literal 1f assumes UFO_MOVE_TIME is 1.
-                float newSize = 1.5f * (1f - leftTime + (1f * curPath)) / (1f * (float)(ufoPath.Length - 1));
+                float newSize = 1.5f * (1f - leftTime + (1f * curPath)) / (1f * (ufoPath.Length - 1));
                 sprites[OBJ_UFO].setScale(newSize, newSize);
             }
         } else if (state == E_STATE.WAIT2) {
