@@ -9,7 +9,7 @@ public class CDPBannerMgr
 	const float ALPHA_SPEED=2.0f;
 	const string CACHE_CONFIG_FILE="banner_config.dat";
 	const string CACHE_IMAGE_FILE="banner_image.dat";
-	const long UPDATE_CONFIG_TIME=(long)(24*60*60); // 24 часа
+	const long UPDATE_CONFIG_TIME=24*60*60; // 24 часа
 	WWW request;
 	Texture2D imageTex;
 	static IDPBanner banner;
