@@ -61,16 +61,16 @@ public class GameCenterSender
 				writer.Write(FORMAT_VERSION);
 				writer.Write(resetWanted);
 				writer.Write(achis.Count);
-				foreach (DictionaryEntry aa in achis)
+				foreach (DictionaryEntry entry in achis)
 				{
-					writer.Write((string)aa.Key);
-					writer.Write((double)(float)aa.Value);
+					writer.Write((string)entry.Key);
+					writer.Write((double)(float)entry.Value);
 				}
 				writer.Write(boards.Count);
-				foreach (DictionaryEntry aa in boards)
+				foreach (DictionaryEntry entry in boards)
 				{
-					writer.Write((string)aa.Key);
-					writer.Write((int)aa.Value);
+					writer.Write((string)entry.Key);
+					writer.Write((int)entry.Value);
 				}
 				file.Close();
 				file.Dispose();
@@ -139,14 +139,14 @@ public class GameCenterSender
 			GameCenter.resetAllAchis();
 			resetWanted = false;
 		}
-		foreach (DictionaryEntry aa in achis)
+		foreach (DictionaryEntry entry in achis)
 		{
-			GameCenter.reportAchi((string)aa.Key, (float)aa.Value * 100.0f);
+			GameCenter.reportAchi((string)entry.Key, (float)entry.Value * 100.0f);
 		}
 		achis.Clear();
-		foreach (DictionaryEntry aa in boards)
+		foreach (DictionaryEntry entry in boards)
 		{
-			GameCenter.reportBoard((string)aa.Key, (int)aa.Value);
+			GameCenter.reportBoard((string)entry.Key, (int)entry.Value);
 		}
 		boards.Clear();
 	}
