@@ -231,12 +231,12 @@ public class Utils
 			{
 				go.rigidbody.isKinematic = true;
 
-				CPausedRigidbody pauseddRigigdbody = new CPausedRigidbody();
-				pauseddRigigdbody.rigidbody = go.rigidbody;
-				pauseddRigigdbody.velocity = go.rigidbody.velocity;
-				pauseddRigigdbody.angularVelocity = go.rigidbody.angularVelocity;
+				CPausedRigidbody pausedRigidbody = new CPausedRigidbody();
+				pausedRigidbody.rigidbody = go.rigidbody;
+				pausedRigidbody.velocity = go.rigidbody.velocity;
+				pausedRigidbody.angularVelocity = go.rigidbody.angularVelocity;
 
-				pausedRigidbodys.Add(pauseddRigigdbody);
+				pausedRigidbodys.Add(pausedRigidbody);
 			}
 		}
 	}
