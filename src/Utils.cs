@@ -245,16 +245,16 @@ public class Utils
 	{
 		for(int i=0; i<pausedRigidbodys.Count; i++)
 		{
-			CPausedRigidbody rigidbody = (CPausedRigidbody)pausedRigidbodys[i];
+			CPausedRigidbody pausedRigidbody = (CPausedRigidbody)pausedRigidbodys[i];
 			// Skips bodies destroyed while paused.
-			if(rigidbody.rigidbody != null)
+			if(pausedRigidbody.rigidbody != null)
 			{
 				// Kinematic is turned off and the body woken before restoring velocities, so the
 				// saved motion takes effect.
-				rigidbody.rigidbody.isKinematic = false;
-				rigidbody.rigidbody.WakeUp();
-				rigidbody.rigidbody.velocity = rigidbody.velocity;
-				rigidbody.rigidbody.angularVelocity = rigidbody.angularVelocity;
+				pausedRigidbody.rigidbody.isKinematic = false;
+				pausedRigidbody.rigidbody.WakeUp();
+				pausedRigidbody.rigidbody.velocity = pausedRigidbody.velocity;
+				pausedRigidbody.rigidbody.angularVelocity = pausedRigidbody.angularVelocity;
 			}
 		}
 
