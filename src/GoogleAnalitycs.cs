@@ -44,7 +44,7 @@ public class GoogleAnalitycs
 	//	name - название
 	//	valueName - название
 	[DllImport("__Internal")]
-		static extern void ganSetCustomVar(int value, string name, string valueName);				// iOS
+		static extern void ganSetCustomVar(int index, string name, string valueName);				// iOS
 	
 //	java s
 	//-----------------------------
@@ -102,12 +102,12 @@ public class GoogleAnalitycs
 	//	index - индекс: диапозон от 1 до 5
 	//	name - название WORD, должно быть предварительно зарагистрировано на google аналитикс
 	//	valueName - строка со значением
-	public static void setCustomVar(int value, string name, string valueName)
+	public static void setCustomVar(int index, string name, string valueName)
 	{
 		try
 		{
-			// value is the slot index, 1 to 5; name must already exist in the analytics account.
-			cls_GoogleAnalitycs.CallStatic("setCustomVar", value, name, valueName);
+			// index is the slot, 1 to 5; name must already exist in the analytics account.
+			cls_GoogleAnalitycs.CallStatic("setCustomVar", index, name, valueName);
 		}
 		catch (Exception ex) { Debugger.addError(ex.ToString()); }
 	}
