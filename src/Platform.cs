@@ -100,10 +100,10 @@ public class Platform
 	//---------
 	// свойства
 	//---------
-	public static bool isIOS() { return false; }
 	/// <summary>
 	/// These return constant values and ignore the runtime platform.
 	/// </summary>
+	public static bool isIOS() { return false; }
 	public static bool isIPad() { return false; }
 	public static bool isAndroid() { return true; }
 	
