@@ -3,7 +3,7 @@ using static Store;
 public interface IStoreActionReceiver
 {
     /// <summary>
-    /// Store actions arrive as values of the Store namespace enum.
+    /// Store actions arrive as values of Store.E_ACTION.
     /// </summary>
     void onStoreAction(E_ACTION action);
 }
