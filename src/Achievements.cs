@@ -166,7 +166,7 @@ public class Achievements
             {
                 using FileStream f = File.Open(Platform.getSavePath() + "/" + ResConfig.SAVE_ACHIEVEMENTS_FILENAME, FileMode.Open, FileAccess.Read);
                 BinaryReader reader = new BinaryReader(f);
-                int levelOfSave = reader.ReadInt32();
+                int version = reader.ReadInt32();
                 // The count comes from the file and indexes achis directly. A file holding more
                 // entries than COUNT throws, and the catch below handles it.
                 int achisCount = reader.ReadInt32();
@@ -192,7 +192,7 @@ public class Achievements
                 takedStars = reader.ReadInt32();
                 // wallTime was added in format 2. Files of version 1 end before it, so reading it
                 // from them would throw.
-                if (levelOfSave >= 2)
+                if (version >= 2)
                 {
                     wallTime = (float)reader.ReadDouble();
                 }
