@@ -97,12 +97,12 @@ public class CSceneMenu : CObject, IScene
 			list.Add(ResConfig.GUI_TABLE_KO_IMAGE_FILENAME);
 		}
 
-		string[] a = new string[list.Count];
+		string[] files = new string[list.Count];
 		for (int i = 0; i < list.Count; i++)
 		{
-			a[i] = (string)list[i];
+			files[i] = (string)list[i];
 		}
-		return a;
+		return files;
 	}
 
 	/// <summary>
