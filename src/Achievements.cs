@@ -160,13 +160,13 @@ public class Achievements
             boards[LevelsData.getZonesCount()] = "Pick_a_Piggy_AllBoxes";
         }
         // The reads below must follow the exact order of the writes in saveData.
-        if (File.Exists(Platform.getSavePath() + "/achievements.dat"))
+        if (File.Exists(Platform.getSavePath() + "/" + ResConfig.SAVE_ACHIEVEMENTS_FILENAME))
         {
             try
             {
-                using FileStream f = File.Open(Platform.getSavePath() + "/achievements.dat", FileMode.Open, FileAccess.Read);
+                using FileStream f = File.Open(Platform.getSavePath() + "/" + ResConfig.SAVE_ACHIEVEMENTS_FILENAME, FileMode.Open, FileAccess.Read);
                 BinaryReader reader = new BinaryReader(f);
-                int levelOfSave = reader.ReadInt32();
+                int version = reader.ReadInt32();
                 // The count comes from the file and indexes achis directly. A file holding more
                 // entries than COUNT throws, and the catch below handles it.
                 int achisCount = reader.ReadInt32();
@@ -192,7 +192,7 @@ public class Achievements
                 takedStars = reader.ReadInt32();
                 // wallTime was added in format 2. Files of version 1 end before it, so reading it
                 // from them would throw.
-                if (levelOfSave >= 2)
+                if (version >= 2)
                 {
                     wallTime = (float)reader.ReadDouble();
                 }
@@ -239,7 +239,7 @@ public class Achievements
             return;
         try
         {
-            using FileStream f = File.Open(Platform.getSavePath() + "/achievements.dat", FileMode.Create);
+            using FileStream f = File.Open(Platform.getSavePath() + "/" + ResConfig.SAVE_ACHIEVEMENTS_FILENAME, FileMode.Create);
             BinaryWriter writer = new BinaryWriter(f);
             writer.Write(FORMAT_VERSION);
             writer.Write(achis.Length);
@@ -375,14 +375,14 @@ public class Achievements
         {
             // Progress is 18000 divided by the total time, so it rises as the total falls. For
             // example, a total of 36000 gives 0.5.
-            float maxTime = LevelsData.getSumTime();
-            if (maxTime <= 18000.0f)
+            float sumTime = LevelsData.getSumTime();
+            if (sumTime <= 18000.0f)
             {
                 achis[(int)E_ACHIS.MINIMAL_TIME].percent = 1.0f;
             }
             else
             {
-                achis[(int)E_ACHIS.MINIMAL_TIME].percent = 18000.0f / maxTime;
+                achis[(int)E_ACHIS.MINIMAL_TIME].percent = 18000.0f / sumTime;
             }
             if (achis[(int)E_ACHIS.MINIMAL_TIME].percent >= 1.0f)
             {
@@ -425,8 +425,7 @@ public class Achievements
         {
             // Uses only the level just won. This overwrites the previous value, so progress can go
             // down as well as up until it reaches 1. For example, 6 touches gives 3 / 6 = 0.5.
-            LevelsData.SLevelData ld = LevelsData.getLevelData(LevelsData.getPrevZone(), LevelsData.getPrevLevel());
-            int touchesCount = ld.touchesCount;
+            int touchesCount = LevelsData.getLevelData(LevelsData.getPrevZone(), LevelsData.getPrevLevel()).touchesCount;
             if (touchesCount <= 3)
             {
                 achis[(int)E_ACHIS.LEVEL3].percent = 1.0f;
@@ -795,20 +794,20 @@ public class Achievements
             }
             if (achis[(int)E_ACHIS.FLY_MINUTE].percent < 1.0f)
             {
-                float _el;
+                float flyPercent;
                 if (flyTime >= 60.0f)
                 {
-                    _el = 1.0f;
+                    flyPercent = 1.0f;
                 }
                 else
                 {
-                    _el = flyTime / 60.0f;
+                    flyPercent = flyTime / 60.0f;
                 }
                 // Progress only rises. A later reset of flyTime after a landing never lowers the
                 // stored value.
-                if (_el > achis[(int)E_ACHIS.FLY_MINUTE].percent)
+                if (flyPercent > achis[(int)E_ACHIS.FLY_MINUTE].percent)
                 {
-                    achis[(int)E_ACHIS.FLY_MINUTE].percent = _el;
+                    achis[(int)E_ACHIS.FLY_MINUTE].percent = flyPercent;
                     if (achis[(int)E_ACHIS.FLY_MINUTE].percent >= 1.0f)
                     {
                         LevelMgr.makeAchievement(Localization.getLocText("achi7 descr"), 22);

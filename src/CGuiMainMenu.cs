@@ -47,95 +47,94 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 		this.backgr = new CGuiBackgr();
 		this.backgr.create();
 		this.backgr.getSplash().showed = true;
-		float num;
+		float topY;
 		// Vertical space left outside the board, split evenly above and below. The social buttons
 		// and the game-center pair are centred in the lower margin.
-		float num2 = ((float)RenderMgr.getHeight() - this.backgr.getBoardHeight()) / 2f;
+		float margin = (RenderMgr.getHeight() - this.backgr.getBoardHeight()) / 2f;
 		// Top button height for known GUI screen heights. Other heights scale 320 per 480, so a
 		// height of 720 gives 480.
 		if (ResourcesMgr.getGuiScreenHeight() == 854f)
 		{
-			num = 600f;
+			topY = 600f;
 		}
 		else
 		{
 			if (ResourcesMgr.getGuiScreenHeight() == 800f)
 			{
-				num = 544f;
+				topY = 544f;
 			}
 			else
 			{
 				if (ResourcesMgr.getGuiScreenHeight() == 960f)
 				{
-					num = 610f;
+					topY = 610f;
 				}
 				else
 				{
 					if (ResourcesMgr.getGuiScreenHeight() == 1024f)
 					{
-						num = 621f;
+						topY = 621f;
 					}
 					else
 					{
-						num = 320f * ResourcesMgr.getGuiScreenHeight() / 480f;
+						topY = 320f * ResourcesMgr.getGuiScreenHeight() / 480f;
 					}
 				}
 			}
 		}
-		float num3;
+		float rowStep;
 		// Spacing between button rows. There are five slots when the game-center row exists and
-		// four otherwise. For example, num 600 and margin 100 give 100 or 125.
+		// four otherwise. For example, topY 600 and margin 100 give 100 or 125.
 		if (PublicRelations.isGameCenterSupport())
 		{
-			num3 = (num - num2) / 5f;
+			rowStep = (topY - margin) / 5f;
 		}
 		else
 		{
-			num3 = (num - num2) / 4f;
+			rowStep = (topY - margin) / 4f;
 		}
 		// With no social or promotion row along the bottom, the stack moves down by 0.45 of a row.
 		if (!PublicRelations.isSocialSupport() && !Reklama.ENABLED)
 		{
-			num -= num3 * 0.45f;
+			topY -= rowStep * 0.45f;
 		}
-		// The play button sits half a row below num. Rating goes one row above it, and select and
+		// The play button sits half a row below topY. Rating goes one row above it, and select and
 		// settings go one and two rows below it.
-		float num4 = num - 0.5f * num3;
+		float buttonY = topY - 0.5f * rowStep;
 		if (PublicRelations.isLevelsRateSupport())
 		{
 			this.rating = new CGuiMenuButton();
-			this.rating.create(this, 5);
-			this.rating.setPosite((float)RenderMgr.getWidth() / 2f, num4 + num3);
+			this.rating.create(this, ACTION_SEND_RATE);
+			this.rating.setPosite(RenderMgr.getWidth() / 2f, buttonY + rowStep);
 		}
 		else
 		{
 			this.rating = null;
 		}
 		this.play = new CGuiMenuButton();
-		this.play.create(this, 1);
-		this.play.setPosite((float)RenderMgr.getWidth() / 2f, num4);
+		this.play.create(this, ACTION_PLAY);
+		this.play.setPosite(RenderMgr.getWidth() / 2f, buttonY);
 		this.select = new CGuiMenuButton();
-		this.select.create(this, 2);
-		num4 -= num3;
-		this.select.setPosite((float)RenderMgr.getWidth() / 2f, num4);
+		this.select.create(this, ACTION_SELECT);
+		buttonY -= rowStep;
+		this.select.setPosite(RenderMgr.getWidth() / 2f, buttonY);
 		this.settings = new CGuiMenuButton();
-		this.settings.create(this, 3);
-		num4 -= num3;
-		this.settings.setPosite((float)RenderMgr.getWidth() / 2f, num4);
+		this.settings.create(this, ACTION_OPTIONS);
+		buttonY -= rowStep;
+		this.settings.setPosite(RenderMgr.getWidth() / 2f, buttonY);
 		if (PublicRelations.isGameCenterSupport())
 		{
 			this.gamecenter = new CGuiButton();
-			this.gamecenter.create(this, 7, "gui common @/buttons.bin", "gui common @/buttons.png -bilinear", 6, 7, false);
+			this.gamecenter.create(this, ACTION_GAMECANTER_ACHIS, ResConfig.BUTTONS_SPRITE_FILENAME, ResConfig.BUTTONS_IMAGE_FILENAME, 6, 7, false);
 			this.gamecenter2 = new CGuiButton();
-			this.gamecenter2.create(this, 4, "gui common @/buttons.bin", "gui common @/buttons.png -bilinear", 10, 11, false);
+			this.gamecenter2.create(this, ACTION_GAMECANTER_BOARDS, ResConfig.BUTTONS_SPRITE_FILENAME, ResConfig.BUTTONS_IMAGE_FILENAME, 10, 11, false);
 			// The game-center pair is centred vertically between the lower edge of the settings
 			// button and the bottom margin. The pair sits either side of play's X with a gap of
 			// half a button width.
-			CGuiMenuButton cGuiMenuButton = this.settings;
-			float num5 = cGuiMenuButton.getPositeY() + cGuiMenuButton.getMinY();
-			float num6 = this.gamecenter.getWidth() / 2f;
-			this.gamecenter.setPosite(this.play.getPositeX() - this.gamecenter.getWidth() / 2f - num6 / 2f, (num5 - num2) / 2f + num2);
-			this.gamecenter2.setPosite(this.play.getPositeX() + this.gamecenter.getWidth() / 2f + num6 / 2f, (num5 - num2) / 2f + num2);
+			float settingsBottom = this.settings.getPositeY() + this.settings.getMinY();
+			float gap = this.gamecenter.getWidth() / 2f;
+			this.gamecenter.setPosite(this.play.getPositeX() - this.gamecenter.getWidth() / 2f - gap / 2f, (settingsBottom - margin) / 2f + margin);
+			this.gamecenter2.setPosite(this.play.getPositeX() + this.gamecenter.getWidth() / 2f + gap / 2f, (settingsBottom - margin) / 2f + margin);
 		}
 		else
 		{
@@ -145,14 +144,14 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 		if (PublicRelations.isSocialSupport())
 		{
 			this.facebook = new CGuiButton();
-			this.facebook.create(this, 8, "gui common @/buttons.bin", "gui common @/buttons.png -bilinear", 4, 5, false);
+			this.facebook.create(this, ACTION_FACEBOOK, ResConfig.BUTTONS_SPRITE_FILENAME, ResConfig.BUTTONS_IMAGE_FILENAME, 4, 5, false);
 			this.twitter = new CGuiButton();
-			this.twitter.create(this, 9, "gui common @/buttons.bin", "gui common @/buttons.png -bilinear", 8, 9, false);
+			this.twitter.create(this, ACTION_TWITTER, ResConfig.BUTTONS_SPRITE_FILENAME, ResConfig.BUTTONS_IMAGE_FILENAME, 8, 9, false);
 			// The inset from the right edge equals the vertical padding of the button inside the
 			// bottom margin, and twitter sits one inset and one width to the left of facebook.
-			float num7 = (num2 - this.facebook.getHeight()) / 2f;
-			this.facebook.setPosite((float)RenderMgr.getWidth() - num7 - this.facebook.getWidth() * 0.5f, num2 / 2f);
-			this.twitter.setPosite((float)RenderMgr.getWidth() - num7 * 2f - this.facebook.getWidth() * 1.5f, num2 / 2f);
+			float inset = (margin - this.facebook.getHeight()) / 2f;
+			this.facebook.setPosite(RenderMgr.getWidth() - inset - this.facebook.getWidth() * 0.5f, margin / 2f);
+			this.twitter.setPosite(RenderMgr.getWidth() - inset * 2f - this.facebook.getWidth() * 1.5f, margin / 2f);
 		}
 		if (Reklama.is_now && Reklama.ENABLED)
 		{
@@ -160,20 +159,20 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 			// Sprite frames depend on whether the promotion has already been followed.
 			if (!Settings.pr_go)
 			{
-				this.gd_icon.create(this, 11, "gui common @/gd_icon.bin", "gui common @/gd_icon.png", 2, 3, false);
+				this.gd_icon.create(this, ACTION_GD_URL, ResConfig.GDICON_SPRITE_FILENAME, ResConfig.GDICON_IMAGE_FILENAME, 2, 3, false);
 			}
 			else
 			{
-				this.gd_icon.create(this, 11, "gui common @/gd_icon.bin", "gui common @/gd_icon.png", 0, 1, false);
+				this.gd_icon.create(this, ACTION_GD_URL, ResConfig.GDICON_SPRITE_FILENAME, ResConfig.GDICON_IMAGE_FILENAME, 0, 1, false);
 			}
-			this.gd_icon.setPosite((float)RenderMgr.getWidth() / 2f, (float)RenderMgr.getHeight() / 12f);
+			this.gd_icon.setPosite(RenderMgr.getWidth() / 2f, RenderMgr.getHeight() / 12f);
 		}
 		this.giftDialog = null;
 		this.gift = null;
 		if (PublicRelations.isGiftSupport())
 		{
 			this.gift = new CGuiButton();
-			this.gift.create(this, 10, "gui common @/gift.bin", "gui common @/gift.png -bilinear", 0, 0, true);
+			this.gift.create(this, ACTION_GIFT, ResConfig.GIFT_SPRITE_FILENAME, ResConfig.GIFT_IMAGE_FILENAME, 0, 0, true);
 			// The hit area is a square as wide as the gift sprite, starting at its top edge.
 			CTouch.SRectangle sRectangle;
 			sRectangle.selMinX = this.gift.getCenterX() - this.gift.getWidth() / 2f;
@@ -183,16 +182,15 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 			this.gift.setSelect(sRectangle);
 			// Gift positions are fixed per GUI screen width. They are measured from the bottom of
 			// the render height, and the 720 width also branches on the render height.
-			float num8 = 0f;
 			if (ResourcesMgr.getGuiScreenWidth() == 768f)
 			{
-				this.gift.setPosite(674f, (float)RenderMgr.getHeight() - 293f - num8);
+				this.gift.setPosite(674f, RenderMgr.getHeight() - 293f);
 			}
 			else
 			{
 				if (ResourcesMgr.getGuiScreenWidth() == 320f)
 				{
-					this.gift.setPosite(288f, (float)RenderMgr.getHeight() - 124f - num8);
+					this.gift.setPosite(288f, RenderMgr.getHeight() - 124f);
 				}
 				else
 				{
@@ -200,47 +198,47 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 					{
 						if (ResourcesMgr.getGuiScreenHeight() == 800f)
 						{
-							this.gift.setPosite(428f, (float)RenderMgr.getHeight() - 193f - num8);
+							this.gift.setPosite(428f, RenderMgr.getHeight() - 193f);
 						}
 						else
 						{
-							this.gift.setPosite(425f, (float)RenderMgr.getHeight() - 193f - num8);
+							this.gift.setPosite(425f, RenderMgr.getHeight() - 193f);
 						}
 					}
 					else
 					{
 						if (ResourcesMgr.getGuiScreenWidth() == 540f)
 						{
-							this.gift.setPosite(488f, (float)RenderMgr.getHeight() - 285f - num8);
+							this.gift.setPosite(488f, RenderMgr.getHeight() - 285f);
 						}
 						else
 						{
 							if (ResourcesMgr.getGuiScreenWidth() == 600f)
 							{
-								this.gift.setPosite(540f, (float)RenderMgr.getHeight() - 283f - num8);
+								this.gift.setPosite(540f, RenderMgr.getHeight() - 283f);
 							}
 							else
 							{
 								if (ResourcesMgr.getGuiScreenWidth() == 720f)
 								{
-									if ((float)RenderMgr.getHeight() >= 1200f)
+									if (RenderMgr.getHeight() >= 1200f)
 									{
-										this.gift.setPosite(640f, (float)RenderMgr.getHeight() - 382f - num8);
+										this.gift.setPosite(640f, RenderMgr.getHeight() - 382f);
 									}
 									else
 									{
-										this.gift.setPosite(640f, (float)RenderMgr.getHeight() - 281f - num8);
+										this.gift.setPosite(640f, RenderMgr.getHeight() - 281f);
 									}
 								}
 								else
 								{
 									if (ResourcesMgr.getGuiScreenWidth() == 800f)
 									{
-										this.gift.setPosite(692f, (float)RenderMgr.getHeight() - 289f - num8);
+										this.gift.setPosite(692f, RenderMgr.getHeight() - 289f);
 									}
 									else
 									{
-										this.gift.setPosite(560f, (float)RenderMgr.getHeight() - 242f - num8);
+										this.gift.setPosite(560f, RenderMgr.getHeight() - 242f);
 									}
 								}
 							}
@@ -328,7 +326,7 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 						{
 							// Half-transparent overlay that dims the menu behind the download
 							// dialog.
-							RenderMgr.drawFillRect(new UnityEngine.Rect(0f, 0f, (float)RenderMgr.getWidth(), (float)RenderMgr.getHeight()), new UnityEngine.Color(-2f, -2f, -2f, 0.5f), true);
+							RenderMgr.drawFillRect(new UnityEngine.Rect(0f, 0f, RenderMgr.getWidth(), RenderMgr.getHeight()), new UnityEngine.Color(-2f, -2f, -2f, 0.5f), true);
 							this.gd_pics.draw();
 							this.urlDialog.draw();
 						}
@@ -586,7 +584,7 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 
 	public void  onAction( int action  )
 	{
-		if (action == 1)
+		if (action == ACTION_PLAY)
 		{
 			// A new player with no save and no progress sees the opening comic first.
 			if (!LevelsData.isSaveLevelExist() && LevelsData.getLastLevel() == 0 && LevelsData.getLastZone() == 0)
@@ -600,55 +598,55 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 		}
 		else
 		{
-			if (action == 2)
+			if (action == ACTION_SELECT)
 			{
 				this.scene.modeSelectZone(LevelsData.getLastZone());
 			}
 			else
 			{
-				if (action == 3)
+				if (action == ACTION_OPTIONS)
 				{
 					this.scene.modeOptions();
 				}
 				else
 				{
-					if (action == 7)
+					if (action == ACTION_GAMECANTER_ACHIS)
 					{
 						this.scene.modeGamecenter(true);
 					}
 					else
 					{
-						if (action == 4)
+						if (action == ACTION_GAMECANTER_BOARDS)
 						{
 							this.scene.modeGamecenter(false);
 						}
 						else
 						{
-							if (action == 5)
+							if (action == ACTION_SEND_RATE)
 							{
 								LevelsRate.sendRates();
 							}
 							else
 							{
-								if (action == 6)
+								if (action == ACTION_FULL)
 								{
 									PublicRelations.fullVersion();
 								}
 								else
 								{
-									if (action == 8)
+									if (action == ACTION_FACEBOOK)
 									{
 										PublicRelations.facebook();
 									}
 									else
 									{
-										if (action == 9)
+										if (action == ACTION_TWITTER)
 										{
 											PublicRelations.twitter();
 										}
 										else
 										{
-											if (action == 11)
+											if (action == ACTION_GD_URL)
 											{
 												// The picture is created only when the promotion is
 												// ready. Without it, the dialog is still created,
@@ -656,10 +654,10 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 												if (Reklama.is_done)
 												{
 													this.gd_pics = new CQuadSprite();
-													this.gd_pics.createFromFiles("gui common @/rekl_gd.bin", "gui common @/rekl_gd.png");
+													this.gd_pics.createFromFiles(ResConfig.GD_SPRITE_FILENAME, ResConfig.GD_IMAGE_FILENAME);
 													this.gd_pics.setFrame(0);
 													this.gd_pics.ignoreCamera = true;
-													this.gd_pics.setPosite((float)RenderMgr.getWidth() / 4f, (float)RenderMgr.getHeight() * 0.6f);
+													this.gd_pics.setPosite(RenderMgr.getWidth() / 4f, RenderMgr.getHeight() * 0.6f);
 												}
 												string[] options = new string[]{
 													Localization.getLocText("gd_download"),
@@ -668,19 +666,19 @@ public class CGuiMainMenu : CObject, IActionReceiver {
 												};
 												this.urlDialog = new CGuiDialog();
 												this.urlDialog.create(CGuiDialog.E_TYPE.YES_NO, options);
-												this.urlDialog.setPositeY((float)RenderMgr.getHeight() * 0.5f);
+												this.urlDialog.setPositeY(RenderMgr.getHeight() * 0.5f);
 												this.deactivate();
 												this.urlDialog.show();
 												if (this.gd_pics != null)
 												{
 													// The picture is moved after show so it lines up
 													// with the dialog's final Y position.
-													this.gd_pics.setPosite((float)RenderMgr.getWidth() / 2f - Reklama.wide / 2, this.urlDialog.getPositeY());
+													this.gd_pics.setPosite(RenderMgr.getWidth() / 2f - Reklama.wide / 2, this.urlDialog.getPositeY());
 												}
 											}
 											else
 											{
-												if (action == 10)
+												if (action == ACTION_GIFT)
 												{
 													Analityc.onGiftPush();
 													this.giftDialog = new CGuiDialog();

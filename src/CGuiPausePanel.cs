@@ -17,22 +17,22 @@ public class CGuiPausePanel: CGuiPanel, IActionReceiver {
     public CGuiPausePanel() {}
     public void create(IActionReceiver _scene) {
         scene = _scene;
-        createFromFiles("gui common @/level_interface.bin", 
-            "gui common @/level_interface.png");
+        createFromFiles(ResConfig.GUI_LEVEL_SPRITE_FILENAME, 
+            ResConfig.GUI_LEVEL_IMAGE_FILENAME);
         // ignoreCamera keeps the panel in screen space, independent of the level camera.
         setFrame(1); ignoreCamera = true;
         skip = new CGuiButton();
-        skip.create(this, 3, "gui common @/level_buttons.bin", 
-            "gui common @/level_buttons.png -bilinear", 2, 3, true);
+        skip.create(this, CSceneLevel.ACTION_SKIP, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, 
+            ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 2, 3, true);
         menu = new CGuiButton();
-        menu.create(scene, 4, "gui common @/level_buttons.bin", 
-            "gui common @/level_buttons.png -bilinear", 6, 7, true);
+        menu.create(scene, CSceneLevel.ACTION_MENU, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, 
+            ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 6, 7, true);
         refresh = new CGuiButton();
-        refresh.create(this, 2, "gui common @/level_buttons.bin", 
-            "gui common @/level_buttons.png -bilinear", 4, 5, true);
+        refresh.create(this, CSceneLevel.ACTION_REFRESH, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, 
+            ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 4, 5, true);
         resume = new CGuiButton();
-        resume.create(scene, 8, "gui common @/level_buttons.bin", 
-            "gui common @/level_buttons.png -bilinear", 8, 9, true);
+        resume.create(scene, CSceneLevel.ACTION_CONTINUE, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, 
+            ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 8, 9, true);
         pauseText = new CGuiLabel();
         pauseText.create();
         state = E_STATE.NONE;
@@ -54,12 +54,12 @@ public class CGuiPausePanel: CGuiPanel, IActionReceiver {
             state = E_STATE.WAIT_SKIP2;
         } else if (state == E_STATE.WAIT_SKIP2) {
             state = E_STATE.NONE;
-            scene.onAction(3);
+            scene.onAction(CSceneLevel.ACTION_SKIP);
         } else if (state == E_STATE.WAIT_REFRESH) {
             state = E_STATE.WAIT_REFRESH2;
         } else if (state == E_STATE.WAIT_REFRESH2) {
             state = E_STATE.NONE;
-            scene.onAction(2);
+            scene.onAction(CSceneLevel.ACTION_REFRESH);
         }
     }
     public override void draw() {
@@ -86,12 +86,12 @@ public class CGuiPausePanel: CGuiPanel, IActionReceiver {
         pauseText.showText = false;
     }
     public void onAction(int action) {
-        if (action == 3) {
+        if (action == CSceneLevel.ACTION_SKIP) {
             if (!Device.isFast) {
                 pauseText.setText(Localization.getLocText("loading"));
             }
             state = E_STATE.WAIT_SKIP;
-        } else if (action == 2) {
+        } else if (action == CSceneLevel.ACTION_REFRESH) {
             if (!Device.isFast) {
                 pauseText.setText(Localization.getLocText("loading"));
             }

@@ -13,13 +13,13 @@ public class CGuiWinPanel : CGuiPanel, IActionReceiver
 
 	private const float SCALE_SPEED = 8;
 
+	/// <summary>
+	/// The two-step waits let a frame pass, so the loading text is drawn before the scene
+	/// starts a heavy action.
+	/// </summary>
 	private enum E_STATE
 	{
 		NONE,
-		/// <summary>
-		/// The two-step waits let a frame pass, so the loading text is drawn before the scene
-		/// starts a heavy action.
-		/// </summary>
 		WAIT_NEXT,
 		WAIT_NEXT2,
 		WAIT_REPLAY,
@@ -70,33 +70,33 @@ public class CGuiWinPanel : CGuiPanel, IActionReceiver
 	{
 		scene = _scene;
 		
-		createFromFiles("gui common @/level_interface.bin", "gui common @/level_interface.png");		
+		createFromFiles(ResConfig.GUI_LEVEL_SPRITE_FILENAME, ResConfig.GUI_LEVEL_IMAGE_FILENAME);		
 		setFrame( 0 );
 
 		ignoreCamera = true;
 
 		skip = new CGuiButton();
-		skip.create( this, 5, "gui common @/level_buttons.bin", "gui common @/level_buttons.png -bilinear", 2, 3, true );
+		skip.create( this, CSceneLevel.ACTION_NEXT, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 2, 3, true );
 
 		menu = new CGuiButton();
 		// Menu goes straight to the scene; next and replay go through this panel first so it can
 		// show loading text.
-		menu.create( scene, 6, "gui common @/level_buttons.bin", "gui common @/level_buttons.png -bilinear", 10, 11, true );
+		menu.create( scene, CSceneLevel.ACTION_SELECT, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 10, 11, true );
 
 		refresh = new CGuiButton();
-		refresh.create( this, 7, "gui common @/level_buttons.bin", "gui common @/level_buttons.png -bilinear", 4, 5, true );
+		refresh.create( this, CSceneLevel.ACTION_REPLAY, ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME, ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME, 4, 5, true );
 
 		stars = new CQuadSprite[ 3 ];
 		for ( int i =0; i < stars.Length; i++ ) {
 			stars[ i ] = new CQuadSprite();
-			stars[ i ].createFromFiles("gui common @/level_interface.bin", "gui common @/level_interface.png");		
+			stars[ i ].createFromFiles(ResConfig.GUI_LEVEL_SPRITE_FILENAME, ResConfig.GUI_LEVEL_IMAGE_FILENAME);		
 			// Frames 30 to 32 are the three stars, 29 their backing, 33 the high-score stamp.
 			stars[ i ].setFrame( 30 + i );
 			stars[ i ].ignoreCamera = true;
 		}
 
 		starsBack = new CQuadSprite();
-		starsBack.createFromFiles("gui common @/level_interface.bin", "gui common @/level_interface.png");		
+		starsBack.createFromFiles(ResConfig.GUI_LEVEL_SPRITE_FILENAME, ResConfig.GUI_LEVEL_IMAGE_FILENAME);		
 		starsBack.setFrame( 29 );
 		starsBack.ignoreCamera = true;
 		
@@ -112,7 +112,7 @@ public class CGuiWinPanel : CGuiPanel, IActionReceiver
 
 		high = new CQuadSprite();
 		high.transformType = CDrawedMesh.E_TRANSFORM_TYPE.TFM_TRS;		
-		high.createFromFiles("gui common @/level_interface.bin", "gui common @/level_interface.png");		
+		high.createFromFiles(ResConfig.GUI_LEVEL_SPRITE_FILENAME, ResConfig.GUI_LEVEL_IMAGE_FILENAME);		
 		high.setFrame( 33 );
 		high.ignoreCamera = true;
 
@@ -157,14 +157,14 @@ public class CGuiWinPanel : CGuiPanel, IActionReceiver
 		}
 		else if ( state == E_STATE.WAIT_NEXT2 ) {
 			state = E_STATE.NONE;
-			scene.onAction( 5 );
+			scene.onAction( CSceneLevel.ACTION_NEXT );
 		}
 		else if ( state == E_STATE.WAIT_REPLAY ) {
 			state = E_STATE.WAIT_REPLAY2;
 		}
 		else if ( state ==  E_STATE.WAIT_REPLAY2 ) {
 			state = E_STATE.NONE;
-			scene.onAction( 7 );
+			scene.onAction( CSceneLevel.ACTION_REPLAY );
 		}
 
 		if ( scoreState == E_SCORE_STATE.SHOW_STARS ) {
@@ -178,7 +178,7 @@ public class CGuiWinPanel : CGuiPanel, IActionReceiver
 						scoreState = E_SCORE_STATE.HIGHT_MAX;
 						high.setScale( 0, 0 );
 						high.showed = true;
-						SoundsMgr.playSound("sounds/win_stamp.wav");
+						SoundsMgr.playSound(ResConfig.SOUND_SCORE_STAMP);
 					}
 					else
 						scoreState = E_SCORE_STATE.NONE;
@@ -188,7 +188,7 @@ public class CGuiWinPanel : CGuiPanel, IActionReceiver
 					// drawn.
 					if ( curStar < stars.Length ) {
 						stars[ curStar ].showed = true;
-						SoundsMgr.playSound("sounds/win_star.wav");
+						SoundsMgr.playSound(ResConfig.SOUND_SCORE_STAR);
 					}
 					curStar++;
 				}
@@ -319,7 +319,7 @@ public class CGuiWinPanel : CGuiPanel, IActionReceiver
 		// Any button press first skips the reveal animation to its final state.
 		showScoreAndStars();
 		
-		if ( action == 5 || action == 7 ) {
+		if ( action == CSceneLevel.ACTION_NEXT || action == CSceneLevel.ACTION_REPLAY ) {
 			
 			// On slower devices the loading text replaces the score while the next level loads.
 			if ( !Device.isFast )
@@ -329,9 +329,9 @@ public class CGuiWinPanel : CGuiPanel, IActionReceiver
 				scoreText.showText = false;
 				completeText.showText = false;
 			}
-			if ( action == 5 ) 
+			if ( action == CSceneLevel.ACTION_NEXT ) 
 				state = E_STATE.WAIT_NEXT;
-			else if ( action == 7 ) 
+			else if ( action == CSceneLevel.ACTION_REPLAY ) 
 				state = E_STATE.WAIT_REPLAY;
 		}
 	}

@@ -24,7 +24,7 @@ public class CSceneEndComix : CComix, IScene {
     private float pigY;
 
     private struct SLeaf {
-        public float posY;
+        public float posX;
         public float tm;
     }
 
@@ -60,19 +60,19 @@ public class CSceneEndComix : CComix, IScene {
 
     public void create() {
         backgr = new CQuadSprite();
-        backgr.createFromFiles("gui common @/comics/final_comics_back.bin", "gui common @/comics/final_comics_back.jpg -bilinear");
+        backgr.createFromFiles(ResConfig.FINAL_COMIX_BACK_SPRITE_FILENAME, ResConfig.FINAL_COMIX_BACK_IMAGE_FILENAME);
         backgr.setFrame(0);
         backgr.setPositeY(backgr.getHeight());
 
         backgr2 = new CQuadSprite();
-        backgr2.createFromFiles("gui common @/comics/final_comics_back_2.bin", "gui common @/comics/final_comics_back_2.png -bilinear");
+        backgr2.createFromFiles(ResConfig.FINAL_COMIX_BACK2_SPRITE_FILENAME, ResConfig.FINAL_COMIX_BACK2_IMAGE_FILENAME);
         backgr2.setFrame(0);
         backgr2.setPositeY(backgr.getHeight());
 
         sprites = new CQuadSprite[14];
         for (int i = 0; i < 14; i++) {
             sprites[i] = new CQuadSprite();
-            sprites[i].createFromFiles("gui common @/comics/final_comics_objects.bin", "gui common @/comics/final_comics_objects.png -bilinear");
+            sprites[i].createFromFiles(ResConfig.FINAL_COMIX_OBJECTS_SPRITE_FILENAME, ResConfig.FINAL_COMIX_OBJECTS_IMAGE_FILENAME);
             sprites[i].setFrame(i);
             sprites[i].setPositeY(backgr.getHeight());
         }
@@ -99,8 +99,8 @@ public class CSceneEndComix : CComix, IScene {
         // shadow, hero, saucer and beam and must stay above this bound.
         leafs = new SLeaf[OBJ_SHADOW];
         for (int i = 0; i < leafs.Length; i++) {
-            // posY actually holds the rest X position; the sway writes X around it.
-            leafs[i].posY = sprites[i].getPositeX();
+            // The sway writes X around this rest position.
+            leafs[i].posX = sprites[i].getPositeX();
             leafs[i].tm = UnityEngine.Random.Range(0f, 1.0f);
         }
         leftTime = WAIT_TIME;
@@ -113,7 +113,7 @@ public class CSceneEndComix : CComix, IScene {
         // picture is shown.
         Camera2D.setPosite(limitePosite(sprites[OBJ_PIG].getPosite(), RenderMgr.getScale(), backgr));
 
-        MusicMgr.loopMusic("music/ipig_r2.mp3");
+        MusicMgr.loopMusic(ResConfig.MUSIC_VIDEO2);
     }
 
     public override void release() {
@@ -183,7 +183,7 @@ public class CSceneEndComix : CComix, IScene {
                 // Grows the saucer from 0 toward 1.5 over all path segments: with 4 points (3
                 // segments), mid-way through segment 1 (leftTime 0.5) gives 1.5*(0.5+1)/3 = 0.75.
                 // The literal 1f assumes UFO_MOVE_TIME is 1.
-                float newSize = 1.5f * (1f - leftTime + (1f * curPath)) / (1f * (float)(ufoPath.Length - 1));
+                float newSize = 1.5f * (1f - leftTime + (1f * curPath)) / (1f * (ufoPath.Length - 1));
                 sprites[OBJ_UFO].setScale(newSize, newSize);
             }
         } else if (state == E_STATE.WAIT2) {
@@ -283,9 +283,9 @@ public class CSceneEndComix : CComix, IScene {
             // rest+windSize/2 at tm=0.5 and back, so with windSize 10 a leaf moves 10 units per
             // half second.
             if (leafs[i].tm < 0.5f) {
-                sprites[i].setPositeX(leafs[i].posY - windSize / 2 + leafs[i].tm * windSize);
+                sprites[i].setPositeX(leafs[i].posX - windSize / 2 + leafs[i].tm * windSize);
             } else {
-                sprites[i].setPositeX(leafs[i].posY - windSize / 2 + (1 - leafs[i].tm) * windSize);
+                sprites[i].setPositeX(leafs[i].posX - windSize / 2 + (1 - leafs[i].tm) * windSize);
             }
         }
         // Skipping is checked after all state updates, so a tap in the same frame still leaves for
@@ -314,12 +314,12 @@ public class CSceneEndComix : CComix, IScene {
     /// </summary>
     public string[] getCacheList() {
         string[] res = new string[6];
-        res[0] = "gui common @/comics/final_comics_back.bin";
-        res[1] = "gui common @/comics/final_comics_back.jpg -bilinear";
-        res[2] = "gui common @/comics/final_comics_objects.bin";
-        res[3] = "gui common @/comics/final_comics_objects.png -bilinear";
-        res[4] = "gui common @/comics/final_comics_back_2.bin";
-        res[5] = "gui common @/comics/final_comics_back_2.png -bilinear";
+        res[0] = ResConfig.FINAL_COMIX_BACK_SPRITE_FILENAME;
+        res[1] = ResConfig.FINAL_COMIX_BACK_IMAGE_FILENAME;
+        res[2] = ResConfig.FINAL_COMIX_OBJECTS_SPRITE_FILENAME;
+        res[3] = ResConfig.FINAL_COMIX_OBJECTS_IMAGE_FILENAME;
+        res[4] = ResConfig.FINAL_COMIX_BACK2_SPRITE_FILENAME;
+        res[5] = ResConfig.FINAL_COMIX_BACK2_IMAGE_FILENAME;
         return res;
     }
 }

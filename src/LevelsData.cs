@@ -127,29 +127,28 @@ public class LevelsData
          }  
       }
 
-      // File numbers are 1-based: index 0 gives "e1_1.lvs" and index 19 gives "e1_20.lvs". These
-      // loops use a fixed 20, which matches levelsPerZone.
-      for (int i=0; i<20; i++) {
+      // File numbers are 1-based: index 0 gives "e1_1.lvs" and index 19 gives "e1_20.lvs".
+      for (int i=0; i<levelsPerZone; i++) {
          levelData[0][i].fileName = "levels/ep1/e1_" + (i+1) + ".lvs"; 
       }
 
-      for (int i=0; i<20; i++) {
+      for (int i=0; i<levelsPerZone; i++) {
          levelData[1][i].fileName = "levels/ep2/e2_" + (i+1) + ".lvs"; 
       }
 
-      for (int i=0; i<20; i++) {
+      for (int i=0; i<levelsPerZone; i++) {
          levelData[2][i].fileName = "levels/ep3/e3_" + (i+1) + ".lvs"; 
       }
 
-      for (int i=0; i<20; i++) {
+      for (int i=0; i<levelsPerZone; i++) {
          levelData[3][i].fileName = "levels/ep4/e4_" + (i+1) + ".lvs"; 
       }
 
-      for (int i=0; i<20; i++) {
+      for (int i=0; i<levelsPerZone; i++) {
          levelData[4][i].fileName = "levels/ep5/e5_" + (i+1) + ".lvs"; 
       }
 
-      for (int i=0; i<20; i++) {
+      for (int i=0; i<levelsPerZone; i++) {
          levelData[5][i].fileName = "levels/ep6/e6_" + (i+1) + ".lvs"; 
       }
 
@@ -327,21 +326,21 @@ public class LevelsData
       if (canSaveData) {
          try {
             /* записываем в файл, состояние игры */
-            using FileStream levelsStream = File.Open(Platform.getSavePath() + "/levels.dat", FileMode.Create);
+            using FileStream levelsStream = File.Open(Platform.getSavePath() + "/" + ResConfig.SAVE_LEVELSDATA_FILENAME, FileMode.Create);
             BinaryWriter levelsWriter = new BinaryWriter(levelsStream);
             // The layout is: int version, int lastZone, int lastLevel, bool resume flag, then for
             // each level int stars, int score, double time and int touches, then five tutorial
             // bools. loadData reads in the same order, so any change here must be mirrored there.
-            levelsWriter.Write((int)6); /* пишем версию мета данных */
+            levelsWriter.Write(FORMAT_VERSION); /* пишем версию мета данных */
             /* пишем состояние уровней */
-            levelsWriter.Write((int)lastZone); /* пишем номер обрабатываемой зоны */
-            levelsWriter.Write((int)lastLevel); /* пишем номер обрабатываемого уровня */
+            levelsWriter.Write(lastZone); /* пишем номер обрабатываемой зоны */
+            levelsWriter.Write(lastLevel); /* пишем номер обрабатываемого уровня */
             canLoadLevel = LevelMgr.isCanSave();
-            levelsWriter.Write((bool)canLoadLevel); /* записываем возможность возобновления игры */
+            levelsWriter.Write(canLoadLevel); /* записываем возможность возобновления игры */
             for (int i = 0; i < zonesCount; i++) {
                for (int j = 0; j < levelsPerZone; j++) {
-                  levelsWriter.Write((int)levelData[i][j].starsCount);
-                  levelsWriter.Write((int)levelData[i][j].score);
+                  levelsWriter.Write(levelData[i][j].starsCount);
+                  levelsWriter.Write(levelData[i][j].score);
                   levelsWriter.Write((double)levelData[i][j].time);
                   // Clamps the position before it is used as an index, so an out-of-range lastZone
                   // or lastLevel is reset to 0.
@@ -351,14 +350,14 @@ public class LevelsData
                   if (lastLevel >= levelsPerZone) {
                      lastLevel = 0;
                   }
-                  levelsWriter.Write((int)levelData[i][j].touchesCount);
+                  levelsWriter.Write(levelData[i][j].touchesCount);
                } 
             }
-            levelsWriter.Write((bool)tutorialBoletus);
-            levelsWriter.Write((bool)tutorialJelly);
-            levelsWriter.Write((bool)tutorialIce);
-            levelsWriter.Write((bool)tutorialMiniPig);
-            levelsWriter.Write((bool)tutorialTouchPig);
+            levelsWriter.Write(tutorialBoletus);
+            levelsWriter.Write(tutorialJelly);
+            levelsWriter.Write(tutorialIce);
+            levelsWriter.Write(tutorialMiniPig);
+            levelsWriter.Write(tutorialTouchPig);
             levelsStream.Dispose();
             levelsStream.Close();
 
@@ -369,7 +368,7 @@ public class LevelsData
 
             // -- записываем уровень, если это возможно --
             if (LevelMgr.isCanSave()) {
-               LevelMgr.saveToFile(Platform.getSavePath() + "/last_level.dat", false);
+               LevelMgr.saveToFile(Platform.getSavePath() + "/" + ResConfig.SAVE_LEVEL_FILENAME, false);
             }
          } catch {
             Debugger.addError("Error save levels data");
@@ -500,7 +499,7 @@ public class LevelsData
 
    // Возвращает имя лежаще го файла со значениями восстанавливаемого уровня
    public static string getSaveLevelFileName() {
-      return Platform.getSavePath() + "/last_level.dat";
+      return Platform.getSavePath() + "/" + ResConfig.SAVE_LEVEL_FILENAME;
    }
 
    // Открытие данных лежащих в постоянной памяти
@@ -509,9 +508,9 @@ public class LevelsData
       // unreadable.
       canSaveData = true;
       try {
-         if (File.Exists(Platform.getSavePath() + "/levels.dat")) {
+         if (File.Exists(Platform.getSavePath() + "/" + ResConfig.SAVE_LEVELSDATA_FILENAME)) {
             /* считываем в файла, состояние игры */
-            using FileStream levelsStream = File.Open(Platform.getSavePath() + "/levels.dat", FileMode.Open, FileAccess.Read);
+            using FileStream levelsStream = File.Open(Platform.getSavePath() + "/" + ResConfig.SAVE_LEVELSDATA_FILENAME, FileMode.Open, FileAccess.Read);
             BinaryReader levelsReader = new BinaryReader(levelsStream);
             // The version chooses which layout branches below are read.
             int ver = levelsReader.ReadInt32();                        /* читаем версию */

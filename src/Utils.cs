@@ -231,12 +231,12 @@ public class Utils
 			{
 				go.rigidbody.isKinematic = true;
 
-				CPausedRigidbody pauseddRigigdbody = new CPausedRigidbody();
-				pauseddRigigdbody.rigidbody = go.rigidbody;
-				pauseddRigigdbody.velocity = go.rigidbody.velocity;
-				pauseddRigigdbody.angularVelocity = go.rigidbody.angularVelocity;
+				CPausedRigidbody pausedRigidbody = new CPausedRigidbody();
+				pausedRigidbody.rigidbody = go.rigidbody;
+				pausedRigidbody.velocity = go.rigidbody.velocity;
+				pausedRigidbody.angularVelocity = go.rigidbody.angularVelocity;
 
-				pausedRigidbodys.Add(pauseddRigigdbody);
+				pausedRigidbodys.Add(pausedRigidbody);
 			}
 		}
 	}
@@ -245,16 +245,16 @@ public class Utils
 	{
 		for(int i=0; i<pausedRigidbodys.Count; i++)
 		{
-			CPausedRigidbody rigidbody = (CPausedRigidbody)pausedRigidbodys[i];
+			CPausedRigidbody pausedRigidbody = (CPausedRigidbody)pausedRigidbodys[i];
 			// Skips bodies destroyed while paused.
-			if(rigidbody.rigidbody != null)
+			if(pausedRigidbody.rigidbody != null)
 			{
 				// Kinematic is turned off and the body woken before restoring velocities, so the
 				// saved motion takes effect.
-				rigidbody.rigidbody.isKinematic = false;
-				rigidbody.rigidbody.WakeUp();
-				rigidbody.rigidbody.velocity = rigidbody.velocity;
-				rigidbody.rigidbody.angularVelocity = rigidbody.angularVelocity;
+				pausedRigidbody.rigidbody.isKinematic = false;
+				pausedRigidbody.rigidbody.WakeUp();
+				pausedRigidbody.rigidbody.velocity = pausedRigidbody.velocity;
+				pausedRigidbody.rigidbody.angularVelocity = pausedRigidbody.angularVelocity;
 			}
 		}
 
