@@ -43,7 +43,7 @@ public class CBonus : CQuadSprite, ILevelObject
 			bonusType = _bonusType;
 			enableGameObject();
 			transformType = E_TRANSFORM_TYPE.TFM_TSR;
-			createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear");
+			createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME);
             if (bonusType == ObjectTypes.E_BONUS_TYPE.ICE)
             {
 				setFrame((int)ObjectTypes.E_ATLAS_SPRITE.BONUS_BIG_ICE);
@@ -81,8 +81,8 @@ public class CBonus : CQuadSprite, ILevelObject
 				maxMove = new Vector2(10, 10);
 			}
 			parts = new CParticles();
-            parts.create("@x/filter_objects.bin",
-						"@x/filter_objects.png -bilinear", 48, false);
+            parts.create(ResConfig.ROT_OBJECTS_SPRITE_FILENAME,
+						ResConfig.ROT_OBJECTS_IMAGE_FILENAME, 48, false);
 			parts.setEnable(true);
 			parts.setMinScaleVelos(1);
 			parts.setMaxScaleVelos(1.5f);
@@ -294,7 +294,7 @@ public class CBonus : CQuadSprite, ILevelObject
 						// bonus's position before the bonus is removed.
 						LevelMgr.addBonusEffect(LevelMgr.genId(), getPosite());
 						LevelMgr.removeObject(this);
-						SoundsMgr.playSound("sounds/pig_collid_bonus.wav", getPosite() + getCenter());
+						SoundsMgr.playSound(ResConfig.SOUND_BONUS_TAKED, getPosite() + getCenter());
 					}
 				}
 			}
