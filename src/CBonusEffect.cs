@@ -54,7 +54,7 @@ public class CBonusEffect : CQuadSprite, ILevelObject
 		{
 			rays[i] = new CRay();
 			rays[i].sprite = new CQuadSprite();
-            rays[i].sprite.createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear");
+            rays[i].sprite.createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME);
 			rays[i].sprite.transformType = E_TRANSFORM_TYPE.TFM_TRS;
 			rays[i].sprite.setFrame((int)ObjectTypes.E_ATLAS_SPRITE.EFFECT_LONG_RAY );
 			rays[i].sprite.setRotate(dAngle * (i % 8) + Random.Range(-dAngle / 2, dAngle / 2));
@@ -62,13 +62,13 @@ public class CBonusEffect : CQuadSprite, ILevelObject
 			rays[i].sprite.setScale(0, 0);
 		}
 		transformType = E_TRANSFORM_TYPE.TFM_TSR;
-        createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear");
+        createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME);
 		setFrame((int)ObjectTypes.E_ATLAS_SPRITE.EFFECT_CENTER_GLOW);
 		setScale(0, 0);
 		leftTime = SHOW_TIME;
 		state = E_STATE.SHOW;
 		parts = new CParticles();
-        parts.create("@x/filter_objects.bin", "@x/filter_objects.png -bilinear", 48, false);
+        parts.create(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME, 48, false);
 		parts.setEnable(true);
 		parts.setParticlesCount(15);
 		parts.setMinVelos(200 * ResConfig.getKoef());
