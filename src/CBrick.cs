@@ -62,38 +62,38 @@ public class CBrick : CQuadSprite, ILevelObject
 			}
 			if (brickType == ObjectTypes.E_BRICK_TYPE.WHITE)
 			{
-			    createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear");
+			    createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME);
 				setFrame((int)ObjectTypes.E_ATLAS_SPRITE.BRICK_WHITE);
 			}
 			else if (brickType == ObjectTypes.E_BRICK_TYPE.RED ||
 						(ResourcesMgr.getResoScreenWidth() == 354 && brickType == ObjectTypes.E_BRICK_TYPE.RED2))
 			{
-			    createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear");
+			    createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME);
 				setFrame((int)ObjectTypes.E_ATLAS_SPRITE.BRICK_RED);
 			}
 			else if (brickType == ObjectTypes.E_BRICK_TYPE.RED2)
 			{
-			    createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear", Spriter.E_TRANSFORM.MIRROR);
+			    createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.MIRROR);
 				setFrame((int)ObjectTypes.E_ATLAS_SPRITE.BRICK_RED);
 			}
 			else if (brickType == ObjectTypes.E_BRICK_TYPE.VERT_WHITE)
 			{
-			    createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear", Spriter.E_TRANSFORM.ROT90);
+			    createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.ROT90);
 				setFrame((int)ObjectTypes.E_ATLAS_SPRITE.BRICK_WHITE);
 			}
 			else if (brickType == ObjectTypes.E_BRICK_TYPE.VERT_RED ||
 						(ResourcesMgr.getResoScreenWidth() == 354 && brickType == ObjectTypes.E_BRICK_TYPE.VERT_RED2))
 			{
-			    createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear", Spriter.E_TRANSFORM.ROT90);
+			    createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.ROT90);
 				setFrame((int)ObjectTypes.E_ATLAS_SPRITE.BRICK_RED);
 			}
 			else if (brickType == ObjectTypes.E_BRICK_TYPE.VERT_RED2)
 			{
-			    createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear", Spriter.E_TRANSFORM.MIRROR_ROT90);
+			    createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.MIRROR_ROT90);
 				setFrame((int)ObjectTypes.E_ATLAS_SPRITE.BRICK_RED);
 			}
 			addBoxCollider(1, 1);
-			getCollider().material = ResourcesMgr.getResource("brick_mat.material").physicMaterial;
+			getCollider().material = ResourcesMgr.getResource(ResConfig.BRICK_MATERIAL_NAME).physicMaterial;
 			setPosite(posite.x, posite.y);
 			state = E_STATE.PASSIVE;
 			leftTime = 0;
@@ -315,7 +315,7 @@ public class CBrick : CQuadSprite, ILevelObject
 					if (play == true)
 					{
 						soundTime = ResConfig.SOUNDS_DELAY;
-						SoundsMgr.playSound("sounds/stone_fall.wav", getPosite() + getCenter());
+						SoundsMgr.playSound(ResConfig.SOUND_STONE_FALL, getPosite() + getCenter());
 					}
 				}
 			}
@@ -362,13 +362,13 @@ public class CBrick : CQuadSprite, ILevelObject
                                     -collision.rigidbody.velocity.y * collision.rigidbody.mass / getRigidbody().mass,
                                     -collision.rigidbody.velocity.z * collision.rigidbody.mass / getRigidbody().mass);
 								state = E_STATE.ACTIVE;
-								SoundsMgr.playSound("sounds/stone_crack.wav", getPosite() + getCenter());
+								SoundsMgr.playSound(ResConfig.SOUND_STONE_CRACK, getPosite() + getCenter());
 							}
 							else if (state == E_STATE.PASSIVE)
 							{
 								state = E_STATE.CRACKED;
 								setFrame((int)ObjectTypes.E_ATLAS_SPRITE.BRICK_RED_CRACK);
-								SoundsMgr.playSound("sounds/stone_crack.wav", getPosite() + getCenter());
+								SoundsMgr.playSound(ResConfig.SOUND_STONE_CRACK, getPosite() + getCenter());
 							}
 							else if (state == E_STATE.CRACKED)
 							{
@@ -378,7 +378,7 @@ public class CBrick : CQuadSprite, ILevelObject
 								state = E_STATE.DESTROYED;
 								activateSplinters();
 								Achievements.onBrickCracked();
-								SoundsMgr.playSound("sounds/stone_break.wav", getPosite() + getCenter());
+								SoundsMgr.playSound(ResConfig.SOUND_STONE_BREAK, getPosite() + getCenter());
 							}
 						}
 					}
@@ -395,7 +395,7 @@ public class CBrick : CQuadSprite, ILevelObject
 			{
 				state = E_STATE.CRACKED;
 				setFrame((int)ObjectTypes.E_ATLAS_SPRITE.BRICK_RED_CRACK);
-				SoundsMgr.playSound("sounds/stone_crack.wav", getPosite() + getCenter());
+				SoundsMgr.playSound(ResConfig.SOUND_STONE_CRACK, getPosite() + getCenter());
 				return true;
 			}
 		}
