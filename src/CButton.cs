@@ -63,50 +63,50 @@ public class CButton: CSwitcher, ILevelObject
 		
 		if(buttonType == ObjectTypes.E_BUTTON_TYPE.RED)
 		{
-			createFromFiles("@x/objects.bin", "@x/objects.png");
+			createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME);
 			setAnimate(0);
 			orient = E_ORIENT.DOWN;
 		}
 		else if(buttonType == ObjectTypes.E_BUTTON_TYPE.BLUE)
 		{
-			createFromFiles("@x/objects.bin", "@x/objects.png");
+			createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME);
 			setAnimate(11);
 			orient = E_ORIENT.DOWN;
 		}
 		else if(buttonType == ObjectTypes.E_BUTTON_TYPE.GREEN_LEFT)
 		{
-			createFromFiles("@x/objects.bin", "@x/objects.png", Spriter.E_TRANSFORM.MIRROR);
+			createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.MIRROR);
 			setAnimate(12);
 			orient = E_ORIENT.LEFT;
 		}
 		else if(buttonType == ObjectTypes.E_BUTTON_TYPE.GREEN_RIGHT)
 		{
-			createFromFiles("@x/objects.bin", "@x/objects.png");
+			createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME);
 			setAnimate(12);
 			orient = E_ORIENT.RIGHT;
 		}
 		else if(buttonType == ObjectTypes.E_BUTTON_TYPE.BLUE_LEFT)
 		{
-			createFromFiles("@x/objects.bin", "@x/objects.png", Spriter.E_TRANSFORM.MIRROR);
+			createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.MIRROR);
 			setAnimate(15);
 			orient = E_ORIENT.LEFT;
 		}
 		else if(buttonType == ObjectTypes.E_BUTTON_TYPE.BLUE_RIGHT)
 		{
-			createFromFiles("@x/objects.bin", "@x/objects.png");
+			createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME);
 			setAnimate(15);
 			orient = E_ORIENT.RIGHT;
 		}
 		
 		if(buttonType == ObjectTypes.E_BUTTON_TYPE.BLUE_UP)
 		{
-			createFromFiles("@x/objects.bin", "@x/objects.png", Spriter.E_TRANSFORM.ROT270);
+			createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.ROT270);
 			setAnimate(15);
 			orient = E_ORIENT.UP;
 		}
 		else if(buttonType == ObjectTypes.E_BUTTON_TYPE.GREEN_UP)
 		{
-			createFromFiles("@x/objects.bin", "@x/objects.png", Spriter.E_TRANSFORM.ROT270);
+			createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.ROT270);
 			setAnimate(12);
 			orient = E_ORIENT.UP;
 		}
@@ -282,7 +282,7 @@ public class CButton: CSwitcher, ILevelObject
 				onBeginSwitch();
 				leftTime = WAIT_TIME;
 				
-				SoundsMgr.playSound("sounds/button_ingame.wav", getPosite()+getCenter());
+				SoundsMgr.playSound(ResConfig.SOUND_BUTTON, getPosite()+getCenter());
 			}
 			if(clamped)
 			{
