@@ -46,7 +46,7 @@ public class CCobweb : CQuadSprite, ILevelObject
 		
 		if(cobwebType == ObjectTypes.E_COBWEB_TYPE.UP_LEFT)
 		{
-			createFromFiles("@x/objects.bin", "@x/objects.png");
+			createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME);
 			setAnimate(3);
 			collisMesh = new Mesh();
 			
@@ -85,7 +85,7 @@ public class CCobweb : CQuadSprite, ILevelObject
 		}
 		else if(cobwebType == ObjectTypes.E_COBWEB_TYPE.UP_RIGHT)
 		{
-			createFromFiles("@x/objects.bin", "@x/objects.png", Spriter.E_TRANSFORM.ROT90);
+			createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.ROT90);
 			setAnimate(3);
 			collisMesh = new Mesh();
 			
@@ -122,7 +122,7 @@ public class CCobweb : CQuadSprite, ILevelObject
 		}
 		else if(cobwebType == ObjectTypes.E_COBWEB_TYPE.DOWN_LEFT)
 		{
-			createFromFiles("@x/objects.bin", "@x/objects.png", Spriter.E_TRANSFORM.ROT270);
+			createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.ROT270);
 			setAnimate(3);
 			collisMesh = new Mesh();
 			
@@ -158,7 +158,7 @@ public class CCobweb : CQuadSprite, ILevelObject
 		}
 		else if(cobwebType == ObjectTypes.E_COBWEB_TYPE.DOWN_RIGHT)
 		{
-			createFromFiles("@x/objects.bin", "@x/objects.png", Spriter.E_TRANSFORM.ROT180);
+			createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.ROT180);
 			setAnimate(3);
 			collisMesh = new Mesh();
 			
@@ -300,7 +300,7 @@ public class CCobweb : CQuadSprite, ILevelObject
 		{
 			((CPig)lvlObj).stateCobweb(this);
 			LevelMgr.loseLevel(LevelMgr.E_LOSE_TYPE.COBWEB);
-			SoundsMgr.playSound("sounds/in_net.wav", getPosite()+getCenter());
+			SoundsMgr.playSound(ResConfig.SOUND_COBWEB, getPosite()+getCenter());
 			
 			state = E_STATE.SHIVER;
 			setAnimate(4);
