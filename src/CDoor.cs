@@ -44,23 +44,23 @@ public class CDoor : CJoint, ILevelObject
 		
 		if (doorType == ObjectTypes.E_DOOR_TYPE.NORMAL)
 		{
-			fix.createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear");
-			createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear");
+			fix.createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME);
+			createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME);
 		}
 		else if (doorType == ObjectTypes.E_DOOR_TYPE.MIRROR)
 		{
-			fix.createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear", Spriter.E_TRANSFORM.MIRROR);
-			createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear", Spriter.E_TRANSFORM.MIRROR);
+			fix.createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.MIRROR);
+			createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.MIRROR);
 		}
 		else if (doorType == ObjectTypes.E_DOOR_TYPE.VERTECAL_1)
 		{
-			fix.createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear", Spriter.E_TRANSFORM.ROT90);
-			createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear", Spriter.E_TRANSFORM.ROT90);
+			fix.createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.ROT90);
+			createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.ROT90);
 		}
 		else if (doorType == ObjectTypes.E_DOOR_TYPE.VERTECAL_2)
 		{
-			fix.createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear", Spriter.E_TRANSFORM.MIRROR_ROT90);
-			createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear", Spriter.E_TRANSFORM.MIRROR_ROT90);
+			fix.createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.MIRROR_ROT90);
+			createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.MIRROR_ROT90);
 		}
 		
 		fix.setFrame(3);
@@ -502,7 +502,7 @@ public class CDoor : CJoint, ILevelObject
 		}
 		
 		state = E_STATE.OPEN;
-		SoundsMgr.playSound("sounds/door_on.wav", getPosite() + getCenter());
+		SoundsMgr.playSound(ResConfig.SOUND_DOOR_ON, getPosite() + getCenter());
 	}
 	
 	void close()
@@ -529,6 +529,6 @@ public class CDoor : CJoint, ILevelObject
 		}
 		
 		state = E_STATE.CLOSE;
-		SoundsMgr.playSound("sounds/door_on.wav", getPosite() + getCenter());
+		SoundsMgr.playSound(ResConfig.SOUND_DOOR_ON, getPosite() + getCenter());
 	}
 }
