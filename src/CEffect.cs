@@ -31,7 +31,7 @@ public class CEffect : CParticles, ILevelObject
 		// from JELLY_LEFT up to but not including PIG_EXPLODE are jelly bursts.
 		if (effectType < ObjectTypes.E_EFFECT_TYPE.JELLY_LEFT)
 		{
-			create("@x/filter_objects.bin", "@x/filter_objects.png -bilinear", 20, true);
+			create(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME, 20, true);
 			setParticlesCount(4);
 			setMinVelos(200.0f * ResConfig.getKoef());
 			setMaxVelos(400.0f * ResConfig.getKoef());
@@ -67,7 +67,7 @@ public class CEffect : CParticles, ILevelObject
 		}
 		else if (effectType < ObjectTypes.E_EFFECT_TYPE.PIG_EXPLODE)
 		{
-			create("@x/filter_objects.bin", "@x/filter_objects.png -bilinear", 27, false);
+			create(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME, 27, false);
 			setParticlesCount(4);
 			setMinVelos(200.0f * ResConfig.getKoef());
 			setMaxVelos(400.0f * ResConfig.getKoef());
@@ -101,7 +101,7 @@ public class CEffect : CParticles, ILevelObject
 		}
 		else if (effectType == ObjectTypes.E_EFFECT_TYPE.PIG_EXPLODE)
 		{
-			create("@x/filter_objects.bin", "@x/filter_objects.png -bilinear", 25, false);
+			create(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME, 25, false);
 			setParticlesCount(20);
 			setMinRadius(40.0f * ResConfig.getKoef());
 			setMaxRadius(40.0f * ResConfig.getKoef());
@@ -119,7 +119,7 @@ public class CEffect : CParticles, ILevelObject
 		}
 		else if (effectType == ObjectTypes.E_EFFECT_TYPE.PUSH_EXPLODE)
 		{
-			create("@x/filter_objects.bin", "@x/filter_objects.png -bilinear", 27, false);
+			create(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME, 27, false);
 			setParticlesCount(20);
 			setMinRadius(40.0f * ResConfig.getKoef());
 			setMaxRadius(40.0f * ResConfig.getKoef());
