@@ -64,18 +64,18 @@ public class CFan : CJoint, ILevelObject
 		
 		if (fanType == ObjectTypes.E_FAN_TYPE.RIGHT)
 		{
-			createFromFiles("@x/objects.bin", "@x/objects.png");
+			createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME);
 		}
 		else
 		{
-			createFromFiles("@x/objects.bin", "@x/objects.png", Spriter.E_TRANSFORM.MIRROR);
+			createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.MIRROR);
 		}
 		
 		setAnimate(6);
 		addBoxCollider(1.0f, 1.0f);
 		setPosite(posite.x, posite.y);
 		
-		partis.create("@x/filter_objects.bin", "@x/filter_objects.png -bilinear", 21, false);
+		partis.create(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME, 21, false);
 		partis.setParticlesCount(40);
 		partis.setMinVelos(400.0f * ResConfig.getKoef());
 		partis.setMaxVelos(600.0f * ResConfig.getKoef());
@@ -411,7 +411,7 @@ public class CFan : CJoint, ILevelObject
 		if (onSound != null && onSound.isPlaying() == false)
 		{
 			onSound = null;
-			loopSound = SoundsMgr.loopSound("sounds/fan_work.wav", getPosite() + getCenter());
+			loopSound = SoundsMgr.loopSound(ResConfig.SOUND_FAN_WORK, getPosite() + getCenter());
 		}
 	}
 	
@@ -442,7 +442,7 @@ public class CFan : CJoint, ILevelObject
 				setAnimate(6);
 			}
 			
-			SoundsMgr.playSound("sounds/fan_off.wav", getPosite() + getCenter());
+			SoundsMgr.playSound(ResConfig.SOUND_FAN_OFF, getPosite() + getCenter());
 			
 			if (loopSound != null)
 			{
@@ -469,7 +469,7 @@ public class CFan : CJoint, ILevelObject
 				setAnimateTime(5, currentSpeed);
 				setAnimate(5);
 				playAnimate(true, true);
-				onSound = SoundsMgr.playSound("sounds/fan_on.wav", getPosite() + getCenter());
+				onSound = SoundsMgr.playSound(ResConfig.SOUND_FAN_ON, getPosite() + getCenter());
 				
 				if (loopSound != null)
 				{
@@ -492,7 +492,7 @@ public class CFan : CJoint, ILevelObject
 					loopSound.stop();
 				}
 	
-				loopSound = SoundsMgr.loopSound("sounds/fan_work.wav", getPosite() + getCenter());				
+				loopSound = SoundsMgr.loopSound(ResConfig.SOUND_FAN_WORK, getPosite() + getCenter());				
 			}
 		}
 	}
