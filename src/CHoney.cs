@@ -34,7 +34,7 @@ public class CHoney : CQuadSprite, ILevelObject
 		debugName = "Honey_id" + id.ToString();
 		enableGameObject();
 		enableColliders();
-		createFromFiles("@x/objects.bin", "@x/objects.png");
+		createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME);
 		setFrame(21);
 		addBoxCollider(1f, 1f);
 		setPosite(posite.x, posite.y);
@@ -162,7 +162,7 @@ public class CHoney : CQuadSprite, ILevelObject
 		{
 			loopSound.stop();
 		}
-		loopSound = SoundsMgr.loopSound("sounds/honey.wav", getPosite() + getCenter());
+		loopSound = SoundsMgr.loopSound(ResConfig.SOUND_HONEY, getPosite() + getCenter());
 	}
 
 	public int getLayer()
