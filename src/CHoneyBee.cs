@@ -66,7 +66,7 @@ public class CHoneyBee : CQuadSprite, ILevelObject
 		centerPosite = _centerPosite;
 		rotateRadius = _rotateRadius;
 		rotateTime = _rotateTime;
-		createFromFiles("@x/objects.bin", "@x/objects.png");
+		createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME);
 		setAnimate(7);
 		setPosite(centerPosite.x, centerPosite.y);
 		playAnimate(true, true);
@@ -253,7 +253,7 @@ public class CHoneyBee : CQuadSprite, ILevelObject
 						// the previous one has fully returned to NONE.
 						shakeDirection = -delta;
 						shakeDirection.Normalize();
-						SoundsMgr.playSound("sounds/bee_collis.wav", getPosite() + getCenter());
+						SoundsMgr.playSound(ResConfig.SOUND_BEE_COLLIS, getPosite() + getCenter());
 					}
 				}
 			}
