@@ -95,7 +95,7 @@ public abstract class CJoint : CQuadSprite
 				{
 					loopSound.stop();
 				}
-				loopSound = SoundsMgr.loopSound("sounds/tik_tak.wav", getPosite() + getCenter());
+				loopSound = SoundsMgr.loopSound(ResConfig.SOUND_CLOCKS, getPosite() + getCenter());
 			}
 			else
 			{
