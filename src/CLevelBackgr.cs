@@ -16,7 +16,7 @@ public class CLevelBackgr : CQuadSprite
 		// Temporary sprite loaded only to measure the bricks height, which is added to the screen
 		// height when sizing the background.
 		CQuadSprite bricks = new CQuadSprite();
-		bricks.createFromFiles("gui common @/front_decor/bricks.bin", "gui common @/front_decor/bricks.jpg", Spriter.E_TRANSFORM.MIRROR);
+		bricks.createFromFiles(ResConfig.FRONT_BRICKS_SPRITE_FILENAME, ResConfig.FRONT_BRICKS_IMAGE_FILENAME, Spriter.E_TRANSFORM.MIRROR);
 		bricks.setFrame(0);
 		float bricksHeight = bricks.getHeight();
 		bricks.release();
