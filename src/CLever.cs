@@ -52,19 +52,19 @@ public class CLever : CSwitcher, ILevelObject
 
 		if (leverType == ObjectTypes.E_LEVER_TYPE.DOWN)
 		{
-			createFromFiles("@x/objects.bin", "@x/objects.png");
+			createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME);
 		}
 		else if (leverType == ObjectTypes.E_LEVER_TYPE.UP)
 		{
-			createFromFiles("@x/objects.bin", "@x/objects.png", Spriter.E_TRANSFORM.ROT180);
+			createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.ROT180);
 		}
 		else if (leverType == ObjectTypes.E_LEVER_TYPE.LEFT)
 		{
-			createFromFiles("@x/objects.bin", "@x/objects.png", Spriter.E_TRANSFORM.ROT90);
+			createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.ROT90);
 		}
 		else
 		{
-			createFromFiles("@x/objects.bin", "@x/objects.png", Spriter.E_TRANSFORM.ROT270);
+			createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.ROT270);
 		}
 		setAnimate(LEVER_ANIMATE);
 
@@ -233,13 +233,13 @@ public class CLever : CSwitcher, ILevelObject
 		{
 			state = E_STATE.TO_ON;
 			playAnimate(0, true, false);
-			SoundsMgr.playSound("sounds/lever_move.wav", getPosite() + getCenter());
+			SoundsMgr.playSound(ResConfig.SOUND_LEVER, getPosite() + getCenter());
 		}
 		else if (state == E_STATE.ON && unpushed)
 		{
 			state = E_STATE.TO_OFF;
 			playAnimate(getCurrentAnimateFramesCount() - 1, false, false);
-			SoundsMgr.playSound("sounds/lever_move.wav", getPosite() + getCenter());
+			SoundsMgr.playSound(ResConfig.SOUND_LEVER, getPosite() + getCenter());
 		}
 	}
 }
