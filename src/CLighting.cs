@@ -46,11 +46,11 @@ public class CLighting : CJoint, ILevelObject
 
 		if (lightingType == ObjectTypes.E_LIGHTING_TYPE.HORIZONTAL)
 		{
-			createFromFiles("@x/objects.bin", "@x/objects.png");
+			createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME);
 		}
 		else
 		{
-			createFromFiles("@x/objects.bin", "@x/objects.png", Spriter.E_TRANSFORM.ROT90);
+			createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.ROT90);
 		}
 
 		setPosite(posite.x, posite.y);
@@ -124,11 +124,11 @@ public class CLighting : CJoint, ILevelObject
 		switchBeam(!isActionDo());
 		if (isActionDo())
 		{
-			SoundsMgr.playSound("sounds/electro_on.wav", getPosite() + getCenter());
+			SoundsMgr.playSound(ResConfig.SOUND_ELECTRO_ON, getPosite() + getCenter());
 		}
 		else
 		{
-			SoundsMgr.playSound("sounds/electro_off.wav", getPosite() + getCenter());
+			SoundsMgr.playSound(ResConfig.SOUND_ELECTRO_OFF, getPosite() + getCenter());
 		}
 	}
 
