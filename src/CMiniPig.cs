@@ -41,7 +41,7 @@ public class CMiniPig : CQuadSprite, ILevelObject
 
         transformType = E_TRANSFORM_TYPE.TFM_TSR;
 
-        createFromFiles("@x/hero.bin", "@x/hero.png -bilinear");
+        createFromFiles(ResConfig.PIG_SPRITE_FILENAME, ResConfig.PIG_IMAGE_FILENAME);
         setFrame(0);
 
         // The circle is offset slightly right and down from the sprite centre, and its radius is
@@ -49,7 +49,7 @@ public class CMiniPig : CQuadSprite, ILevelObject
         // 0.21875.
         addSphereCollider(new Vector2(getCenter().x + getWidth() * 0.065f, getCenter().y - getHeight() * 0.015f),
                           0.875f * (getWidth() + getHeight()) / 8.0f);
-        getCollider().material = ResourcesMgr.getResource("pig_mat.material").physicMaterial;
+        getCollider().material = ResourcesMgr.getResource(ResConfig.PIG_MATERIAL_NAME).physicMaterial;
         getRigidbody().angularDrag = 5.0f;
         getRigidbody().mass = 1.0f;
         getRigidbody().collisionDetectionMode = CollisionDetectionMode.ContinuousDynamic;
@@ -372,7 +372,7 @@ public class CMiniPig : CQuadSprite, ILevelObject
         {
             state = E_STATE.TO_MAX;
 
-            SoundsMgr.playSound("sounds/pig_one.wav",
+            SoundsMgr.playSound(ResConfig.SOUND_PIG_MAXY,
                                 getPosite() + getCenter());
 
             // A dynamic mini pig gets an upward kick so the growing pig lifts off the surface.
@@ -437,7 +437,7 @@ public class CMiniPig : CQuadSprite, ILevelObject
                 {
                     state = E_STATE.TO_MAX;
 
-                    SoundsMgr.playSound("sounds/pig_one.wav",
+                    SoundsMgr.playSound(ResConfig.SOUND_PIG_MAXY,
                                         getPosite() + getCenter());
 
                     if (getKinematic() == false)
