@@ -33,21 +33,21 @@ public class CPig : CPigContainer, ILevelObject
         enablePhysic();
         // Auto sleep stays off; sleep handling goes through onStabilSleep instead.
         setAutoSleep(false);
-        createFromFiles("@x/hero.bin", "@x/hero.png -bilinear");
+        createFromFiles(ResConfig.PIG_SPRITE_FILENAME, ResConfig.PIG_IMAGE_FILENAME);
         transformType = CDrawedMesh.E_TRANSFORM_TYPE.TFM_TSR;
 
         sprite2 = new CQuadSprite();
-        sprite2.createFromFiles("@x/hero_2.bin", "@x/hero_2.png -bilinear");
+        sprite2.createFromFiles(ResConfig.PIG_SPRITE2_FILENAME, ResConfig.PIG_IMAGE2_FILENAME);
         sprite2.transformType = CDrawedMesh.E_TRANSFORM_TYPE.TFM_TSR;
 
         touchSprite = new CPigSprite();
         touchSprite.pig = this;
-        touchSprite.createFromFiles("@x/touch_hero.bin", "@x/touch_hero.png -bilinear");
+        touchSprite.createFromFiles(ResConfig.TOUCH_PIG_SPRITE_FILENAME, ResConfig.TOUCH_PIG_IMAGE_FILENAME);
         touchSprite.setFrame(0);
         touchSprite.showed = false;
 
         updateCollider();
-        getCollider().material = ResourcesMgr.getResource("pig_mat.material").physicMaterial;
+        getCollider().material = ResourcesMgr.getResource(ResConfig.PIG_MATERIAL_NAME).physicMaterial;
         getRigidbody().angularDrag = 20f;
         setSelect(getCircleSelectData(1f));
         getRigidbody().collisionDetectionMode = CollisionDetectionMode.ContinuousDynamic;
@@ -55,7 +55,7 @@ public class CPig : CPigContainer, ILevelObject
         guiDirect.create();
 
         smoke = new CParticles();
-        smoke.create("@x/filter_objects.bin", "@x/filter_objects.png -bilinear", 23, false);
+        smoke.create(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME, 23, false);
         smoke.setParticlesCount(20);
         smoke.setMinVelos(120 * ResConfig.getKoef());
         smoke.setMaxVelos(160 * ResConfig.getKoef());
@@ -735,14 +735,14 @@ public class CPig : CPigContainer, ILevelObject
                     Vector2 tmpVelocity = getLastVelocity();
                     if (Mathf.Abs(tmpVelocity.y) > ResConfig.minSoundVelosProject)
                     {
-                        SoundsMgr.playSound("sounds/pig_collid.wav", getPosite() + getCenter());
+                        SoundsMgr.playSound(ResConfig.SOUND_PIG_COLLID, getPosite() + getCenter());
                         soundTime = 0f;
                         break;
                     }
                 }
                 else if (Mathf.Abs(getLastVelocity().x) > ResConfig.minSoundVelosProject)
                 {
-                    SoundsMgr.playSound("sounds/pig_collid.wav", getPosite() + getCenter());
+                    SoundsMgr.playSound(ResConfig.SOUND_PIG_COLLID, getPosite() + getCenter());
                     soundTime = 0f;
                     break;
                 }
