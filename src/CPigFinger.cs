@@ -32,7 +32,7 @@ public class CPigFinger : CQuadSprite
 		pig = _pig;
 		debugName = pig.debugName + "_finger";
 
-		createFromFiles("@x/objects.bin", "@x/objects.png");
+		createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME);
 		setAnimate(TAP_ANIMATE);
 
 		state = E_STATE.NONE;
