@@ -35,24 +35,24 @@ public class CRat : CQuadSprite, ILevelObject
 
         if (ratType == ObjectTypes.E_RAT_TYPE.LEFT)
         {
-            createFromFiles("@x/objects.bin", "@x/objects.png");
+            createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME);
         }
         else
         {
             // The second rat type uses mirrored frames, so its reach extends to the left of its
             // position.
-            createFromFiles("@x/objects.bin", "@x/objects.png", Spriter.E_TRANSFORM.MIRROR);
+            createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.MIRROR);
         }
         setFrame(37);
         setPosite(posite.x, posite.y);
 
         if (ratType == ObjectTypes.E_RAT_TYPE.LEFT)
         {
-            ratSpr.createFromFiles("@x/objects.bin", "@x/objects.png");
+            ratSpr.createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME);
         }
         else
         {
-            ratSpr.createFromFiles("@x/objects.bin", "@x/objects.png", Spriter.E_TRANSFORM.MIRROR);
+            ratSpr.createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.MIRROR);
         }
         ratSpr.setFrame(29);
         if (ratType == ObjectTypes.E_RAT_TYPE.LEFT)
