@@ -36,13 +36,13 @@ public class CRotater : CJoint, ILevelObject
         fix = new CTmpPart();
         if (rotaterType == ObjectTypes.E_ROTATER_TYPE.HORIZONTAL)
         {
-            createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear");
-            fix.createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear");
+            createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME);
+            fix.createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME);
         }
         else if (rotaterType == ObjectTypes.E_ROTATER_TYPE.VERTECAL)
         {
-            createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear", Spriter.E_TRANSFORM.ROT90);
-            fix.createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear", Spriter.E_TRANSFORM.ROT90);
+            createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.ROT90);
+            fix.createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.ROT90);
         }
         fix.setFrame(0);
         fix.debugName = "Rotater_id" + id + "_tmp";
