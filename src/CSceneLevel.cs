@@ -130,7 +130,7 @@ public class CSceneLevel : CObject, IScene, IActionReceiver, IStoreActionReceive
 		for (int i = 0; i < starsBacks.Length; i++)
 		{
 			starsBacks[i] = new CQuadSprite();
-			starsBacks[i].createFromFiles("gui common @/level_interface.bin", "gui common @/level_interface.png");
+			starsBacks[i].createFromFiles(ResConfig.GUI_LEVEL_SPRITE_FILENAME, ResConfig.GUI_LEVEL_IMAGE_FILENAME);
 			starsBacks[i].setFrame(2);
 			starsBacks[i].ignoreCamera = true;
 
@@ -158,7 +158,7 @@ public class CSceneLevel : CObject, IScene, IActionReceiver, IStoreActionReceive
 		for (int i = 0; i < stars.Length; i++)
 		{
 			stars[i] = new CQuadSprite();
-			stars[i].createFromFiles("gui common @/level_interface.bin", "gui common @/level_interface.png");
+			stars[i].createFromFiles(ResConfig.GUI_LEVEL_SPRITE_FILENAME, ResConfig.GUI_LEVEL_IMAGE_FILENAME);
 			stars[i].setFrame(3);
 			stars[i].ignoreCamera = true;
 			// Each star sits on its background slot, so starsBacks must be positioned before this
@@ -686,91 +686,91 @@ public class CSceneLevel : CObject, IScene, IActionReceiver, IStoreActionReceive
 	{
 		string[] a = new string[] 
 		{
-			"@x/hero.bin",
-			"@x/hero.png -bilinear",
+			ResConfig.PIG_SPRITE_FILENAME,
+			ResConfig.PIG_IMAGE_FILENAME,
 
-			"wall_mat.material", 
-			"pig_mat.material", 
-			"brick_mat.material",
+			ResConfig.WALL_MATERIAL_NAME, 
+			ResConfig.PIG_MATERIAL_NAME, 
+			ResConfig.BRICK_MATERIAL_NAME,
 
-			"@x/objects.bin",
-			"@x/objects.png",
+			ResConfig.OBJECTS_SPRITE_FILENAME,
+			ResConfig.OBJECTS_IMAGE_FILENAME,
 
-			"@x/filter_objects.bin",
-			"@x/filter_objects.png -bilinear",
+			ResConfig.ROT_OBJECTS_SPRITE_FILENAME,
+			ResConfig.ROT_OBJECTS_IMAGE_FILENAME,
 
-			"gui common @/level_interface.bin",
+			ResConfig.GUI_LEVEL_SPRITE_FILENAME,
 
-			"gui common @/level_interface.png",
-			"gui common @/front_decor/bricks.jpg",
+			ResConfig.GUI_LEVEL_IMAGE_FILENAME,
+			ResConfig.FRONT_BRICKS_IMAGE_FILENAME,
 
 			LevelsData.getLastZoneData().theme.wallsTextureName,
 			LevelsData.getLastZoneData().theme.wallsSpriteName,
 			LevelsData.getLastZoneData().theme.backgrTextureName,
 
-			"@x/touch_hero.bin",
-			"@x/touch_hero.png -bilinear",
+			ResConfig.TOUCH_PIG_SPRITE_FILENAME,
+			ResConfig.TOUCH_PIG_IMAGE_FILENAME,
 
-			"gui common @/level_buttons.bin",
-			"gui common @/level_buttons.png -bilinear",
+			ResConfig.BUTTONS_LEVEL_SPRITE_FILENAME,
+			ResConfig.BUTTONS_LEVEL_IMAGE_FILENAME,
 
-			"ice_mat.material",
+			ResConfig.ICE_MATERIAL_NAME,
 
-			"sounds/fan_on.wav",
-			"sounds/fan_off.wav",
-			"sounds/fan_work.wav",
-			"sounds/door_on.wav",
-			"sounds/rat_catch.wav",
-			"sounds/pig_electro.wav",
-			"sounds/bee_collis.wav",
-			"sounds/stars_catch.wav",
-			"sounds/spring.wav",
-			"sounds/bubble-gum.wav",
+			ResConfig.SOUND_FAN_ON,
+			ResConfig.SOUND_FAN_OFF,
+			ResConfig.SOUND_FAN_WORK,
+			ResConfig.SOUND_DOOR_ON,
+			ResConfig.SOUND_RAT_CATCH,
+			ResConfig.SOUND_PIG_ELECTRO,
+			ResConfig.SOUND_BEE_COLLIS,
+			ResConfig.SOUND_STARS_CATCH,
+			ResConfig.SOUND_SPRING,
+			ResConfig.SOUND_BUBBLE_GUM,
  
-			"sounds/pig_collid.wav",
-			"sounds/pig_collid2.wav",
-			"sounds/pig_collid3.wav",
-			"sounds/cell_fall.wav",
-			"sounds/honey.wav",
-			"sounds/pig_jump.wav",
-			"sounds/pig_jump2.wav",
-			"sounds/lvl_exit.wav",
-			"sounds/lvl_exit_sad.wav",
+			ResConfig.SOUND_PIG_COLLID,
+			ResConfig.SOUND_PIG_COLLID2,
+			ResConfig.SOUND_PIG_COLLID3,
+			ResConfig.SOUND_CELL_FALL,
+			ResConfig.SOUND_HONEY,
+			ResConfig.SOUND_PIG_JUMP,
+			ResConfig.SOUND_PIG_JUMP2,
+			ResConfig.SOUND_LVL_WIN,
+			ResConfig.SOUND_LVL_LOSE,
 
-			"sounds/stone_fall.wav",
-			"sounds/stone_break.wav",
-			"sounds/stone_crack.wav",
-			"sounds/button_activate.wav",
-			"sounds/pig_stay.wav",
+			ResConfig.SOUND_STONE_FALL,
+			ResConfig.SOUND_STONE_BREAK,
+			ResConfig.SOUND_STONE_CRACK,
+			ResConfig.SOUND_BUTTON_ACTIVATE,
+			ResConfig.SOUND_PIG_IDLE1,
 
-			"jumped_pig_mat.material",
+			ResConfig.JUMPED_PIG_MATERIAL_NAME,
 
-			"gui common @/tutorial.png", "gui common @/tutorial.bin",
+			ResConfig.TUTORIAL_IMAGE_FILENAME, ResConfig.TUTORIAL_SPRITE_FILENAME,
 			
-			"@x/hero_2.bin",
-			"@x/hero_2.png -bilinear",
+			ResConfig.PIG_SPRITE2_FILENAME,
+			ResConfig.PIG_IMAGE2_FILENAME,
 
-			"gui common @/dialog_back.png", "gui common @/dialog_back.bin",
+			ResConfig.DIALOG_IMAGE_FILENAME, ResConfig.DIALOG_SPRITE_FILENAME,
 
-			"gui common @/buttons.png -bilinear", "gui common @/buttons.bin",
-			"sounds/pig_one.wav",
-			"sounds/pig_collid_bonus.wav",
-			"sounds/pig_many.wav",
-			"sounds/pig_ice.wav",
-			"sounds/pig_ne_ice.wav",
-			"sounds/pig_sniff.wav",
-			"sounds/stretch_pig.wav",
-			"sounds/button_ingame.wav",
-			"sounds/lever_move.wav",
-			"sounds/electro_off.wav",
-			"sounds/electro_on.wav",
-			"sounds/in_net.wav",
-			"sounds/tik_tak.wav",
+			ResConfig.BUTTONS_IMAGE_FILENAME, ResConfig.BUTTONS_SPRITE_FILENAME,
+			ResConfig.SOUND_PIG_MAXY,
+			ResConfig.SOUND_BONUS_TAKED,
+			ResConfig.SOUND_PIG_MANYS,
+			ResConfig.SOUND_PIG_ICE_ON,
+			ResConfig.SOUND_PIG_ICE_OFF,
+			ResConfig.SOUND_PIG_SNIF,
+			ResConfig.SOUND_PIG_STRETCH,
+			ResConfig.SOUND_BUTTON,
+			ResConfig.SOUND_LEVER,
+			ResConfig.SOUND_ELECTRO_OFF,
+			ResConfig.SOUND_ELECTRO_ON,
+			ResConfig.SOUND_COBWEB,
+			ResConfig.SOUND_CLOCKS,
 
 			LevelsData.getLastZoneData().theme.frontDecorImageName,
 			LevelsData.getLastZoneData().theme.frontDecorSpriteName,
-			"sounds/win_star.wav",
-			"sounds/win_stamp.wav", "gui common @/front_decor/bricks.bin",
+			ResConfig.SOUND_SCORE_STAR,
+			ResConfig.SOUND_SCORE_STAMP, ResConfig.FRONT_BRICKS_SPRITE_FILENAME,
 		};
 
 		return a;
