@@ -36,32 +36,32 @@ public class CSplinter : CQuadSprite, ILevelObject
         // then the later ranges use 29 and 50.
         if (splinterType < ObjectTypes.E_SPLINTER_TYPE.VERT_NUM1)
         {
-            createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear");
+            createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME);
             setFrame(7 + (int)splinterType);
         }
         else if (splinterType < ObjectTypes.E_SPLINTER_TYPE.VERT_NUM1)
         {
-            createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear", Spriter.E_TRANSFORM.MIRROR);
+            createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.MIRROR);
             setFrame(7 + (int)(splinterType - ObjectTypes.E_SPLINTER_TYPE.VERT_NUM1));
         }
         else if (splinterType < ObjectTypes.E_SPLINTER_TYPE.ICE_NUM1)
         {
-            createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear", Spriter.E_TRANSFORM.ROT90);
+            createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.ROT90);
             setFrame(7 + (int)(splinterType - ObjectTypes.E_SPLINTER_TYPE.VERT_NUM1));
         }
         else if (splinterType < ObjectTypes.E_SPLINTER_TYPE.ICE_NUM1)
         {
-            createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear", Spriter.E_TRANSFORM.MIRROR_ROT90);
+            createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.MIRROR_ROT90);
             setFrame(7 + (int)(splinterType - ObjectTypes.E_SPLINTER_TYPE.ICE_NUM1));
         }
         else if (splinterType < ObjectTypes.E_SPLINTER_TYPE.TRAP_NUM1)
         {
-            createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear");
+            createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME);
             setFrame(29 + (int)(splinterType - ObjectTypes.E_SPLINTER_TYPE.ICE_NUM1));
         }
         else
         {
-            createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear");
+            createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME);
             setFrame(50 + (int)(splinterType - ObjectTypes.E_SPLINTER_TYPE.TRAP_NUM1));
         }
 
@@ -70,11 +70,11 @@ public class CSplinter : CQuadSprite, ILevelObject
         // ice material.
         if (splinterType < ObjectTypes.E_SPLINTER_TYPE.ICE_NUM1)
         {
-            getCollider().material = ResourcesMgr.getResource("brick_mat.material").physicMaterial;
+            getCollider().material = ResourcesMgr.getResource(ResConfig.BRICK_MATERIAL_NAME).physicMaterial;
         }
         else
         {
-            getCollider().material = ResourcesMgr.getResource("ice_mat.material").physicMaterial;
+            getCollider().material = ResourcesMgr.getResource(ResConfig.ICE_MATERIAL_NAME).physicMaterial;
         }
         getRigidbody().mass = 0.1f;
         getRigidbody().isKinematic = true;
