@@ -50,14 +50,14 @@ public class CSpring : CQuadSprite, ILevelObject {
 		enableGameObject();
 		enableColliders();
 
-		createFromFiles("@x/objects.bin", "@x/objects.png");
+		createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME);
 		setFrame(5);
 		rings = new ArrayList();
 		deltaHeight = -1;
 		for(int idx = 0; idx < RINGS_COUNT; ++idx) {
 			CRing ring = new CRing();
 			ring.debugName = "Spring_id" + id.ToString() + "_tmp";
-			ring.createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear");
+			ring.createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME);
 			ring.setFrame(49);
 			// deltaHeight is computed once, on the first ring, and scales with screen width: at
 			// 768 wide it is 5.33, at 1536 wide 10.66.
@@ -203,7 +203,7 @@ public class CSpring : CQuadSprite, ILevelObject {
 				setEnergy(0.0f);
 				state = E_STATE.PUSH_UP;
 				leftTime = PUSH_DELTA_TIME;
-				SoundsMgr.playSound("sounds/spring.wav", getPosite() + getCenter());
+				SoundsMgr.playSound(ResConfig.SOUND_SPRING, getPosite() + getCenter());
 			}
 		}  else if(state == E_STATE.PUSH_UP) {
 			if(leftTime > 0) {
