@@ -46,14 +46,14 @@ public class CStar : CQuadSprite, ILevelObject {
 
 		debugName = "Star_id" + id.ToString();
 		
-		createFromFiles("@x/objects.bin", "@x/objects.png");
+		createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME);
 		setAnimate(13);
 		setAnimateFrame(Utils.randomInt(getCurrentAnimateFramesCount()));
 		playAnimate(true, true);
 		transformType = E_TRANSFORM_TYPE.TFM_TRS;
 
 		aura = new CTmpPart();
-		aura.createFromFiles("@x/filter_objects.bin", "@x/filter_objects.png -bilinear");
+		aura.createFromFiles(ResConfig.ROT_OBJECTS_SPRITE_FILENAME, ResConfig.ROT_OBJECTS_IMAGE_FILENAME);
 		aura.setFrame(16);
 		aura.transformType = E_TRANSFORM_TYPE.TFM_TRS;
 
@@ -192,7 +192,7 @@ public class CStar : CQuadSprite, ILevelObject {
 			LevelMgr.starTaked();
 			Achievements.onStarTaked();
 
-			SoundsMgr.playSound("sounds/stars_catch.wav", getPosite() + getCenter());
+			SoundsMgr.playSound(ResConfig.SOUND_STARS_CATCH, getPosite() + getCenter());
 		}
 		if(explode.enable) {
 			// Aura grows 8 per second up to scale 5 while fading; at scale 2.5 alpha is 0.5.
