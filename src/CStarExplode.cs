@@ -44,8 +44,8 @@ public class CStarExplode : CDrawed {
 		if(mesh != null) {
 			GameObject.DestroyImmediate(mesh);
 		}
-		rszTex = ResourcesMgr.getResource("@x/filter_objects.png -bilinear").texture;
-		mesh = ResourcesMgr.getResource("@x/filter_objects.bin").sprite.buildMeshNxN("@x/filter_objects.png -bilinear", 22, 2);
+		rszTex = ResourcesMgr.getResource(ResConfig.ROT_OBJECTS_IMAGE_FILENAME).texture;
+		mesh = ResourcesMgr.getResource(ResConfig.ROT_OBJECTS_SPRITE_FILENAME).sprite.buildMeshNxN(ResConfig.ROT_OBJECTS_IMAGE_FILENAME, 22, 2);
 
 		// 21 slots hold all three waves of seven at once.
 		parts = new SParticle[21];
