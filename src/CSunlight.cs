@@ -28,7 +28,7 @@ public class CSunlight : CQuadSprite, ILevelObject
 		editMode = false;
 		debugName = "Sunlight_id" + id.ToString();
 
-		createFromFiles("@x/objects.bin", "@x/objects.png");
+		createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME);
 		setAnimate(RAY_ANIMATE);
 		playAnimate(true, true);
 
