@@ -15,7 +15,7 @@ public class CTimer : CQuadSprite
 
 	public void create()
 	{
-		createFromFiles("@x/objects.bin", "@x/objects.png");
+		createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME);
 		setAnimate(TIMER_ANIMATE);
 	}
 
