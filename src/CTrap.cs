@@ -37,7 +37,7 @@ public class CTrap : CQuadSprite, ILevelObject
 		editMode = false;
 		debugName = "Trap_id" + id.ToString();
 
-		createFromFiles("@x/objects.bin", "@x/objects.png");
+		createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME);
 		setAnimate(CLOSE_ANIMATE);
 
 		setPosite(posite);
@@ -198,7 +198,7 @@ public class CTrap : CQuadSprite, ILevelObject
 
 				state = E_STATE.CLOSE;
 				playAnimate(0, true, false);
-				SoundsMgr.playSound("sounds/cell_fall.wav", getPosite() + getCenter());
+				SoundsMgr.playSound(ResConfig.SOUND_CELL_FALL, getPosite() + getCenter());
 			}
 			else
 			{
