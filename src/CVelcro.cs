@@ -27,13 +27,13 @@ public class CVelcro : CQuadSprite, ILevelObject
 		// Each side maps to one rotation of the same frame. DOWN is unrotated, UP is ROT180, LEFT
 		// is ROT90 and RIGHT is ROT270. Any other value loads no sprite before setFrame runs.
 		if (velcroType == ObjectTypes.E_VELCRO_TYPE.DOWN)
-			createFromFiles("@x/objects.bin", "@x/objects.png");
+			createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME);
 		else if (velcroType == ObjectTypes.E_VELCRO_TYPE.UP)
-			createFromFiles("@x/objects.bin", "@x/objects.png", Spriter.E_TRANSFORM.ROT180);
+			createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.ROT180);
 		else if (velcroType == ObjectTypes.E_VELCRO_TYPE.LEFT)
-			createFromFiles("@x/objects.bin", "@x/objects.png", Spriter.E_TRANSFORM.ROT90);
+			createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.ROT90);
 		else if (velcroType == ObjectTypes.E_VELCRO_TYPE.RIGHT)
-			createFromFiles("@x/objects.bin", "@x/objects.png", Spriter.E_TRANSFORM.ROT270);
+			createFromFiles(ResConfig.OBJECTS_SPRITE_FILENAME, ResConfig.OBJECTS_IMAGE_FILENAME, Spriter.E_TRANSFORM.ROT270);
 
 		setFrame(16);
 
@@ -86,12 +86,12 @@ public class CVelcro : CQuadSprite, ILevelObject
 		if (com.getType() == ObjectTypes.E_OBJECT_TYPE.PIG)
 		{
 			if (((CPig)com).stateVelcro(this) == true)
-				SoundsMgr.playSound("sounds/bubble-gum.wav", getPosite() + getCenter());
+				SoundsMgr.playSound(ResConfig.SOUND_BUBBLE_GUM, getPosite() + getCenter());
 		}
 		else if (com.getType() == ObjectTypes.E_OBJECT_TYPE.MINI_PIG)
 		{
 			if (((CMiniPig)com).stateVelcro(this) == true)
-				SoundsMgr.playSound("sounds/bubble-gum.wav", getPosite() + getCenter());
+				SoundsMgr.playSound(ResConfig.SOUND_BUBBLE_GUM, getPosite() + getCenter());
 		}
 	}
 
