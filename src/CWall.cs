@@ -282,7 +282,7 @@ public class CWall : CQuadSprite, ILevelObject
 			layerIndex = ResConfig.LAYER_WALLS;
 			// getCollider must return the box added just above, so the material is set after
 			// addBoxCollider.
-			getCollider().material = ResourcesMgr.getResource("wall_mat.material").physicMaterial;
+			getCollider().material = ResourcesMgr.getResource(ResConfig.WALL_MATERIAL_NAME).physicMaterial;
 		}
 		else if (wallType == ObjectTypes.E_WALL_TYPE.VERT14 || wallType == ObjectTypes.E_WALL_TYPE.VERT2 || 
 			wallType == ObjectTypes.E_WALL_TYPE.VERT3 || wallType == ObjectTypes.E_WALL_TYPE.VERT4 ||
@@ -298,7 +298,7 @@ public class CWall : CQuadSprite, ILevelObject
 				new Vector2(getWidth(), getHeight() + getFrameCenter().y / 2));
 			setPosite(posite.x, posite.y);
 			layerIndex = 21;
-			getCollider().material = ResourcesMgr.getResource("wall_mat.material").physicMaterial;
+			getCollider().material = ResourcesMgr.getResource(ResConfig.WALL_MATERIAL_NAME).physicMaterial;
 		}
 	}
 	
