@@ -43,7 +43,7 @@ public class CPigStateBoletus : IPigState
     {
         Vector2 velocity = container.getVelocity();
 
-        container.playSound("sounds/pig_many.wav");
+        container.playSound(ResConfig.SOUND_PIG_MANYS);
         LevelMgr.addEffect(LevelMgr.genId(), ObjectTypes.E_EFFECT_TYPE.PIG_EXPLODE, container.getPosite() + container.getCenter());
         hidePig();
 

@@ -55,7 +55,7 @@ public class CPigStateCobweb : IPigState
         container.setViewMode(CPigContainer.E_VIEW_MODE.SPRITE2);
         container.sprite2.setAnimate(ANIM_COBWEB);
         container.sprite2.playAnimate(0, true, true);
-        container.playSound("sounds/lvl_exit_sad.wav");
+        container.playSound(ResConfig.SOUND_LVL_LOSE);
 
         // The pig tugs along the line between itself and the web.
         basePosite = container.getPosite();

@@ -148,11 +148,11 @@ public class CPigStateFly : IPigState
 
             if (project > ResConfig.pigScaleMinVelosProject)
             {
-                container.playSound("sounds/pig_collid3.wav");
+                container.playSound(ResConfig.SOUND_PIG_COLLID3);
             }
             else
             {
-                container.playSound("sounds/pig_collid2.wav");
+                container.playSound(ResConfig.SOUND_PIG_COLLID2);
             }
         }
     }

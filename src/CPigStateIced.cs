@@ -38,7 +38,7 @@ public class CPigStateIced : IPigState
 
     public void onStart()
     {
-        container.playSound("sounds/pig_ice.wav");
+        container.playSound(ResConfig.SOUND_PIG_ICE_ON);
         container.bonusesGui.resetProgress();
         onContinue();
     }
@@ -52,12 +52,12 @@ public class CPigStateIced : IPigState
         container.clearMaybes();
         container.setViewMode(CPigContainer.E_VIEW_MODE.SPRITE2);
         container.sprite2.setAnimate(ANIM_ICE);
-        container.getCollider().material = ResourcesMgr.getResource("ice_mat.material").physicMaterial;
+        container.getCollider().material = ResourcesMgr.getResource(ResConfig.ICE_MATERIAL_NAME).physicMaterial;
     }
 
     public void onEnd()
     {
-        container.getCollider().material = ResourcesMgr.getResource("pig_mat.material").physicMaterial;
+        container.getCollider().material = ResourcesMgr.getResource(ResConfig.PIG_MATERIAL_NAME).physicMaterial;
     }
 
     public void process()
@@ -65,7 +65,7 @@ public class CPigStateIced : IPigState
         if (container.bonusesGui.isProgressDone() && CPigStateTouch.isPigTouched(container))
         {
             breakIce();
-            container.playSound("sounds/pig_ne_ice.wav");
+            container.playSound(ResConfig.SOUND_PIG_ICE_OFF);
             // The cooldown starts again, so the same tap does not freeze the flying pig anew.
             container.bonusesGui.resetProgress();
             container.changeState(new CPigStateFly());

@@ -91,13 +91,13 @@ public class CPigStateIdle : IPigState
             {
                 container.setAnimate(ANIM_STAY);
                 container.playAnimate(0, true, false);
-                container.playSound("sounds/pig_stay.wav");
+                container.playSound(ResConfig.SOUND_PIG_IDLE1);
             }
             else
             {
                 container.setAnimate(ANIM_SNIFF);
                 container.playAnimate(0, true, false);
-                container.playSound("sounds/pig_sniff.wav");
+                container.playSound(ResConfig.SOUND_PIG_SNIF);
             }
         }
         else if (container.getCurrentAnimate() != 0 && container.isAnimateEnded())

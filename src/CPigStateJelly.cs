@@ -48,7 +48,7 @@ public class CPigStateJelly : IPigState
 
     public void onEnd()
     {
-        container.getCollider().material = ResourcesMgr.getResource("pig_mat.material").physicMaterial;
+        container.getCollider().material = ResourcesMgr.getResource(ResConfig.PIG_MATERIAL_NAME).physicMaterial;
     }
 
     /// <summary>

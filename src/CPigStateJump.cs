@@ -57,7 +57,7 @@ public class CPigStateJump : IPigState
         jumpVelos = ResConfig.gravitationY * JUMP_TIME / 2f;
         time = 0f;
 
-        container.playSound("sounds/pig_jump.wav");
+        container.playSound(ResConfig.SOUND_PIG_JUMP);
     }
 
     public void onEnd()

@@ -57,7 +57,7 @@ public class CPigStateLighting : IPigState
         container.setViewMode(CPigContainer.E_VIEW_MODE.SPRITE2);
         container.sprite2.setAnimate(ANIM_ELECTRO);
         container.sprite2.playAnimate(0, true, true);
-        container.playSound("sounds/pig_electro.wav");
+        container.playSound(ResConfig.SOUND_PIG_ELECTRO);
 
         leftTime = ELECTRO_TIME;
     }

@@ -30,7 +30,7 @@ public class CPigStateRatBlock : IPigState
         container.setAngularVelocity(0f);
         container.setKinematic(true);
         container.defaultView();
-        container.playSound("sounds/rat_catch.wav");
+        container.playSound(ResConfig.SOUND_RAT_CATCH);
     }
 
     public void onEnd()

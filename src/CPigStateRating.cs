@@ -38,7 +38,7 @@ public class CPigStateRating : IPigState
         container.setViewMode(CPigContainer.E_VIEW_MODE.SPRITE2);
         container.sprite2.setAnimate(anim);
         container.sprite2.playAnimate(0, true, false);
-        container.playSound("sounds/lvl_exit_sad.wav");
+        container.playSound(ResConfig.SOUND_LVL_LOSE);
     }
 
     public void onEnd()

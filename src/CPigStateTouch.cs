@@ -122,7 +122,7 @@ public class CPigStateTouch : IPigState
             if (!stretched)
             {
                 stretched = true;
-                container.playSound("sounds/stretch_pig.wav");
+                container.playSound(ResConfig.SOUND_PIG_STRETCH);
             }
 
             // The pig looks where it will fly.
@@ -193,11 +193,11 @@ public class CPigStateTouch : IPigState
 
         if (velocity.magnitude >= ResConfig.pigTouchSoundVelos)
         {
-            container.playSound("sounds/pig_jump2.wav");
+            container.playSound(ResConfig.SOUND_PIG_JUMP2);
         }
         else
         {
-            container.playSound("sounds/pig_jump.wav");
+            container.playSound(ResConfig.SOUND_PIG_JUMP);
         }
     }
 }

@@ -35,7 +35,7 @@ public class CPigStateWin : IPigState
         container.setViewMode(CPigContainer.E_VIEW_MODE.SPRITE2);
         container.sprite2.setAnimate(ANIM_WIN);
         container.sprite2.playAnimate(0, true, true);
-        container.playSound("sounds/lvl_exit.wav");
+        container.playSound(ResConfig.SOUND_LVL_WIN);
     }
 
     public void onEnd()
